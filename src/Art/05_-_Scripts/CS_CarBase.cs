@@ -1,0 +1,87 @@
+using UnityEngine;
+
+public class CS_CarBase : MonoBehaviour
+{
+	public string m_TypeName;
+	public int m_Type;
+	public Transform m_FirstPersionView;
+	public Transform m_DirverPoint;
+	public Transform m_LookAtPoint;
+
+	public Transform m_2ndFPView;
+	public Transform m_2ndDirverPt;
+	public Transform m_2ndLookAt;
+	
+	public GameObject m_DriverPrefab;
+	public GameObject m_2ndDriverPrefab;
+	public GameObject m_Driver;
+	public GameObject m_2ndDriver;
+	public Transform m_CurrLookAt;
+	public Transform m_WheelHandler;
+	public Transform m_2ndWheelHandler;
+
+	public CS_CarLamp m_CarLamp;
+	public CS_CarFlashLight m_FlashLight;
+	public CS_Wiper m_Wiper;
+	public CS_Airplane m_ConnectedAirplane;
+	public CS_GuiSpeedBoard.StatusType m_StatusType;
+
+	public GameObject m_ConnectTarget;
+	public int m_CarState;
+
+	public void SetConnection(GameObject go)
+	{
+		if(go)
+		{
+			m_ConnectTarget=go;
+			m_StatusType=CS_GuiSpeedBoard.StatusType.CONNECT;
+		}
+		else
+		{
+			m_ConnectTarget=null;
+			m_StatusType=CS_GuiSpeedBoard.StatusType.NONE;
+		}
+	}
+
+	public int GetCarState()
+	{
+		return m_CarState;
+	}
+
+	public Transform GetFirstPersion()
+	{
+		if(m_2ndFPView==null)
+			return m_FirstPersionView;
+
+		if(m_CarState==0)
+			return m_FirstPersionView;
+		else
+			return m_2ndFPView;
+	}
+
+	public float GetMinigameValue(int i)
+	{
+		float r=0;
+		switch(m_Type)
+		{
+			case 1:
+				CS_MachineControl01 mc=
+					this.transform.GetComponent<CS_MachineControl01>();
+				break;
+			case 2:
+				break;
+			case 3:
+				break;
+			case 4:
+				break;
+			case 5:
+				break;
+			case 6:
+
+				break;
+			case 7:
+				break;
+		}
+		return r;
+	}
+}

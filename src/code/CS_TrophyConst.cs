@@ -1,0 +1,122 @@
+using UnityEngine;
+using System.Xml;
+using System.Collections.Generic;
+
+
+
+public class CS_TrophyConst {
+	public CS_Trophy[] m_Trophys;
+	public string[] m_Titles;
+	public string[] m_Des;
+	public string[] m_PopupString;
+	public List<int> m_NewAward;
+
+	public CS_TrophyConst(){
+		m_NewAward = new List<int>();
+		Localization ();
+		Reset ();
+		m_Trophys = new CS_Trophy[CS_GameData.g_Trophy.Length];
+		for (int i = 0 ; i < m_Trophys.Length; i ++){
+			m_Trophys[i] = new CS_Trophy();
+		}
+		SetTrophy(0,1,1,0,"1111111");
+		SetTrophy(1,2,2,3,"1");
+		SetTrophy(2,3,3,3,"10");
+		SetTrophy(3,4,4,3,"19");
+		SetTrophy(4,5,6,1,"A1");
+		SetTrophy(5,6,7,1,"A10");
+		SetTrophy(6,7,8,1,"A19");
+		SetTrophy(7,8,9,2,"300");
+		SetTrophy(8,9,10,2,"600");
+		SetTrophy(9,10,11,4,"01000000");
+		SetTrophy(10,11,12,4,"03000000");
+		SetTrophy(11,12,13,4,"05000000");
+		SetTrophy(12,13,14,4,"00100000");
+		SetTrophy(13,14,15,4,"00300000");
+		SetTrophy(14,15,16,4,"00500000");
+		SetTrophy(15,16,17,4,"00010000");
+		SetTrophy(16,17,18,4,"00030000");
+		SetTrophy(17,18,19,4,"00050000");
+		SetTrophy(18,19,20,4,"00001000");
+		SetTrophy(19,20,21,4,"00003000");
+		SetTrophy(20,21,22,4,"00005000");
+		SetTrophy(21,22,23,4,"00000100");
+		SetTrophy(22,23,24,4,"00000300");
+		SetTrophy(23,24,25,4,"00000500");
+		SetTrophy(24,25,26,4,"00000010");
+		SetTrophy(25,26,27,4,"00000030");
+		SetTrophy(26,27,28,4,"00000050");
+		SetTrophy(27,28,29,4,"00000001");
+		SetTrophy(28,29,30,4,"00000003");
+		SetTrophy(29,30,31,4,"00000005");
+	}
+	
+	private void Localization ()
+	{
+		XmlNodeList titles = CS_GameData.FindLanuageNodeList("/trophy/award");
+		m_Titles = new string[titles.Count];
+		m_Des = new string[titles.Count];
+		for (int i = 0 ; i < titles.Count; i ++){
+			m_Titles[i] = titles.Item(i).Attributes["title"].Value;
+			m_Des[i] = titles.Item(i).FirstChild.Value;
+		}
+
+		XmlNode popup = CS_GameData.FindLanuageSingleNode("/trophy/popup");
+		m_PopupString = new string[popup.Attributes.Count];
+		m_PopupString[0] = popup.Attributes["before"].Value;
+		m_PopupString[1] = popup.Attributes["after"].Value;
+	}
+	
+	private void SetTrophy(int i, int id, int tex,int requirementType, string requirment){
+		if (i < m_Trophys.Length){
+			m_Trophys[i].SetTrophy(id,tex,requirementType,requirment,m_Titles[i],m_Des[i]);
+		}
+	}
+
+	public string GetTitle( int i){
+		if (i < 0 || i >= m_Trophys.Length){
+			return "Err";
+		}
+		return m_Trophys[i].m_Title;
+	}
+	
+	public string GetDescription( int i){
+		if (i < 0 || i >= m_Trophys.Length){
+			return "Err";
+		}
+		return m_Trophys[i].m_Des;
+	}
+	
+	public int GetTexture( int i){
+		if (i < 0 || i >= m_Trophys.Length){
+			return 0;
+		}
+		return m_Trophys[i].m_TextureIndex;
+	}
+	
+	public void UpdateTrophy(){
+		CS_GameData.g_TrophyCount = 0;
+		for (int i = 0 ; i <m_Trophys.Length; i ++){
+
+			if (CS_GameData.g_Trophy[i] >= 1) {
+				CS_GameData.g_TrophyCount++;
+			}
+			else if (m_Trophys[i].CheckRequirment()){
+				CS_GameData.g_Trophy[i] = 1;
+				m_NewAward.Add(i);
+				CS_GameData.g_TrophyCount++;
+			}
+		}
+	}
+	
+	public string GetAwardPopupString()
+	{
+		return m_PopupString[0] + m_Trophys[m_NewAward[0]].m_Title + m_PopupString[1];
+	}
+
+	public void Reset()
+	{
+		if (m_NewAward.Count > 0)
+			m_NewAward.RemoveAt(0);
+	}
+}
