@@ -138,13 +138,13 @@ public class CS_MainMenu : MonoBehaviour {
 	}
 	
 	void OnGUI () {
-		GUI.BeginGroup(AspectUtility.screenRect);
+		GUI.BeginGroup(CS_ResolutionHandle.screenrect);
 		
-		float ofs = (AspectUtility.screenRect.height - 768);
+		float ofs = (CS_ResolutionHandle.screenrect.height - 768);
 		float[] m_FinishedY = new float[] {416+ofs,485+ofs, 556+ofs, 629+ofs};
 		
-		GUI.DrawTexture(new Rect(AspectUtility.screenRect.width-m_BG.width, AspectUtility.screenRect.height-m_BG.height, m_BG.width, m_BG.height), m_BG);
-		GUI.DrawTexture(new Rect(0,AspectUtility.screenRect.height-m_Logo.height,m_Logo.width, m_Logo.height), m_Logo);
+		GUI.DrawTexture(new Rect(CS_ResolutionHandle.screenrect.width-m_BG.width, CS_ResolutionHandle.screenrect.height-m_BG.height, m_BG.width, m_BG.height), m_BG);
+		GUI.DrawTexture(new Rect(0,CS_ResolutionHandle.screenrect.height-m_Logo.height,m_Logo.width, m_Logo.height), m_Logo);
 		
 		if(CS_GameData.g_GamePause)
 			GUI.enabled = false;

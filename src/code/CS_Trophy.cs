@@ -48,7 +48,7 @@ public class CS_Trophy{
 		int count = int.Parse( testing);
 		
 		for (int i = 0 ;i < CS_GameData.g_HighScoreMission.Length; i ++){
-			if (CS_STATIC.GetGrade(CS_GameData.g_HighScoreMission[i],CS_GameData.g_MissionConsts.m_Missions[i].m_TargetProfit) == grade){
+			if (CS_STATIC.GetGrade(CS_GameData.g_HighScoreMission[i],CS_GameData.g_MissionConsts.m_Missions[i + 6].m_TargetProfit) == grade){
 				passed ++;
 			}
 		}

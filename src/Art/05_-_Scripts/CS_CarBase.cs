@@ -2,6 +2,12 @@ using UnityEngine;
 
 public class CS_CarBase : MonoBehaviour
 {
+	public const int CAR_STATE_DETACH = 0, CAR_STATE_ATTACH = 1;
+	public const int CAR_FREE = 0, CAR_ENGAGED = 1;
+	public const int TYPE_PUSHBACK = 1, TYPE_BRIDGE = 2, TYPE_LOADER = 3, TYPE_TRANSPORTER = 4, TYPE_OILPUMPER = 5, TYPE_CATER = 6, TYPE_DEICER = 7;
+	public const int Type_PUSHBACK = 1, Type_PASSAGER = 2, Type_CARGO = 3, Type_TRANSPORTER = 4, Type_FUEL = 5, Type_CATERING = 6, Type_DEICE = 7;
+	public const CS_GuiSpeedBoard.StatusType CAR_STATUS_MOVEMENT = CS_GuiSpeedBoard.StatusType.CONNECT;
+
 	public string m_TypeName;
 	public int m_Type;
 	public Transform m_FirstPersionView;

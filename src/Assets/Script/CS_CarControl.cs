@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class CS_CarControl : MonoBehaviour {
 
+	public static class CarState { public const int FREE = 0, MACHINE = 1; }
 	public GameObject m_Car = null;
 	public GameObject m_PrevCar = null;
 

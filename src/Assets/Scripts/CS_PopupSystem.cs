@@ -2,12 +2,19 @@ using UnityEngine;
 using System.Xml; 
 using System.Xml.Serialization;
 
+public enum E_POPUP
+{
+	STANDARD_OK_BUTTON = CS_PopupSystem.POPUP_OK
+}
+
 public class CS_PopupSystem : MonoBehaviour
 {
 	public static CS_PopupSystem g_PopupSystem;
 	public const int POPUP_OK = 1;
 	public const int POPUP_YN = 2;
 	public const int POPUP_NEXT = 3;
+	public static class STYLE { public const int close = POPUP_OK; public const int next = POPUP_NEXT; }
+	public static class PopupType { public const int ALARM = POPUP_OK; }
 	public string m_Yes;
 	public string m_No;
 	public string m_OK;

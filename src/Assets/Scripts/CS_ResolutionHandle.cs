@@ -1,5 +1,10 @@
 using UnityEngine;
 
+public enum RatioType
+{
+	RATIO_4to3, RATIO_16to9
+}
+
 public class CS_ResolutionHandle : MonoBehaviour
 {
 	private float _fixedwidth = 1024f;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public class CS_02JB : CS_CarBase 
 {
+	public static class State { public const int IDLE = 0, MOVING = 1; }
 	public CS_Gate m_Gate;
 	public Transform m_Joystick;
 	public Transform m_JoystickRotPoint;

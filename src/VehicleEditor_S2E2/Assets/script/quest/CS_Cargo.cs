@@ -2,11 +2,11 @@ using UnityEngine;
 
 public class CS_Cargo : MonoBehaviour {
 
-    public enum CargoType
+    public static class CargoType
     { 
-        SMALL = 0,
-        LARGE,
-
+        public const int SMALL = 0;
+        public const int LARGE = 1;
+        public const int TYPE1 = CS_Task.CARGO_S, TYPE2 = CS_Task.CARGO_L, TYPE5 = CS_Task.RECOVER;
     };
 
     public enum LogistcType

@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class CS_CarSystem : CS_CarBase
 {
+    public static class CAR_STATE { public const int NORMAL = 0, LOCKING = 1; }
+    public static class CarState { public const int Normal = 0, Timer = 2; }
     public Material m_MainMat;
     public Transform m_Head;
     public Transform m_Back;

@@ -1,0 +1,10 @@
+public enum E_CARTYPE
+{
+	REFUEL = 1,
+	CARWASH,
+	CARGO,
+	BAGGAGE,
+	PREPARE,
+	COFFEE,
+	CLEAN,
+}

@@ -1,0 +1,4 @@
+public enum CAR_TYPES
+{
+	BUILDINGS = 4,
+}

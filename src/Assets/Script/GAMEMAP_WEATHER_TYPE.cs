@@ -1,0 +1,5 @@
+public enum GAMEMAP_WEATHER_TYPE
+{
+	Sunny = 0,
+	Winter,
+}

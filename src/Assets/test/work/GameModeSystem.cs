@@ -1,0 +1,7 @@
+public class GameModeSystem
+{
+	public static class carType
+	{
+		public const int PLAYER = CS_CarBase.TYPE_PUSHBACK;
+	}
+}

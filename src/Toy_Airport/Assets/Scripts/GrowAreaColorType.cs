@@ -1,0 +1,5 @@
+public enum GrowAreaColorType
+{
+	YELLOW = 0,
+	GREEN,
+}
