@@ -141,16 +141,13 @@ namespace UnityEngine
 					((Animation)c).Step(FrameTime);
 			Run("LateUpdate");
 
-			GUI.BeginFrame();
-			foreach (Component c in s_Components.ToArray())
+			// as in Unity, a click is an event pass of OnGUI before the repaint pass that the frame shows
+			if (Input.GetMouseButtonDown(0))
 			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null && mb.m_Started && CanRun(mb) && FindMethods(mb.GetType(), "OnGUI").Length > 0)
-				{
-					GUI.BeginOnGUI();
-					Call(mb, "OnGUI");
-				}
+				OnGUIPass();
+				Input.s_ClickUsed = true;
 			}
+			OnGUIPass();
 
 			ProcessDestroys();
 			Input.EndFrame();
@@ -162,6 +159,20 @@ namespace UnityEngine
 					Console.WriteLine(level + " is not part of this project");
 			}
 			Compact();
+		}
+
+		static void OnGUIPass()
+		{
+			GUI.BeginFrame();
+			foreach (Component c in s_Components.ToArray())
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && mb.m_Started && CanRun(mb) && FindMethods(mb.GetType(), "OnGUI").Length > 0)
+				{
+					GUI.BeginOnGUI();
+					Call(mb, "OnGUI");
+				}
+			}
 		}
 
 		public static void RunFor(float seconds)

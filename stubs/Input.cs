@@ -37,6 +37,7 @@ namespace UnityEngine
 		internal static Vector2 s_Mouse;
 		internal static Vector2 s_Click;
 		internal static bool s_ClickPending;
+		internal static bool s_ClickUsed;
 		static bool s_MouseDown;
 		static List<Axis> s_Axes;
 
@@ -63,6 +64,7 @@ namespace UnityEngine
 			}
 			s_Events.Clear();
 			s_MouseDown = s_ClickPending;
+			s_ClickUsed = false;
 			if (s_ClickPending)
 				s_Mouse = s_Click;
 			s_ClickPending = false;
@@ -78,7 +80,7 @@ namespace UnityEngine
 		internal static bool GetClick(out Vector2 point)
 		{
 			point = s_Mouse;
-			return s_MouseDown;
+			return s_MouseDown && !s_ClickUsed;
 		}
 
 		static string KeyName(KeyCode key)
