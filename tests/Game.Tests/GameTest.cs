@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts a new game: the stand-in's world and the game's statics are reset, and the
+// saved game lives in a persistent data folder of the test's own.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string m_DataPath;
+	readonly StringWriter m_Output = new StringWriter();
+	readonly TextWriter m_Console = Console.Out;
+
+	protected GameTest()
+	{
+		m_DataPath = Path.Combine(Path.GetTempPath(), "toyairport-test-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_DataPath);
+		Engine.Reset();
+		ResetGameStatics();
+		Console.SetOut(m_Output);
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(m_Console);
+		Engine.Reset();
+		if (Directory.Exists(m_DataPath))
+			Directory.Delete(m_DataPath, true);
+	}
+
+	static Dictionary<FieldInfo, object> s_InitialStatics;
+
+	// Every static field of the game back to the value its initializer gave it.
+	static void ResetGameStatics()
+	{
+		if (s_InitialStatics == null)
+		{
+			s_InitialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(CS_GameData).Assembly.GetTypes())
+			{
+				if (type.ContainsGenericParameters)
+					continue;
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+						s_InitialStatics[field] = field.GetValue(null);
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> initial in s_InitialStatics)
+			initial.Key.SetValue(null, initial.Value);
+		// its initializer reads the persistent data path, which is the test's own
+		CS_XML.DEFAULT_DATA_PATH = Application.persistentDataPath + "/Datas/";
+	}
+
+	// What the game printed so far.
+	protected string Output { get { return m_Output.ToString(); } }
+
+	// Quits the program and starts it again on the same persistent data.
+	protected void Restart(string scene = "MainMenu")
+	{
+		Engine.Reset();
+		ResetGameStatics();
+		Start(scene);
+	}
+
+	protected string SavePath { get { return Path.Combine(m_DataPath, "Datas", "save.xml"); } }
+
+	// Starts the program at a scene, as `dotnet run --project example -- scene` does.
+	protected void Start(string scene = "MainMenu")
+	{
+		Scenes.Start();
+		Engine.LoadScene(scene);
+		Engine.Frame();
+	}
+
+	// Runs typed commands, as the program reads them.
+	protected void Run(params string[] commands)
+	{
+		foreach (string c in commands)
+			Commands.Run(c);
+	}
+
+	protected GuiRecord Control(string name)
+	{
+		return Engine.Gui.LastOrDefault(r => r.Name == name);
+	}
+
+	protected bool Shows(string name)
+	{
+		return Control(name) != null;
+	}
+}
