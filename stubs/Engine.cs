@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's player loop (Unity engine, not available here): the host-facing API of host-api.md (Engine, GuiRecord) and the stand-in's world: objects, script messages, frames, Destroy, Instantiate, scene loads.
+// Stand-in for the Unity engine's player loop (Unity engine, not available here): the host-facing API (Engine, GuiRecord) that the example and the tests drive and the stand-in's world: objects, script messages, frames, Destroy, Instantiate, scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
