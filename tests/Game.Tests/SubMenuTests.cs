@@ -32,23 +32,6 @@ public class SubMenuTests : GameTest
 		doc.Save(SavePath);
 	}
 
-	// Runs commands and gives back what the program printed meanwhile.
-	string Printed(params string[] commands)
-	{
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			Run(commands);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return output.ToString();
-	}
-
 	GuiRecord[] Plays()
 	{
 		return Engine.Gui.Where(r => r.Name == "Play").ToArray();
@@ -77,8 +60,8 @@ public class SubMenuTests : GameTest
 		Run(RIGHT);
 		Assert.True(Shows("2 / 7"));
 
-		string printed = Printed("click 962 545");	// entry 6, mission 1
-		Assert.Contains("GameMain is not part of this project", printed);
+		Run("click 962 545");	// entry 6, mission 1
+		Assert.Contains("GameMain is not part of this project", Output);
 		Assert.Equal(6, CS_GameData.g_CurrMissionIndex);
 		Assert.Equal(1, CS_GameData.g_Level);
 		Assert.Equal(0, CS_GameData.g_TutorialLv);
