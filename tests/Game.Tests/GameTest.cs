@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml.Linq;
+using System.Xml.XPath;
 using UnityEngine;
 using Xunit;
 
@@ -67,6 +69,17 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		ResetGameStatics();
 		Start(scene);
+	}
+
+	// The shipped save with some values changed (an XPath under /save each), written as this
+	// test's saved game before the program starts.
+	protected void WriteSave(params (string path, string value)[] values)
+	{
+		XDocument doc = XDocument.Load(Path.Combine(Engine.ResourcesFolder, "save.xml"));
+		foreach (var v in values)
+			doc.Root.XPathSelectElement(v.path).Value = v.value;
+		Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
+		doc.Save(SavePath);
 	}
 
 	protected string SavePath { get { return Path.Combine(m_DataPath, "Datas", "save.xml"); } }

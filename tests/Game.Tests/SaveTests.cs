@@ -14,9 +14,7 @@ public class SaveTests : GameTest
 		Assert.Equal(new int[8], CS_GameData.g_AssetLevel);
 		Assert.Equal(1, CS_GameData.g_NumOfCars[1]);
 
-		File.WriteAllText(SavePath, File.ReadAllText(SavePath)
-			.Replace("<money>0</money>", "<money>3000</money>")
-			.Replace("<assetlv>00000000</assetlv>", "<assetlv>02000000</assetlv>"));
+		WriteSave(("money", "3000"), ("assetlv", "02000000"));
 		File.WriteAllText(lang, "<lang/>");
 		Restart();
 

@@ -1,8 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
-using System.Xml.XPath;
 using UnityEngine;
 using Xunit;
 
@@ -20,17 +17,6 @@ public class SubMenuTests : GameTest
 
 	// Every trophy already won: no award popup pauses the sub menu on entering.
 	const string ALL_TROPHIES = "111111111111111111111111111111";
-
-	// The shipped save with some values changed (an XPath under /save each), written as this
-	// test's saved game before the program starts.
-	void WriteSave(params (string path, string value)[] values)
-	{
-		XDocument doc = XDocument.Load(Path.Combine(Engine.ResourcesFolder, "save.xml"));
-		foreach (var v in values)
-			doc.Root.XPathSelectElement(v.path).Value = v.value;
-		Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
-		doc.Save(SavePath);
-	}
 
 	GuiRecord[] Plays()
 	{
