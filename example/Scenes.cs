@@ -5,7 +5,7 @@ using UnityEngine;
 // The host's part of the scenes: Unity's scene files are missing, so each scene that the game
 // loads by name is built here from the project's components, with the inspector values the
 // scripts read (textures are blank placeholders named after what they show).
-public static class Scenes
+public static partial class Scenes
 {
 	// Scene name -> builder. A name that is not here is not part of this project ("Serials").
 	static readonly Dictionary<string, Action> m_Builders = new Dictionary<string, Action>
@@ -14,6 +14,7 @@ public static class Scenes
 		{ "MainMenu", BuildMainMenu },
 		{ "Submenu", BuildSubmenu },
 		{ "Thanks", BuildThanks },
+		{ "GameMain", BuildGameMain },
 	};
 
 	// As many help pages as lang.xml has /help/des entries (CS_Help pairs them by index).

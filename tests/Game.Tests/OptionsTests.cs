@@ -90,6 +90,6 @@ public class OptionsTests : GameTest
 		Run("click Restart");
 		Assert.Equal(0, CS_GameData.g_LevelMoney);
 		Assert.Equal(6, CS_GameData.g_CurrMissionIndex);
-		Assert.Contains("GameMain is not part of this project", Output);
+		Assert.Equal("GameMain", Engine.LoadedLevel);
 	}
 }

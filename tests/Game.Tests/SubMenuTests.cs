@@ -47,7 +47,7 @@ public class SubMenuTests : GameTest
 		Assert.True(Shows("2 / 7"));
 
 		Run("click 962 545");	// entry 6, mission 1
-		Assert.Contains("GameMain is not part of this project", Output);
+		Assert.Equal("GameMain", Engine.LoadedLevel);
 		Assert.Equal(6, CS_GameData.g_CurrMissionIndex);
 		Assert.Equal(1, CS_GameData.g_Level);
 		Assert.Equal(0, CS_GameData.g_TutorialLv);

@@ -1,0 +1,499 @@
+using UnityEngine;
+
+// The level (GameMain): a small airport made of the project's components. The layout is the
+// example's own, kept here: the terminal to the north (+z), four gates in a row along x with
+// their airplanes' noses to it, the carpark between gates 2 and 3, the taxiway south of them
+// (z = -26) from the landing runway's end in the west to the departure in the east, and two
+// NPC stands east of the gates.
+public static partial class Scenes
+{
+	static readonly float[] GATE_X = { -65, -45, 45, 65 };
+	const float PLANE_Z = 10;
+	const float TAXI_Z = -26;
+	static readonly Vector3 CARPARK = new Vector3(-6, 0, -10);
+
+	// airplane types (CS_STATIC.GetAirplaneName), as CS_GateManager.GetRandomPlaneType's indices
+	static readonly int[] PLANE_TYPES = { 11, 12, 13 };
+	static readonly string[] PLANE_NAMES = { "PJ", "B747", "A380" };
+
+	static void BuildGameMain()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.transform.position = new Vector3(0, 0, -20);
+		ground.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, new Vector3(320, 0, 200));
+
+		// the camera and the player's control
+		GameObject cam = new GameObject("Main Camera", new System.Type[] { typeof(Camera) });
+		cam.transform.position = new Vector3(0, 20, -40);
+		CS_CarControl carControl = cam.AddComponent<CS_CarControl>();
+		CS_CameraControl cameraControl = cam.AddComponent<CS_CameraControl>();
+		cameraControl.m_CarControl = carControl;
+		cameraControl.m_Camera = cam.GetComponent<Camera>();
+		GameObject avoider = Child(cam.transform, "Avoider", Vector3.zero);
+		avoider.AddComponent<SphereCollider>().isTrigger = true;
+		avoider.AddComponent<Rigidbody>().isKinematic = true;
+		avoider.AddComponent<CS_CameraAvoider>().m_CameraControl = cameraControl;
+		cameraControl.m_Avoider = avoider.transform;
+
+		CS_GuiManager gui = BuildLevelGui();
+
+		// the main object
+		GameObject main = new GameObject("GameMain");
+		main.AddComponent<AudioSource>();	// the control center's arrival and departure sounds
+		CS_GameMain gameMain = main.AddComponent<CS_GameMain>();
+		CS_GateManager gateManager = main.AddComponent<CS_GateManager>();
+		CS_ControlCenter control = main.AddComponent<CS_ControlCenter>();
+		main.AddComponent<CS_NPCCarManager>();
+		gameMain.m_CarGUI = gui.m_GuiChangeCar;
+		gameMain.m_MissionTutTexture = new Texture[3];	// as many as lang.xml's /mission/popup
+		gameMain.m_Carpark = new GameObject("Carpark").transform;
+		gameMain.m_Carpark.position = CARPARK;
+		GameObject radio = new GameObject("Radar", new System.Type[] { typeof(Animation) });
+		radio.transform.position = new Vector3(0, 0, 60);
+		radio.animation["Rader"].time = 0;
+		gameMain.m_Radio = new GameObject[] { radio };
+		gameMain.m_DollyPrefabs = DollyPrefab();
+		GameObject bridge = JetBridgePrefab();
+		gameMain.m_CarPrefabs = new GameObject[7];
+		for(int type = 1; type <= 7; type++)
+			gameMain.m_CarPrefabs[type - 1] = type == 2 ? bridge : CarPrefab(type);
+		gameMain.m_AirplanePath = TaxiGraph();
+		gameMain.m_AirplaneDeparture = Path("DeparturePath", new Vector3(120, 0, TAXI_Z), new Vector3(250, 0, TAXI_Z), new Vector3(450, 60, TAXI_Z));
+		control.m_LandingPath = Path("LandingPath", new Vector3(-360, 40, TAXI_Z), new Vector3(-220, 0, TAXI_Z), new Vector3(-90, 0, TAXI_Z)).GetComponent<CS_TransformPath>();
+		control.m_ArrivalSounds = new AudioClip[] { new AudioClip() };
+		control.m_DepartureSounds = new AudioClip[] { new AudioClip() };
+		control.m_RadioSounds = new AudioClip[] { new AudioClip() };
+		control.m_AirplanePrefabs = new GameObject[PLANE_TYPES.Length];
+		for(int i = 0; i < PLANE_TYPES.Length; i++)
+			control.m_AirplanePrefabs[i] = AirplanePrefab(PLANE_NAMES[i], PLANE_TYPES[i]);
+		control.m_747Prefabs = new GameObject[] { control.m_AirplanePrefabs[1] };
+
+		gateManager.m_GuiGateBoard = gui.m_GuiGateBoard;
+		gateManager.m_Gates = new CS_Gate[GATE_X.Length];
+		for(int i = 0; i < GATE_X.Length; i++)
+			gateManager.m_Gates[i] = Gate(i + 1, GATE_X[i], bridge);
+	}
+
+	// The GUI of the level: CS_GuiManager and what it and the other scripts reach.
+	static CS_GuiManager BuildLevelGui()
+	{
+		GameObject go = new GameObject("GameGUI");
+
+		CS_GuiTopBar topBar = go.AddComponent<CS_GuiTopBar>();
+		topBar.m_Skin = new GUISkin();
+		topBar.m_Skin.box.normal.background = Texture("topbar", 1024, 28);
+		topBar.m_MoneyTexture = Texture("money", 28, 28);
+		topBar.m_ClockTexture = Texture("clock", 28, 28);
+		topBar.m_OptionTexture = Texture("option", 28, 28);
+		topBar.m_CrossTexture = Texture("cross", 32, 32);
+
+		CS_GuiChangeCar changeCar = go.AddComponent<CS_GuiChangeCar>();
+		changeCar.m_HoverBG = Texture("changecar_hover", 300, 56);
+		changeCar.m_ButtonTex = new Texture2D[] { Texture("changecar_button", 72, 56) };
+		changeCar.m_Colors = Textures("changecar_color_", 7, 8, 56);
+
+		CS_GUIMap map = go.AddComponent<CS_GUIMap>();
+		map.m_ControlTexure = Texture("map_control", 16, 16);
+		map.m_AirplaneTextuer = Texture("map_airplane", 24, 24);
+		map.m_CircleTexture = Texture("map_circle", 24, 24);
+		map.m_MapBG = Texture("map_bg", 480, 300);
+		map.m_MapBG2 = Texture("map_frame", 200, 200);
+		map.m_CarTexture = Textures("map_car_", 7, 12, 12);
+		map.m_GreenDot = Texture("map_dot", 4, 4);
+		map.m_ZoomBtnTex = new Texture2D[] { Texture("map_zoom", 25, 25), Texture("map_zoom_down", 25, 25) };
+		map.m_Mesh = GameObject.Find("Ground").transform;
+
+		CS_GuiSpeedBoard speed = go.AddComponent<CS_GuiSpeedBoard>();
+		speed.m_SpeedBoard = Texture("speedboard", 256, 200);
+		speed.m_SpeedPointer = Texture("speed_pointer", 16, 80);
+		speed.m_StatusBG = Texture("status_bg", 128, 47);
+		speed.m_StatusIcons = Textures("status_icon_", 2, 40, 40);
+		speed.m_ButtonON = Textures("switch_on_", 6, 30, 22);
+		speed.m_ButtonOFF = Textures("switch_off_", 6, 30, 22);
+
+		CS_GuiResult result = go.AddComponent<CS_GuiResult>();
+		result.m_BarCode = Texture("result_barcode", 60, 200);
+		result.m_Line = Texture("result_line", 4, 200);
+		result.m_ResultSound = go.AddComponent<AudioSource>();
+		result.enabled = false;
+
+		CS_GuiGateBoard gateBoard = go.AddComponent<CS_GuiGateBoard>();
+		gateBoard.m_GateButtonTex = new Texture2D[] { Texture("gate_button", 60, 40), Texture("gate_button_down", 60, 40) };
+		gateBoard.m_GateStatusTex = new Texture2D[] { Texture("gate_arrival", 24, 20), Texture("gate_departure", 24, 20) };
+		gateBoard.m_TaskLightTex = new Texture2D[] { Texture("task_light_off", 16, 16), Texture("task_light_on", 16, 16) };
+		gateBoard.m_OddEvenTex = new Texture2D[] { Texture("task_odd", 240, 20), Texture("task_even", 240, 20), Texture("task_busy", 240, 20) };
+		gateBoard.m_TitleTex = Texture("gate_title", 240, 40);
+		gateBoard.m_MaxMinBtn = Texture("gate_minmax", 16, 16);
+
+		CS_GuiManager manager = go.AddComponent<CS_GuiManager>();
+		manager.m_GuiTopBar = topBar;
+		manager.m_GuiChangeCar = changeCar;
+		manager.m_GuiMap = map;
+		manager.m_GuiSpeedBoard = speed;
+		manager.m_GuiResult = result;
+		manager.m_GuiGateBoard = gateBoard;
+
+		CS_GuiInfoBoard info = go.AddComponent<CS_GuiInfoBoard>();
+		info.m_TextureCam = new GameObject("InfoCamera", new System.Type[] { typeof(Camera) }).GetComponent<Camera>();
+		info.m_CamBG = Texture("info_cam_bg", 140, 140);
+		info.m_CargoBG = Texture("info_cargo_bg", 563, 47);
+		info.m_CargoItemBG = Texture("info_cargo_item", 82, 27);
+		info.m_CargoRepairItems = Textures("info_repair_", 2, 82, 27);
+		info.m_MinigameBG = Texture("info_minigame_bg", 240, 47);
+		info.m_StatusBG = Texture("info_status_bg", 80, 47);
+		info.m_CameraTexture = new RenderTexture();
+
+		CS_GuiWarning warning = go.AddComponent<CS_GuiWarning>();
+		warning.m_Mark = Texture("warning_mark", 40, 50);
+		warning.m_BG = Texture("warning_bg", 200, 50);
+
+		go.AddComponent<CS_Tutorial>();
+		return manager;
+	}
+
+	// ---- the airport ----
+
+	// The taxi graph (CS_NPCPath's AIRPLANE paths): from point 2, where the landing ends, east
+	// along the taxiway; each gate's branch (m_GateDestinations) turns north to its stand.
+	// Gate 0 goes straight on to the taxiway's end, where the departure path begins.
+	static GameObject TaxiGraph()
+	{
+		GameObject go = new GameObject("AirplanePath");
+		go.AddComponent<CS_TransformPath>();
+		float[] branchX = { GATE_X[0], GATE_X[1], GATE_X[2], GATE_X[3], 78, 92 };
+		int[] branchGate = { 1, 2, 3, 4, 10, 11 };
+		CS_NPCPoint end = NPCPoint(go.transform, 9, new Vector3(110, 0, TAXI_Z));
+		CS_NPCPoint next = end;
+		for(int i = branchX.Length - 1; i >= 0; i--)
+		{
+			int gate = branchGate[i];
+			float standZ = gate < 10 ? PLANE_Z - 6 : TAXI_Z + 14;
+			CS_NPCPoint stand = NPCPoint(go.transform, 21 + 2 * i, new Vector3(branchX[i], 0, standZ));
+			CS_NPCPoint turn = NPCPoint(go.transform, 20 + 2 * i, new Vector3(branchX[i], 0, TAXI_Z + 8), stand);
+			CS_NPCPoint branch = NPCPoint(go.transform, 3 + i, new Vector3(branchX[i], 0, TAXI_Z), next, turn);
+			branch.m_GateDestinations = new int[] { gate };
+			next = branch;
+		}
+		NPCPoint(go.transform, 2, new Vector3(-80, 0, TAXI_Z), next);
+		return go;
+	}
+
+	static CS_NPCPoint NPCPoint(Transform parent, int id, Vector3 position, params CS_NPCPoint[] connected)
+	{
+		GameObject go = Child(parent, "Point" + id, Vector3.zero);
+		go.transform.position = position;
+		go.AddComponent<MeshRenderer>();
+		CS_NPCPoint point = go.AddComponent<CS_NPCPoint>();
+		point.id = id;
+		point.connectedPoint = new Transform[connected.Length];
+		for(int i = 0; i < connected.Length; i++)
+			point.connectedPoint[i] = connected[i].transform;
+		return point;
+	}
+
+	// A CS_TransformPath: its points are its children, in order.
+	static GameObject Path(string name, params Vector3[] points)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<CS_TransformPath>();
+		for(int i = 0; i < points.Length; i++)
+		{
+			GameObject p = Child(go.transform, "Point" + i, Vector3.zero);
+			p.transform.position = points[i];
+			p.AddComponent<MeshRenderer>();
+		}
+		return go;
+	}
+
+	// A gate: the airplane's stand at (x, PLANE_Z) facing the terminal, the jet bridge west of the
+	// nose, the pushback end area on the taxiway behind it.
+	static CS_Gate Gate(int id, float x, GameObject bridgePrefab)
+	{
+		GameObject go = new GameObject("Gate" + id);
+		go.transform.position = new Vector3(x, 0, PLANE_Z);
+		CS_Gate gate = go.AddComponent<CS_Gate>();
+		gate.m_GateView = Child(go.transform, "GateView", new Vector3(20, 25, -25)).transform;
+		gate.m_GateView.LookAt(go.transform);
+		gate.m_TopView01 = Child(go.transform, "TopView01", new Vector3(0, 40, -15)).transform;
+		gate.m_TopView02 = Child(go.transform, "TopView02", new Vector3(-5, 20, 6)).transform;
+		gate.m_Car02Pos = Child(go.transform, "Car02Pos", new Vector3(-12, 0, 5)).transform;
+		gate.m_Car02Pos.eulerAngles = new Vector3(0, 90, 0);
+		gate.m_Car02Prefabs = bridgePrefab;
+		gate.m_GateBanner = new Material();
+		gate.m_PlanePos = new Transform[PLANE_TYPES.Length];
+		for(int i = 0; i < PLANE_TYPES.Length; i++)
+			gate.m_PlanePos[i] = Child(go.transform, "PlanePos" + PLANE_TYPES[i], Vector3.zero).transform;
+
+		GameObject end = Child(go.transform, "PushBackEndArea", new Vector3(0, 0, -22));
+		Box(end, new Vector3(8, 4, 8), true);
+		end.AddComponent<CS_TriggerArea_Pushback>().m_NPCStartPt = 2 + id;
+		gate.m_PushBackEndArea = end.transform;
+		gate.m_CuePos_PushBack = Child(end.transform, "CuePos", Vector3.zero).transform;
+		gate.m_PushBackDangerArea = DangerArea(go.transform, "PushBackDangerArea", new Vector3(-6, 0, -14)).transform;
+		gate.m_PushBackDangerArea2 = DangerArea(go.transform, "PushBackDangerArea2", new Vector3(6, 0, -14)).transform;
+		gate.m_PushBackWall = Child(go.transform, "PushBackWall", Vector3.zero).transform;
+		foreach(float side in new float[] { -6, 6 })
+		{
+			GameObject wall = Child(gate.m_PushBackWall, "Wall", new Vector3(side, 1, -20));
+			wall.layer = 8;
+			wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 2, 30);
+		}
+
+		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
+		cue.m_CueType = CS_CueSystem.CueType.GATE;
+		cue.m_Gate = gate;
+		cue.m_CuePrefab = CuePrefab();
+		cue.m_GrowMat = new Material[] { new Material(), new Material() };
+		cue.m_ArrowMat = new Material[] { new Material(), new Material() };
+		gate.m_CueSystem = cue;
+		return gate;
+	}
+
+	static GameObject DangerArea(Transform parent, string name, Vector3 local)
+	{
+		GameObject go = Child(parent, name, local);
+		go.layer = 9;
+		Box(go, new Vector3(4, 4, 16), true);
+		go.AddComponent<CS_TriggerArea_Danger>();
+		return go;
+	}
+
+	// What CS_CueSystem and CS_Tips place: an arrow and a ground marker.
+	static GameObject CuePrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("Cue"));
+		Child(go.transform, "Arrow", new Vector3(0, 2, 0)).AddComponent<MeshRenderer>();
+		Child(go.transform, "GrowArea", Vector3.zero).AddComponent<MeshRenderer>();
+		return go;
+	}
+
+	// ---- prefabs ----
+
+	// An airplane of that type: CS_Airplane with its tasks, taxiing as a CS_CarNPC, its colliders
+	// under "Colliders", the points the services look up, and one minigame trigger per service
+	// (CS_Airplane's MINIGAME indices: pushback, jet bridge, cargo loader, fuel, catering, de-ice).
+	static GameObject AirplanePrefab(string name, int type)
+	{
+		GameObject go = Engine.Prefab(new GameObject(name));
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<AudioSource>();	// the task done sound
+		go.AddComponent<Animation>();	// the doors
+		CS_Task task = go.AddComponent<CS_Task>();
+		CS_Airplane plane = go.AddComponent<CS_Airplane>();
+		plane.m_Type = type;
+		plane.m_TasksList = task;
+		CS_CarNPC npc = go.AddComponent<CS_CarNPC>();
+		npc.m_Type = type;
+		npc.m_MaxWheelAngle = 45;
+		npc.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 7)).transform;
+		npc.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 3, 0)).transform;
+		npc.m_FrontWheels = new Transform[] { Child(go.transform, "wheelFront", new Vector3(0, 0, 6)).transform };
+		npc.m_RearWheels = new Transform[] { Child(go.transform, "wheelRearL", new Vector3(-2, 0, -2)).transform, Child(go.transform, "wheelRearR", new Vector3(2, 0, -2)).transform };
+		Child(go.transform, "wheelFrontPt", new Vector3(0, 0, 6));
+		Child(go.transform, "02JB_Front_pos", new Vector3(-2.5f, 0, 5)).transform.localEulerAngles = new Vector3(0, 90, 0);
+
+		GameObject colliders = Child(go.transform, "Colliders", Vector3.zero);
+		Child(colliders.transform, "Body", new Vector3(0, 2, 0)).AddComponent<BoxCollider>().size = new Vector3(4, 4, 14);
+
+		plane.m_ConePrefabs = Engine.Prefab(new GameObject("Cone"));
+		plane.m_ConesPos = new Transform[] { Child(go.transform, "ConePos0", new Vector3(-3, 0, 7)).transform, Child(go.transform, "ConePos1", new Vector3(3, 0, -7)).transform };
+		plane.m_IceWingPrefabs = IceWingPrefab();
+		plane.m_IcesPos = new Transform[] { Child(go.transform, "IcePos", new Vector3(0, 3, 0)).transform };
+
+		CS_Minigame01 m1 = Minigame<CS_Minigame01>(go, "Minigame01", 1, new Vector3(0, 0, 9));
+		m1.m_Airplane = plane;
+		GameObject jb = Child(go.transform, "Minigame02", new Vector3(-3, 0, 5));
+		Box(jb, new Vector3(2, 4, 2), true);
+		jb.AddComponent<AudioSource>();	// the boarding sound
+		jb.AddComponent<CS_Minigame02>().m_Airplane = plane;
+		CS_Minigame03 m3 = Minigame<CS_Minigame03>(go, "Minigame03", 3, new Vector3(4, 0, 5));
+		m3.m_Airplane = plane;
+		CS_Minigame05 m5 = Minigame<CS_Minigame05>(go, "Minigame05", 5, new Vector3(-5, 0, 0));
+		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", 6, new Vector3(4, 0, -5));
+		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);
+		plane.m_MinigameTiggers = new GameObject[] { m1.gameObject, jb, m3.gameObject, m5.gameObject, m6.gameObject, deice };
+		return go;
+	}
+
+	// A minigame trigger, a direct child of the airplane (CS_TriggerArea reports to its parent).
+	static T Minigame<T>(GameObject plane, string name, int carType, Vector3 local) where T : CS_Minigame
+	{
+		GameObject go = Child(plane.transform, name, local);
+		Box(go, new Vector3(4, 4, 4), true);
+		CS_TriggerArea area = go.AddComponent<CS_TriggerArea>();
+		area.m_TargetType = carType;
+		T minigame = go.AddComponent<T>();
+		minigame.m_Area = area;
+		minigame.m_CuePos = go.transform;
+		minigame.m_FixPos = go.transform;
+		minigame.m_FixCam = Child(go.transform, "FixCam", new Vector3(0, 8, -8)).transform;
+		minigame.m_FixCamLook = go.transform;
+		return minigame;
+	}
+
+	static GameObject IceWingPrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("IceWing"));
+		for(int i = 0; i < 2; i++)
+		{
+			GameObject ice = Child(go.transform, "Ice" + i, new Vector3(3 + 2 * i, 0, 0));
+			ice.AddComponent<MeshRenderer>();
+			ice.AddComponent<SphereCollider>();
+			ice.AddComponent<CS_Ice>().m_Lift = 3;
+		}
+		return go;
+	}
+
+	// A player's car of that type (CS_CarBase's TYPE_ constants) with its machine.
+	static GameObject CarPrefab(int type)
+	{
+		GameObject go = Engine.Prefab(new GameObject(CS_STATIC.GetCarName(type)));
+		go.AddComponent<Rigidbody>();
+		BoxCollider body = Box(go, new Vector3(1.6f, 1.5f, 2.6f));
+		CS_CarSystem car = go.AddComponent<CS_CarSystem>();
+		car.m_Type = type;
+		car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
+		car.m_Back = Child(go.transform, "Back", new Vector3(0, 0, -1.3f)).transform;
+		car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
+		car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
+		car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
+		car.m_FirstPersionView = Child(go.transform, "FirstPersonView", new Vector3(0, 1.6f, 0.3f)).transform;
+		car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
+		car.m_DriverPrefab = DriverPrefab();
+		switch(type)
+		{
+			case 1:
+				CS_MachineControl01 m1 = go.AddComponent<CS_MachineControl01>();
+				m1.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, 1.3f)).transform;
+				m1.m_StickPos = m1.m_Anchor;
+				m1.m_StickPrefab = Engine.Prefab(new GameObject("Stick"));
+				m1.m_Collider = body;
+				m1.m_ConnnectAudio = go.AddComponent<AudioSource>();
+				break;
+			case 3:
+				CS_MachineControl03 m3 = go.AddComponent<CS_MachineControl03>();
+				m3.m_Animation = go.AddComponent<Animation>();
+				m3.m_AniName = new string[] { "front", "rear" };
+				m3.m_RearBoard = Child(go.transform, "RearBoard", new Vector3(0, 0.5f, -1)).transform;
+				m3.m_CargoOnBoardPos = Child(m3.m_RearBoard, "CargoOnBoardPos", Vector3.zero).transform;
+				m3.m_CarSystem = car;
+				m3.m_MachineSound = go.AddComponent<AudioSource>();
+				m3.m_FinishSound = go.AddComponent<AudioSource>();
+				m3.m_MachineLightSound = go.AddComponent<AudioSource>();
+				GameObject loader = Child(go.transform, "Minigame04", new Vector3(0, 0, -3));
+				Box(loader, new Vector3(3, 3, 3), true);
+				CS_Minigame04 m4 = loader.AddComponent<CS_Minigame04>();
+				m4.m_Area = loader.AddComponent<CS_TriggerArea_Dolly>();
+				m4.m_DollyPosition = loader.transform;
+				m4.m_CuePos = loader.transform;
+				m4.m_FixCam = Child(loader.transform, "FixCam", new Vector3(0, 6, -6)).transform;
+				m4.m_FixCamLook = loader.transform;
+				m3.m_Minigame04 = m4;
+				m3.m_DollyTrigger = m4.m_Area;
+				break;
+			case 4:
+				go.AddComponent<CS_MachineControl04>().m_MachineSound = go.AddComponent<AudioSource>();
+				car.m_DollyJoint = DollyJoint(go);
+				break;
+			case 5:
+				CS_MachineControl05 m5 = go.AddComponent<CS_MachineControl05>();
+				m5.m_Animation = go.AddComponent<Animation>();
+				m5.m_AniName = new string[] { "boom" };
+				m5.m_MachineSound = go.AddComponent<AudioSource>();
+				m5.m_FinishSound = go.AddComponent<AudioSource>();
+				break;
+			case 6:
+				go.AddComponent<Animation>();
+				CS_MachineControl06 m6 = go.AddComponent<CS_MachineControl06>();
+				m6.m_FoodPrefab = Engine.Prefab(new GameObject("Food"));
+				m6.m_MachineSound = go.AddComponent<AudioSource>();
+				m6.m_MachineLightSound = go.AddComponent<AudioSource>();
+				break;
+			case 7:
+				CS_MachineControl07 m7 = go.AddComponent<CS_MachineControl07>();
+				m7.m_MainArm = Child(go.transform, "MainArm", new Vector3(0, 1.5f, 0)).transform;
+				m7.m_SecondArm = Child(m7.m_MainArm, "SecondArm", new Vector3(0, 0, 1)).transform;
+				m7.m_ThirdArm = Child(m7.m_SecondArm, "ThirdArm", new Vector3(0, 0, 1)).transform;
+				m7.m_FrontArm = Child(m7.m_ThirdArm, "FrontArm", new Vector3(0, 0, 1)).transform;
+				m7.m_MoveAudio = go.AddComponent<AudioSource>();
+				m7.m_ShootAudio = go.AddComponent<AudioSource>();
+				car.m_2ndLookAt = Child(go.transform, "2ndLookAt", new Vector3(0, 3, 2)).transform;
+				break;
+		}
+		return go;
+	}
+
+	// CS_DollyJoint of the baggage tractor or a dolly: the hitch behind, the front anchor, the cargo's place.
+	static CS_DollyJoint DollyJoint(GameObject go)
+	{
+		CS_DollyJoint joint = go.AddComponent<CS_DollyJoint>();
+		joint.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, -1.3f)).transform;
+		joint.m_FrontAnchor = Child(go.transform, "FrontAnchor", new Vector3(0, 0, 1)).transform;
+		joint.m_CargoLPos = Child(go.transform, "CargoPos", new Vector3(0, 1, 0)).transform;
+		joint.m_MajorCollider = go.GetComponent<BoxCollider>();
+		return joint;
+	}
+
+	static GameObject DollyPrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("Dolly"));
+		go.AddComponent<Rigidbody>();
+		Box(go, new Vector3(1.4f, 1, 1.8f));
+		DollyJoint(go);
+		return go;
+	}
+
+	static GameObject DriverPrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("Driver"));
+		Child(go.transform, "Body", Vector3.zero).AddComponent<MeshRenderer>();
+		return go;
+	}
+
+	// The jet bridge (CS_02JB): turns about its anchor at the terminal, its second part slides out
+	// along its heading, its front (the cab) turns about its own point.
+	static GameObject JetBridgePrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("02JB"));
+		CS_02JB jb = go.AddComponent<CS_02JB>();
+		jb.m_Type = 2;
+		jb.m_RotAnchor = Child(go.transform, "RotAnchor", Vector3.zero).transform;
+		jb.m_Joystick = Child(go.transform, "Joystick", new Vector3(0, 3, 1)).transform;
+		jb.m_JoystickRotPoint = jb.m_Joystick;
+		jb.m_SecondBridge = Child(go.transform, "SecondBridge", new Vector3(0, 0, 2)).transform;
+		jb.m_SecondBrigdeMaxDis = 6;
+		jb.m_MaxAngle = 30;
+		jb.m_MaxFrontAngle = 30;
+		jb.m_Front = Child(jb.m_SecondBridge, "Front", new Vector3(0, 0, 2)).transform;
+		jb.m_Front.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 3, 1);
+		jb.m_Front.gameObject.AddComponent<CS_Collision>();
+		jb.m_RotFront = jb.m_Front;
+		jb.m_RayPoint = jb.m_Front;
+		jb.m_Banner = Child(jb.m_SecondBridge, "Banner", new Vector3(0, 3, 0)).transform;
+		jb.m_Banner.gameObject.AddComponent<MeshRenderer>();
+		jb.m_LoadingBarPos = Child(jb.m_Front, "LoadingBarPos", new Vector3(0, 4, 0)).transform;
+		jb.m_LookAtPoint = Child(jb.m_Front, "LookAt", new Vector3(0, 1, 0)).transform;
+		jb.m_FirstPersionView = Child(jb.m_Front, "FirstPersonView", new Vector3(0, 2, -0.5f)).transform;
+		jb.m_DirverPoint = Child(jb.m_Front, "DriverPoint", new Vector3(0, 1, -0.5f)).transform;
+		jb.m_DriverPrefab = DriverPrefab();
+		return go;
+	}
+
+	static BoxCollider Box(GameObject go, Vector3 size, bool trigger = false)
+	{
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = trigger;
+		return box;
+	}
+
+	// A child object at a local position (its components then belong to its root's prefab, if any).
+	static GameObject Child(Transform parent, string name, Vector3 local)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = local;
+		go.transform.localEulerAngles = Vector3.zero;
+		return go;
+	}
+}
