@@ -35,6 +35,15 @@ public static partial class Scenes
 		avoider.AddComponent<CS_CameraAvoider>().m_CameraControl = cameraControl;
 		cameraControl.m_Avoider = avoider.transform;
 
+		// the terminal's wall (a crash) and the field's edge (outside), open where the airplanes come and go
+		Wall("Terminal", 8, new Vector3(0, 1, 27), new Vector3(220, 2, 2));
+		Wall("EdgeSouth", 12, new Vector3(10, 1, -50), new Vector3(240, 2, 1));
+		Wall("EdgeNorth", 12, new Vector3(10, 1, 40), new Vector3(240, 2, 1));
+		Wall("EdgeWest", 12, new Vector3(-110, 1, 13), new Vector3(1, 2, 54));
+		Wall("EdgeWest2", 12, new Vector3(-110, 1, -43), new Vector3(1, 2, 14));
+		Wall("EdgeEast", 12, new Vector3(130, 1, 13), new Vector3(1, 2, 54));
+		Wall("EdgeEast2", 12, new Vector3(130, 1, -43), new Vector3(1, 2, 14));
+
 		CS_GuiManager gui = BuildLevelGui();
 
 		// the main object
@@ -148,6 +157,9 @@ public static partial class Scenes
 		warning.m_BG = Texture("warning_bg", 200, 50);
 
 		go.AddComponent<CS_Tutorial>();
+		CS_ControlTips tips = go.AddComponent<CS_ControlTips>();
+		tips.m_TipsTex = new Texture[7];
+		tips.m_TipsTexMachine = new Texture[1];
 		return manager;
 	}
 
@@ -360,6 +372,7 @@ public static partial class Scenes
 		car.m_FirstPersionView = Child(go.transform, "FirstPersonView", new Vector3(0, 1.6f, 0.3f)).transform;
 		car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
 		car.m_DriverPrefab = DriverPrefab();
+		CarSwitches(go, car);
 		switch(type)
 		{
 			case 1:
@@ -423,6 +436,61 @@ public static partial class Scenes
 		return go;
 	}
 
+	// The car's lamps (CS_CarLamp: head, rear and indicator lamps with their lights), its beacon
+	// (CS_CarFlashLight) and its wiper (CS_Wiper).
+	static void CarSwitches(GameObject go, CS_CarSystem car)
+	{
+		GameObject lamps = Child(go.transform, "Lamps", Vector3.zero);
+		lamps.AddComponent<AudioSource>();	// the indicator's ticks
+		CS_CarLamp lamp = lamps.AddComponent<CS_CarLamp>();
+		lamp.m_White = new Transform[] { Lamp(lamps, "HeadLamp", new Vector3(0, 0.5f, 1.3f)) };
+		lamp.m_WhiteBeam = new Transform[] { Lamp(lamps, "HeadBeam", new Vector3(0, 0.5f, 2)) };
+		lamp.m_Red = new Transform[] { Lamp(lamps, "RearLamp", new Vector3(0, 0.5f, -1.3f)) };
+		lamp.m_YellowLeft = new Transform[] { Lamp(lamps, "LeftIndicator", new Vector3(-0.8f, 0.5f, 1.3f)) };
+		lamp.m_YellowRight = new Transform[] { Lamp(lamps, "RightIndicator", new Vector3(0.8f, 0.5f, 1.3f)) };
+		lamp.m_WhiteLight = new Light[] { lamp.m_White[0].gameObject.AddComponent<Light>() };
+		lamp.m_RedLight = new Light[] { lamp.m_Red[0].gameObject.AddComponent<Light>() };
+		lamp.m_YellowLeftLight = new Light[] { lamp.m_YellowLeft[0].gameObject.AddComponent<Light>() };
+		lamp.m_YellowRightLight = new Light[] { lamp.m_YellowRight[0].gameObject.AddComponent<Light>() };
+		lamp.m_WhiteMat = Materials("white");
+		lamp.m_RedMat = Materials("red");
+		lamp.m_YellowMat = Materials("yellow");
+		lamp.m_IndicateSound = new AudioClip[] { new AudioClip(), new AudioClip() };
+		car.m_CarLamp = lamp;
+
+		GameObject beacon = Child(go.transform, "Beacon", new Vector3(0, 1.6f, 0));
+		beacon.AddComponent<Animation>()["beacon"].time = 0;
+		CS_CarFlashLight flash = beacon.AddComponent<CS_CarFlashLight>();
+		flash.m_Light = Lamp(beacon, "BeaconLamp", Vector3.zero);
+		flash.m_PointLight = flash.m_Light.gameObject.AddComponent<Light>();
+		flash.m_LightMat = Materials("beacon");
+		car.m_FlashLight = flash;
+
+		GameObject wipers = Child(go.transform, "Wipers", new Vector3(0, 1.2f, 0.8f));
+		CS_Wiper wiper = wipers.AddComponent<CS_Wiper>();
+		wiper.m_Wipers = new Transform[] { Child(wipers.transform, "Wiper", Vector3.zero).transform };
+		wiper.m_LimitAngle = new float[] { 90 };
+		wiper.m_WiperAudio = wipers.AddComponent<AudioSource>();
+		car.m_Wiper = wiper;
+	}
+
+	static Transform Lamp(GameObject parent, string name, Vector3 local)
+	{
+		GameObject go = Child(parent.transform, name, local);
+		go.AddComponent<MeshRenderer>();
+		return go.transform;
+	}
+
+	// a lamp's materials: off, on
+	static Material[] Materials(string name)
+	{
+		Material off = new Material();
+		off.name = name + "_off";
+		Material on = new Material();
+		on.name = name + "_on";
+		return new Material[] { off, on };
+	}
+
 	// CS_DollyJoint of the baggage tractor or a dolly: the hitch behind, the front anchor, the cargo's place.
 	static CS_DollyJoint DollyJoint(GameObject go)
 	{
@@ -477,6 +545,14 @@ public static partial class Scenes
 		jb.m_DirverPoint = Child(jb.m_Front, "DriverPoint", new Vector3(0, 1, -0.5f)).transform;
 		jb.m_DriverPrefab = DriverPrefab();
 		return go;
+	}
+
+	static void Wall(string name, int layer, Vector3 position, Vector3 size)
+	{
+		GameObject go = new GameObject(name);
+		go.layer = layer;
+		go.transform.position = position;
+		Box(go, size);
 	}
 
 	static BoxCollider Box(GameObject go, Vector3 size, bool trigger = false)

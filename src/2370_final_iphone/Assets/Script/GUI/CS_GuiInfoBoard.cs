@@ -91,6 +91,8 @@ public class CS_GuiInfoBoard : MonoBehaviour
     
     private void ShowTransportorUI()
     {
+        if (CS_CarControl.g_CarControl.m_Car == null)
+            return;
         CS_DollyJoint djoint = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_DollyJoint>();
         
         if (djoint == null)
