@@ -36,15 +36,16 @@ public static partial class Scenes
 		cameraControl.m_Avoider = avoider.transform;
 
 		// the terminal's wall (a crash) and the field's edge (outside), open where the airplanes come and go
-		Wall("Terminal", 8, new Vector3(0, 1, 27), new Vector3(220, 2, 2));
+		Wall("Terminal", 8, new Vector3(0, 1, 40), new Vector3(220, 2, 2));
 		Wall("EdgeSouth", 12, new Vector3(10, 1, -50), new Vector3(240, 2, 1));
-		Wall("EdgeNorth", 12, new Vector3(10, 1, 40), new Vector3(240, 2, 1));
-		Wall("EdgeWest", 12, new Vector3(-110, 1, 13), new Vector3(1, 2, 54));
+		Wall("EdgeNorth", 12, new Vector3(10, 1, 48), new Vector3(240, 2, 1));
+		Wall("EdgeWest", 12, new Vector3(-110, 1, 17), new Vector3(1, 2, 62));
 		Wall("EdgeWest2", 12, new Vector3(-110, 1, -43), new Vector3(1, 2, 14));
-		Wall("EdgeEast", 12, new Vector3(130, 1, 13), new Vector3(1, 2, 54));
+		Wall("EdgeEast", 12, new Vector3(130, 1, 17), new Vector3(1, 2, 62));
 		Wall("EdgeEast2", 12, new Vector3(130, 1, -43), new Vector3(1, 2, 14));
 
 		CS_GuiManager gui = BuildLevelGui();
+		CuePrefab();
 
 		// the main object
 		GameObject main = new GameObject("GameMain");
@@ -81,6 +82,18 @@ public static partial class Scenes
 		gateManager.m_Gates = new CS_Gate[GATE_X.Length];
 		for(int i = 0; i < GATE_X.Length; i++)
 			gateManager.m_Gates[i] = Gate(i + 1, GATE_X[i], bridge);
+
+		// the first missions' hints at gate 2, one place per CS_Tips index, the de-icer's with its two sides
+		CS_Tips tips = new GameObject("Tips").AddComponent<CS_Tips>();
+		tips.m_TipsPrefab = m_Cue;
+		tips.m_Arrow = m_ArrowMats;
+		tips.m_Grow = m_GrowMats;
+		Vector3[] tipPos = { new Vector3(0, 0, 0), new Vector3(4, 0, 5), new Vector3(-5, 0, 0), new Vector3(4, 0, -5), new Vector3(4, 0, 1), new Vector3(0, 0, 9.5f), new Vector3(0, 0, -22), Vector3.zero };
+		tips.m_TipsPos = new Transform[tipPos.Length];
+		for(int i = 0; i < tipPos.Length; i++)
+			tips.m_TipsPos[i] = Child(gateManager.m_Gates[1].transform, "Tip" + i, tipPos[i]).transform;
+		Child(tips.m_TipsPos[7], "Left", new Vector3(-6, 0, 0));
+		Child(tips.m_TipsPos[7], "Right", new Vector3(6, 0, 0));
 	}
 
 	// The GUI of the level: CS_GuiManager and what it and the other scripts reach.
@@ -238,11 +251,13 @@ public static partial class Scenes
 
 		GameObject end = Child(go.transform, "PushBackEndArea", new Vector3(0, 0, -22));
 		Box(end, new Vector3(8, 4, 8), true);
-		end.AddComponent<CS_TriggerArea_Pushback>().m_NPCStartPt = 2 + id;
+		CS_TriggerArea_Pushback pushback = end.AddComponent<CS_TriggerArea_Pushback>();
+		pushback.m_NPCStartPt = 2 + id;	// the gate's branch on the taxiway
+		pushback.m_AllowOffset = 30;
 		gate.m_PushBackEndArea = end.transform;
 		gate.m_CuePos_PushBack = Child(end.transform, "CuePos", Vector3.zero).transform;
-		gate.m_PushBackDangerArea = DangerArea(go.transform, "PushBackDangerArea", new Vector3(-6, 0, -14)).transform;
-		gate.m_PushBackDangerArea2 = DangerArea(go.transform, "PushBackDangerArea2", new Vector3(6, 0, -14)).transform;
+		gate.m_PushBackDangerArea = DangerArea(go.transform, "PushBackDangerArea", new Vector3(-6, 0, -8)).transform;
+		gate.m_PushBackDangerArea2 = DangerArea(go.transform, "PushBackDangerArea2", new Vector3(6, 0, -8)).transform;
 		gate.m_PushBackWall = Child(go.transform, "PushBackWall", Vector3.zero).transform;
 		foreach(float side in new float[] { -6, 6 })
 		{
@@ -254,9 +269,9 @@ public static partial class Scenes
 		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
 		cue.m_CueType = CS_CueSystem.CueType.GATE;
 		cue.m_Gate = gate;
-		cue.m_CuePrefab = CuePrefab();
-		cue.m_GrowMat = new Material[] { new Material(), new Material() };
-		cue.m_ArrowMat = new Material[] { new Material(), new Material() };
+		cue.m_CuePrefab = m_Cue;
+		cue.m_GrowMat = m_GrowMats;
+		cue.m_ArrowMat = m_ArrowMats;
 		gate.m_CueSystem = cue;
 		return gate;
 	}
@@ -265,18 +280,30 @@ public static partial class Scenes
 	{
 		GameObject go = Child(parent, name, local);
 		go.layer = 9;
-		Box(go, new Vector3(4, 4, 16), true);
+		Box(go, new Vector3(4, 4, 28), true);
 		go.AddComponent<CS_TriggerArea_Danger>();
+		Child(go.transform, "Grow", Vector3.zero).AddComponent<MeshRenderer>();
+		CS_GrowAreaHandler grow = go.AddComponent<CS_GrowAreaHandler>();
+		grow.m_Yellow = new Material();
+		grow.m_Yellow.name = "grow_yellow";
+		grow.m_Green = new Material();
+		grow.m_Green.name = "grow_green";
 		return go;
 	}
 
-	// What CS_CueSystem and CS_Tips place: an arrow and a ground marker.
-	static GameObject CuePrefab()
+	// What CS_CueSystem and CS_Tips place: an arrow and a ground marker, yellow (their materials 0)
+	// until the car stands right (1).
+	static Material[] m_ArrowMats;
+	static Material[] m_GrowMats;
+	static GameObject m_Cue;
+
+	static void CuePrefab()
 	{
-		GameObject go = Engine.Prefab(new GameObject("Cue"));
-		Child(go.transform, "Arrow", new Vector3(0, 2, 0)).AddComponent<MeshRenderer>();
-		Child(go.transform, "GrowArea", Vector3.zero).AddComponent<MeshRenderer>();
-		return go;
+		m_ArrowMats = Materials("arrow");
+		m_GrowMats = Materials("grow");
+		m_Cue = Engine.Prefab(new GameObject("Cue"));
+		Child(m_Cue.transform, "Arrow", new Vector3(0, 2, 0)).AddComponent<MeshRenderer>().material = m_ArrowMats[0];
+		Child(m_Cue.transform, "GrowArea", Vector3.zero).AddComponent<MeshRenderer>().material = m_GrowMats[0];
 	}
 
 	// ---- prefabs ----
@@ -314,6 +341,9 @@ public static partial class Scenes
 
 		CS_Minigame01 m1 = Minigame<CS_Minigame01>(go, "Minigame01", 1, new Vector3(0, 0, 9));
 		m1.m_Airplane = plane;
+		m1.m_MeetAngle = 180;	// the tug faces the nose
+		m1.m_AllowOffsetAngle = 30;
+		m1.m_FixPos = Child(m1.transform, "FixPos", new Vector3(0, 0, 0.5f)).transform;	// the tug hooked, its back to the nose
 		GameObject jb = Child(go.transform, "Minigame02", new Vector3(-3, 0, 5));
 		Box(jb, new Vector3(2, 4, 2), true);
 		jb.AddComponent<AudioSource>();	// the boarding sound
@@ -360,6 +390,7 @@ public static partial class Scenes
 	static GameObject CarPrefab(int type)
 	{
 		GameObject go = Engine.Prefab(new GameObject(CS_STATIC.GetCarName(type)));
+		go.layer = 8;	// the player's cars: the danger areas (layer 9) see them, a car hitting one crashes
 		go.AddComponent<Rigidbody>();
 		BoxCollider body = Box(go, new Vector3(1.6f, 1.5f, 2.6f));
 		CS_CarSystem car = go.AddComponent<CS_CarSystem>();
@@ -377,7 +408,7 @@ public static partial class Scenes
 		{
 			case 1:
 				CS_MachineControl01 m1 = go.AddComponent<CS_MachineControl01>();
-				m1.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, 1.3f)).transform;
+				m1.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, -1.3f)).transform;	// the tow bar's hitch
 				m1.m_StickPos = m1.m_Anchor;
 				m1.m_StickPrefab = Engine.Prefab(new GameObject("Stick"));
 				m1.m_Collider = body;
@@ -505,6 +536,7 @@ public static partial class Scenes
 	static GameObject DollyPrefab()
 	{
 		GameObject go = Engine.Prefab(new GameObject("Dolly"));
+		go.layer = 8;
 		go.AddComponent<Rigidbody>();
 		Box(go, new Vector3(1.4f, 1, 1.8f));
 		DollyJoint(go);
@@ -544,6 +576,20 @@ public static partial class Scenes
 		jb.m_FirstPersionView = Child(jb.m_Front, "FirstPersonView", new Vector3(0, 2, -0.5f)).transform;
 		jb.m_DirverPoint = Child(jb.m_Front, "DriverPoint", new Vector3(0, 1, -0.5f)).transform;
 		jb.m_DriverPrefab = DriverPrefab();
+		jb.m_LoadingBarPrefab = LoadingBarPrefab();
+		return go;
+	}
+
+	// CS_LoadingBar: a red plane that the green one fills, and the time left on a 3D text.
+	static GameObject LoadingBarPrefab()
+	{
+		GameObject go = Engine.Prefab(new GameObject("LoadingBar"));
+		CS_LoadingBar bar = go.AddComponent<CS_LoadingBar>();
+		bar.m_RedPlane = Child(go.transform, "Red", Vector3.zero);
+		bar.m_RedPlane.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, new Vector3(1, 0, 0.2f));
+		bar.m_GreenPlane = Child(go.transform, "Green", Vector3.zero);
+		bar.m_Text3DObject = Child(go.transform, "Text", new Vector3(0, 0.3f, 0));
+		bar.m_Text3D = bar.m_Text3DObject.AddComponent<TextMesh>();
 		return go;
 	}
 

@@ -413,6 +413,8 @@ namespace UnityEngine
 					f.SetValue(mb, "");
 				else if (f.FieldType.IsArray)
 					f.SetValue(mb, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(f.FieldType))
+					f.SetValue(mb, Activator.CreateInstance(f.FieldType));
 			}
 		}
 

@@ -99,6 +99,47 @@ public abstract class GameTest : IDisposable
 			Commands.Run(c);
 	}
 
+	// Drives the car in control through the points by the keys, as a player steers: w held, and
+	// a or d towards the next point; then lets it roll to a stop. False if it got lost.
+	protected bool DriveTo(params Vector3[] points)
+	{
+		bool arrived = true;
+		foreach (Vector3 point in points)
+		{
+			int frames = 0;
+			for (; frames < 900; frames++)
+			{
+				Transform car = CS_CarControl.g_CarControl.m_Car.transform;
+				Vector3 to = point - car.position;
+				to.y = 0;
+				if (to.magnitude < 1)
+					break;
+				Vector3 look = CS_STATIC.GetLook(car.eulerAngles.y);
+				float angle = Vector3.Angle(look, to) * (Vector3.Cross(look, to).y < 0 ? -1 : 1);
+				Hold("w", true);
+				Hold("d", angle > 3);
+				Hold("a", angle < -3);
+				Engine.Frame();
+			}
+			arrived &= frames < 900;
+		}
+		Hold("w", false);
+		Hold("d", false);
+		Hold("a", false);
+		Run("wait 1.5");
+		return arrived;
+	}
+
+	readonly HashSet<string> m_Held = new HashSet<string>();
+
+	void Hold(string key, bool down)
+	{
+		if (down && m_Held.Add(key))
+			Engine.KeyDown(key);
+		else if (!down && m_Held.Remove(key))
+			Engine.KeyUp(key);
+	}
+
 	protected GuiRecord Control(string name)
 	{
 		return Engine.Gui.LastOrDefault(r => r.Name == name);
