@@ -8,9 +8,13 @@ using UnityEngine;
 public static partial class Scenes
 {
 	static readonly float[] GATE_X = { -65, -45, 45, 65 };
-	const float PLANE_Z = 10;
+	const float PLANE_Z = 14;
 	const float TAXI_Z = -26;
 	static readonly Vector3 CARPARK = new Vector3(-6, 0, -10);
+	// cargo center A north of the baggage tractor's stall (B mirrored east), its areas where the tractor parks heading north
+	static readonly Vector3 CENTER_A = new Vector3(-27, 0, 5);
+	static readonly Vector3 LOAD_AREA = new Vector3(-3, 0, -8);
+	static readonly Vector3 UNLOAD_AREA = new Vector3(3, 0, -8);
 
 	// airplane types (CS_STATIC.GetAirplaneName), as CS_GateManager.GetRandomPlaneType's indices
 	static readonly int[] PLANE_TYPES = { 11, 12, 13 };
@@ -46,6 +50,7 @@ public static partial class Scenes
 
 		CS_GuiManager gui = BuildLevelGui();
 		CuePrefab();
+		CargoPrefabs();
 
 		// the main object
 		GameObject main = new GameObject("GameMain");
@@ -79,6 +84,7 @@ public static partial class Scenes
 		control.m_747Prefabs = new GameObject[] { control.m_AirplanePrefabs[1] };
 
 		gateManager.m_GuiGateBoard = gui.m_GuiGateBoard;
+		gui.m_GuiGateBoard.m_CargoCenters = new CS_CargoCenter[] { CargoCenter(1, CENTER_A, 1, 2), CargoCenter(2, new Vector3(-CENTER_A.x, 0, CENTER_A.z), 3, 4) };
 		gateManager.m_Gates = new CS_Gate[GATE_X.Length];
 		for(int i = 0; i < GATE_X.Length; i++)
 			gateManager.m_Gates[i] = Gate(i + 1, GATE_X[i], bridge);
@@ -88,7 +94,7 @@ public static partial class Scenes
 		tips.m_TipsPrefab = m_Cue;
 		tips.m_Arrow = m_ArrowMats;
 		tips.m_Grow = m_GrowMats;
-		Vector3[] tipPos = { new Vector3(0, 0, 0), new Vector3(4, 0, 5), new Vector3(-5, 0, 0), new Vector3(4, 0, -5), new Vector3(4, 0, 1), new Vector3(0, 0, 9.5f), new Vector3(0, 0, -22), Vector3.zero };
+		Vector3[] tipPos = { CENTER_A + LOAD_AREA - new Vector3(GATE_X[1], 0, PLANE_Z), new Vector3(0, 0, -10.5f), new Vector3(-5, 0, 0), new Vector3(4, 0, -5), new Vector3(-2.5f, 0, -10.5f), new Vector3(0, 0, 9.5f), new Vector3(0, 0, -22), Vector3.zero };
 		tips.m_TipsPos = new Transform[tipPos.Length];
 		for(int i = 0; i < tipPos.Length; i++)
 			tips.m_TipsPos[i] = Child(gateManager.m_Gates[1].transform, "Tip" + i, tipPos[i]).transform;
@@ -343,13 +349,18 @@ public static partial class Scenes
 		m1.m_Airplane = plane;
 		m1.m_MeetAngle = 180;	// the tug faces the nose
 		m1.m_AllowOffsetAngle = 30;
-		m1.m_FixPos = Child(m1.transform, "FixPos", new Vector3(0, 0, 0.5f)).transform;	// the tug hooked, its back to the nose
+		m1.m_FixPos.localPosition = new Vector3(0, 0, 0.5f);	// the tug hooked, its back to the nose
 		GameObject jb = Child(go.transform, "Minigame02", new Vector3(-3, 0, 5));
 		Box(jb, new Vector3(2, 4, 2), true);
 		jb.AddComponent<AudioSource>();	// the boarding sound
 		jb.AddComponent<CS_Minigame02>().m_Airplane = plane;
-		CS_Minigame03 m3 = Minigame<CS_Minigame03>(go, "Minigame03", 3, new Vector3(4, 0, 5));
+		CS_Minigame03 m3 = Minigame<CS_Minigame03>(go, "Minigame03", 3, new Vector3(0, 0, -10));	// the loader at the tail's cargo door
 		m3.m_Airplane = plane;
+		m3.m_FixPos.localPosition = new Vector3(0, 0, -0.5f);
+		m3.m_CargoPrefabs = new GameObject[] { m_CargoS, m_CargoL };
+		m3.m_UnloadPoint = Child(go.transform, "CargoHold", new Vector3(0, 2, -4)).transform;
+		m3.m_UnloadTurnPoint = Child(go.transform, "CargoDoor", new Vector3(0, 2, -7)).transform;
+		m3.m_UnloadMoveTo = Child(go.transform, "LoaderTop", new Vector3(0, 2, -9.5f)).transform;
 		CS_Minigame05 m5 = Minigame<CS_Minigame05>(go, "Minigame05", 5, new Vector3(-5, 0, 0));
 		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", 6, new Vector3(4, 0, -5));
 		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);
@@ -367,7 +378,7 @@ public static partial class Scenes
 		T minigame = go.AddComponent<T>();
 		minigame.m_Area = area;
 		minigame.m_CuePos = go.transform;
-		minigame.m_FixPos = go.transform;
+		minigame.m_FixPos = Child(go.transform, "FixPos", Vector3.zero).transform;
 		minigame.m_FixCam = Child(go.transform, "FixCam", new Vector3(0, 8, -8)).transform;
 		minigame.m_FixCamLook = go.transform;
 		return minigame;
@@ -418,16 +429,19 @@ public static partial class Scenes
 				CS_MachineControl03 m3 = go.AddComponent<CS_MachineControl03>();
 				m3.m_Animation = go.AddComponent<Animation>();
 				m3.m_AniName = new string[] { "front", "rear" };
-				m3.m_RearBoard = Child(go.transform, "RearBoard", new Vector3(0, 0.5f, -1)).transform;
+				m3.m_RearBoard = Child(go.transform, "RearBoard", new Vector3(0, 0.5f, 0)).transform;	// its y: up the conveyor
 				m3.m_CargoOnBoardPos = Child(m3.m_RearBoard, "CargoOnBoardPos", Vector3.zero).transform;
 				m3.m_CarSystem = car;
 				m3.m_MachineSound = go.AddComponent<AudioSource>();
 				m3.m_FinishSound = go.AddComponent<AudioSource>();
 				m3.m_MachineLightSound = go.AddComponent<AudioSource>();
-				GameObject loader = Child(go.transform, "Minigame04", new Vector3(0, 0, -3));
-				Box(loader, new Vector3(3, 3, 3), true);
+				GameObject loader = Child(go.transform, "Minigame04", new Vector3(-2.5f, 0, 0));	// a dolly alongside
+				Box(loader, new Vector3(2, 3, 2), true);
 				CS_Minigame04 m4 = loader.AddComponent<CS_Minigame04>();
 				m4.m_Area = loader.AddComponent<CS_TriggerArea_Dolly>();
+				m4.m_Area.m_TargetType = 4;
+				m4.m_Area.m_LoaderCarSystem = car;
+				m4.m_AllowOffsetAngle = 30;
 				m4.m_DollyPosition = loader.transform;
 				m4.m_CuePos = loader.transform;
 				m4.m_FixCam = Child(loader.transform, "FixCam", new Vector3(0, 6, -6)).transform;
@@ -437,7 +451,7 @@ public static partial class Scenes
 				break;
 			case 4:
 				go.AddComponent<CS_MachineControl04>().m_MachineSound = go.AddComponent<AudioSource>();
-				car.m_DollyJoint = DollyJoint(go);
+				car.m_DollyJoint = DollyJoint(go, -0.85f, 0);
 				break;
 			case 5:
 				CS_MachineControl05 m5 = go.AddComponent<CS_MachineControl05>();
@@ -523,14 +537,81 @@ public static partial class Scenes
 	}
 
 	// CS_DollyJoint of the baggage tractor or a dolly: the hitch behind, the front anchor, the cargo's place.
-	static CS_DollyJoint DollyJoint(GameObject go)
+	// The hitches sit as CS_GameMain.CreateDolly spaces the train: 1.45 from the tractor, 1.65 between dollies.
+	static CS_DollyJoint DollyJoint(GameObject go, float anchor, float front)
 	{
 		CS_DollyJoint joint = go.AddComponent<CS_DollyJoint>();
-		joint.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, -1.3f)).transform;
-		joint.m_FrontAnchor = Child(go.transform, "FrontAnchor", new Vector3(0, 0, 1)).transform;
+		joint.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, anchor)).transform;
+		joint.m_FrontAnchor = Child(go.transform, "FrontAnchor", new Vector3(0, 0, front)).transform;
 		joint.m_CargoLPos = Child(go.transform, "CargoPos", new Vector3(0, 1, 0)).transform;
 		joint.m_MajorCollider = go.GetComponent<BoxCollider>();
 		return joint;
+	}
+
+	// The cargo: small (a suitcase, 21) and large (a box, 22), by the sizes and types CS_Cargo and CS_Gate use.
+	static GameObject m_CargoS;
+	static GameObject m_CargoL;
+
+	static void CargoPrefabs()
+	{
+		m_CargoS = CargoPrefab("CargoS", 21, 1);
+		m_CargoL = CargoPrefab("CargoL", 22, 2);
+	}
+
+	static GameObject CargoPrefab(string name, int type, int size)
+	{
+		GameObject go = Engine.Prefab(new GameObject(name));
+		CS_Cargo cargo = go.AddComponent<CS_Cargo>();
+		cargo.m_CargoType = type;
+		cargo.m_CargoSize = size;
+		return go;
+	}
+
+	// A cargo center (CS_CargoCenter) with its load and unload areas for the baggage tractor, the
+	// cameras over them, its cues, and a page for each of its gates' airplanes.
+	static CS_CargoCenter CargoCenter(int id, Vector3 position, params int[] gates)
+	{
+		GameObject go = new GameObject("CargoCenter" + id);
+		go.transform.position = position;
+		go.AddComponent<AudioSource>();
+		CS_CargoCenter center = go.AddComponent<CS_CargoCenter>();
+		center.m_ID = id;
+		center.m_EnableGateID = gates;
+		center.m_AllowOffsetAngle = 45;
+		center.m_Area = CenterArea(go, "LoadArea", LOAD_AREA);
+		center.m_UnloadArea = CenterArea(go, "UnloadArea", UNLOAD_AREA);
+		center.m_CuePos_Load = center.m_Area.transform;
+		center.m_CuePos_Unload = center.m_UnloadArea.transform;
+		center.m_FixCam = Child(go.transform, "FixCam", LOAD_AREA + new Vector3(0, 8, -8)).transform;
+		center.m_UnloadFixCam = Child(go.transform, "UnloadFixCam", UNLOAD_AREA + new Vector3(0, 8, -8)).transform;
+		center.m_MachineLight = go.AddComponent<AudioSource>();
+		center.m_FinishStep = go.AddComponent<AudioSource>();
+		center.m_BG = Texture("cargo_bg", 350, 420);
+		center.m_CrossTexture = new Texture2D[] { Texture("cargo_cross", 25, 25), Texture("cargo_cross_hover", 25, 25) };
+		center.m_CargoTexture = Textures("cargo_item_", 5, 53, 53);
+		center.m_BarButton = new Texture2D[] { Texture("cargo_bar", 350, 30), Texture("cargo_bar_down", 350, 30) };
+		center.m_ArrowTex = new Texture2D[] { Texture("cargo_arrow", 29, 29), Texture("cargo_arrow_hover", 29, 29) };
+		center.m_UnloadBG = Texture("cargo_unload_bg", 300, 60);
+		center.m_Items.onActive.background = Texture("cargo_item_selected", 53, 53);
+		center.m_Items.onHover.background = Texture("cargo_item_free", 53, 53);
+
+		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
+		cue.m_CueType = CS_CueSystem.CueType.CENTER;
+		cue.m_CargoCenter = center;
+		cue.m_CuePrefab = m_Cue;
+		cue.m_GrowMat = m_GrowMats;
+		cue.m_ArrowMat = m_ArrowMats;
+		center.m_CueSystem = cue;
+		return center;
+	}
+
+	static CS_TriggerArea CenterArea(GameObject center, string name, Vector3 local)
+	{
+		GameObject go = Child(center.transform, name, local);
+		Box(go, new Vector3(4, 4, 5), true);
+		CS_TriggerArea area = go.AddComponent<CS_TriggerArea>();
+		area.m_TargetType = 4;
+		return area;
 	}
 
 	static GameObject DollyPrefab()
@@ -538,8 +619,10 @@ public static partial class Scenes
 		GameObject go = Engine.Prefab(new GameObject("Dolly"));
 		go.layer = 8;
 		go.AddComponent<Rigidbody>();
-		Box(go, new Vector3(1.4f, 1, 1.8f));
-		DollyJoint(go);
+		Box(go, new Vector3(1.2f, 1, 1.4f));
+		CS_DollyJoint joint = DollyJoint(go, -1.05f, 0.6f);
+		joint.m_CargoSPrefab = m_CargoS;
+		joint.m_CargoLPrefab = m_CargoL;
 		return go;
 	}
 

@@ -20,8 +20,9 @@ public class GateServiceTests : GameTest
 	bool TugToTheNose(CS_Gate gate)
 	{
 		float x = gate.transform.position.x;
+		float z = gate.transform.position.z;
 		Run("key 1");
-		return DriveTo(new Vector3(-6, 0, 30), new Vector3(x + 8, 0, 30), new Vector3(x, 0, 26), new Vector3(x, 0, 20));
+		return DriveTo(new Vector3(-6, 0, z + 18), new Vector3(x + 8, 0, z + 18), new Vector3(x, 0, z + 14), new Vector3(x, 0, z + 10));
 	}
 
 	static void OtherTasksDone(CS_Airplane plane)
@@ -83,8 +84,9 @@ public class GateServiceTests : GameTest
 		Assert.NotNull(Car.GetComponent<CS_MachineControl01>().m_Stick);
 		Assert.True(Shows("Distance") && Shows("Angle"));
 
+		float atGate = plane.transform.position.z;
 		Run("hold w 4");	// pushes the airplane back
-		Assert.True(plane.transform.position.z < 8);
+		Assert.True(plane.transform.position.z < atGate - 1.5f);
 		float z = plane.transform.position.z;
 		Run("hold s 2");	// pulls it
 		Assert.True(plane.transform.position.z > z);
