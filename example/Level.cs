@@ -11,10 +11,11 @@ public static partial class Scenes
 	const float PLANE_Z = 14;
 	const float TAXI_Z = -26;
 	static readonly Vector3 CARPARK = new Vector3(-6, 0, -10);
-	// cargo center A north of the baggage tractor's stall (B mirrored east), its areas where the tractor parks heading north
+	// cargo center A north of the baggage tractor's stall (B mirrored east); its load area there, its
+	// unload area between gates 1 and 2; the tractor parks in them heading north
 	static readonly Vector3 CENTER_A = new Vector3(-27, 0, 5);
 	static readonly Vector3 LOAD_AREA = new Vector3(-3, 0, -8);
-	static readonly Vector3 UNLOAD_AREA = new Vector3(3, 0, -8);
+	static readonly Vector3 UNLOAD_AREA = new Vector3(-28, 0, 9);	// between gates 1 and 2, reached from their loaders
 
 	// airplane types (CS_STATIC.GetAirplaneName), as CS_GateManager.GetRandomPlaneType's indices
 	static readonly int[] PLANE_TYPES = { 11, 12, 13 };
@@ -265,7 +266,7 @@ public static partial class Scenes
 		gate.m_PushBackDangerArea = DangerArea(go.transform, "PushBackDangerArea", new Vector3(-6, 0, -8)).transform;
 		gate.m_PushBackDangerArea2 = DangerArea(go.transform, "PushBackDangerArea2", new Vector3(6, 0, -8)).transform;
 		gate.m_PushBackWall = Child(go.transform, "PushBackWall", Vector3.zero).transform;
-		foreach(float side in new float[] { -6, 6 })
+		foreach(float side in new float[] { -9, 9 })
 		{
 			GameObject wall = Child(gate.m_PushBackWall, "Wall", new Vector3(side, 1, -20));
 			wall.layer = 8;
@@ -436,7 +437,7 @@ public static partial class Scenes
 				m3.m_FinishSound = go.AddComponent<AudioSource>();
 				m3.m_MachineLightSound = go.AddComponent<AudioSource>();
 				GameObject loader = Child(go.transform, "Minigame04", new Vector3(-2.5f, 0, 0));	// a dolly alongside
-				Box(loader, new Vector3(2, 3, 2), true);
+				Box(loader, new Vector3(2, 3, 1.6f), true);
 				CS_Minigame04 m4 = loader.AddComponent<CS_Minigame04>();
 				m4.m_Area = loader.AddComponent<CS_TriggerArea_Dolly>();
 				m4.m_Area.m_TargetType = 4;
@@ -445,7 +446,7 @@ public static partial class Scenes
 				m4.m_DollyPosition = loader.transform;
 				m4.m_CuePos = loader.transform;
 				m4.m_FixCam = Child(loader.transform, "FixCam", new Vector3(0, 6, -6)).transform;
-				m4.m_FixCamLook = loader.transform;
+				m4.m_FixCamLook = Child(loader.transform, "FixCamLook", Vector3.zero).transform;
 				m3.m_Minigame04 = m4;
 				m3.m_DollyTrigger = m4.m_Area;
 				break;

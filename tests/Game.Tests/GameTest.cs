@@ -107,21 +107,27 @@ public abstract class GameTest : IDisposable
 		foreach (Vector3 point in points)
 		{
 			int frames = 0;
-			for (; frames < 900; frames++)
+			float nearest = float.MaxValue;
+			for (; frames < 1800; frames++)
 			{
 				Transform car = CS_CarControl.g_CarControl.m_Car.transform;
 				Vector3 to = point - car.position;
 				to.y = 0;
-				if (to.magnitude < 1)
+				if (to.magnitude < 1 || (nearest < 3 && to.magnitude > nearest + 0.5f))	// there, or just past it
 					break;
+				nearest = Mathf.Min(nearest, to.magnitude);
 				Vector3 look = CS_STATIC.GetLook(car.eulerAngles.y);
 				float angle = Vector3.Angle(look, to) * (Vector3.Cross(look, to).y < 0 ? -1 : 1);
-				Hold("w", true);
-				Hold("d", angle > 3);
-				Hold("a", angle < -3);
+				// at a steady 2 m/s the turning circle is about 4.3 m across; a point inside it on the
+				// turning side is reached by going on first
+				Vector3 side = new Vector3(look.z, 0, -look.x) * (angle > 0 ? 1 : -1);
+				bool tooTight = Vector3.Distance(car.position + side * 4.3f, point) < 4.3f;
+				Hold("w", car.GetComponent<CS_CarSystem>().m_CurrSpeed < 2);
+				Hold("d", angle > 3 && !tooTight);
+				Hold("a", angle < -3 && !tooTight);
 				Engine.Frame();
 			}
-			arrived &= frames < 900;
+			arrived &= frames < 1800;
 		}
 		Hold("w", false);
 		Hold("d", false);

@@ -22,7 +22,7 @@ public class GateServiceTests : GameTest
 		float x = gate.transform.position.x;
 		float z = gate.transform.position.z;
 		Run("key 1");
-		return DriveTo(new Vector3(-6, 0, z + 18), new Vector3(x + 8, 0, z + 18), new Vector3(x, 0, z + 14), new Vector3(x, 0, z + 10));
+		return DriveTo(new Vector3(-6, 0, z + 18), new Vector3(x, 0, z + 22), new Vector3(x, 0, z + 10));
 	}
 
 	static void OtherTasksDone(CS_Airplane plane)
@@ -110,7 +110,7 @@ public class GateServiceTests : GameTest
 		Assert.False(Shows("G1"));
 		Assert.Equal(0, Car.GetComponent<CS_CarBase>().m_CarState);
 
-		Run("wait 120");	// along the taxiway, then the departure path
+		Run("wait 200");	// along the taxiway (after the NPC airplane ahead), then the departure path
 		Assert.Contains("Destroy Airplane " + plane.name, Output);
 		Assert.DoesNotContain("Exception", Output);
 	}
