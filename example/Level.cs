@@ -364,7 +364,19 @@ public static partial class Scenes
 		m3.m_UnloadMoveTo = Child(go.transform, "LoaderTop", new Vector3(0, 2, -9.5f)).transform;
 		CS_Minigame05 m5 = Minigame<CS_Minigame05>(go, "Minigame05", 5, new Vector3(-5, 0, 0));
 		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", 6, new Vector3(4, 0, -5));
-		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);
+		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);	// an area by each wing's tip
+		foreach(float side in new float[] { -8, 8 })
+		{
+			GameObject area = Child(deice.transform, side < 0 ? "Left" : "Right", new Vector3(side, 0, 0));
+			Box(area, new Vector3(4, 4, 4), true);
+			CS_Minigame07 m7 = area.AddComponent<CS_Minigame07>();
+			m7.m_Area = area.AddComponent<CS_TriggerArea>();
+			m7.m_Area.m_TargetType = 7;
+			m7.m_CuePos = area.transform;
+			m7.m_FixPos = Child(area.transform, "FixPos", Vector3.zero).transform;	// facing the nose, the arm turns to the wing
+			m7.m_FixCam = Child(area.transform, "FixCam", new Vector3(0, 8, -8)).transform;
+			m7.m_FixCamLook = area.transform;
+		}
 		plane.m_MinigameTiggers = new GameObject[] { m1.gameObject, jb, m3.gameObject, m5.gameObject, m6.gameObject, deice };
 		return go;
 	}
@@ -385,15 +397,20 @@ public static partial class Scenes
 		return minigame;
 	}
 
+	// A wing's ice (CS_Ice, layer 11, which only the spray's layer 10 hits): two pieces, three hits each.
 	static GameObject IceWingPrefab()
 	{
 		GameObject go = Engine.Prefab(new GameObject("IceWing"));
+		GameObject smoke = Engine.Prefab(new GameObject("Smoke"));
 		for(int i = 0; i < 2; i++)
 		{
 			GameObject ice = Child(go.transform, "Ice" + i, new Vector3(3 + 2 * i, 0, 0));
+			ice.layer = 11;
 			ice.AddComponent<MeshRenderer>();
-			ice.AddComponent<SphereCollider>();
-			ice.AddComponent<CS_Ice>().m_Lift = 3;
+			ice.AddComponent<SphereCollider>().radius = 1.5f;
+			CS_Ice piece = ice.AddComponent<CS_Ice>();
+			piece.m_Lift = 3;
+			piece.m_SmokePrefab = smoke;
 		}
 		return go;
 	}
@@ -469,11 +486,34 @@ public static partial class Scenes
 				m6.m_MachineLightSound = go.AddComponent<AudioSource>();
 				break;
 			case 7:
+				// the arm: turns (a/d) on the truck, pitches (w/s) at its second part, extends (up/down) its third;
+				// the nozzle on the front part sprays ahead at the wings' height
 				CS_MachineControl07 m7 = go.AddComponent<CS_MachineControl07>();
 				m7.m_MainArm = Child(go.transform, "MainArm", new Vector3(0, 1.5f, 0)).transform;
-				m7.m_SecondArm = Child(m7.m_MainArm, "SecondArm", new Vector3(0, 0, 1)).transform;
-				m7.m_ThirdArm = Child(m7.m_SecondArm, "ThirdArm", new Vector3(0, 0, 1)).transform;
-				m7.m_FrontArm = Child(m7.m_ThirdArm, "FrontArm", new Vector3(0, 0, 1)).transform;
+				m7.m_SecondArm = Child(m7.m_MainArm, "SecondArm", Vector3.zero).transform;
+				m7.m_ThirdArm = Child(m7.m_SecondArm, "ThirdArm", new Vector3(0, -1, 0)).transform;
+				m7.m_FrontArm = Child(m7.m_ThirdArm, "FrontArm", Vector3.zero).transform;
+				foreach(Transform arm in new Transform[] { m7.m_SecondArm, m7.m_ThirdArm, m7.m_FrontArm })
+					arm.gameObject.AddComponent<CS_Collision>();
+				m7.m_YawSpeed = 45;
+				m7.m_PitchSpeed = 0.5f;
+				m7.m_MaxPitch = 30;
+				m7.m_ExtendSpeed = 1;
+				m7.m_MinExtend = 1;
+				m7.m_MaxExtend = 2;
+				GameObject nozzle = Child(m7.m_FrontArm, "Nozzle", new Vector3(0, 2.5f, 0));
+				m7.m_Emitter = nozzle.AddComponent<CS_Emitter>();
+				m7.m_Emitter.m_Emitter = nozzle.AddComponent<ParticleEmitter>();
+				m7.m_Emitter.m_Emitter.emit = false;
+				m7.m_Emitter.m_Emitter.maxEnergy = 2;
+				m7.m_Emitter.m_Emitter.maxEmission = 100;	// ten drops a second
+				m7.m_Emitter.m_Emitter.localVelocity = new Vector3(0, 0, 10);
+				m7.m_Emitter.Ellipsoid = new Vector3(0.2f, 0.2f, 0.2f);
+				m7.m_Emitter.prefab = Engine.Prefab(new GameObject("Spray"));
+				m7.m_Emitter.prefab.layer = 10;
+				m7.m_Emitter.prefab.AddComponent<SphereCollider>().radius = 0.3f;
+				m7.m_Emitter.prefab.AddComponent<Rigidbody>().isKinematic = true;
+				m7.m_Emitter.prefab.AddComponent<CS_DetectionParticle>();
 				m7.m_MoveAudio = go.AddComponent<AudioSource>();
 				m7.m_ShootAudio = go.AddComponent<AudioSource>();
 				car.m_2ndLookAt = Child(go.transform, "2ndLookAt", new Vector3(0, 3, 2)).transform;
