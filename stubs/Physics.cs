@@ -140,8 +140,8 @@ namespace UnityEngine
 			public Collider A;
 			public Collider B;
 			public bool Trigger;
-			public Vector3 CenterA;
-			public Vector3 CenterB;
+			public Collider.Shape ShapeA;
+			public Collider.Shape ShapeB;
 		}
 
 		static readonly bool[,] s_IgnoredLayers = new bool[32, 32];
@@ -251,8 +251,8 @@ namespace UnityEngine
 						contact.B = b;
 						contact.Trigger = a.isTrigger || b.isTrigger;
 					}
-					contact.CenterA = shapes[i].Center;
-					contact.CenterB = shapes[j].Center;
+					contact.ShapeA = shapes[i];
+					contact.ShapeB = shapes[j];
 					now[key] = contact;
 				}
 			}
@@ -276,21 +276,35 @@ namespace UnityEngine
 			}
 			else
 			{
-				SendTo(c.A, "OnCollision" + phase, MakeCollision(c.B, c.CenterA, c.CenterB));
-				SendTo(c.B, "OnCollision" + phase, MakeCollision(c.A, c.CenterB, c.CenterA));
+				SendTo(c.A, "OnCollision" + phase, MakeCollision(c.B, c.ShapeA, c.ShapeB));
+				SendTo(c.B, "OnCollision" + phase, MakeCollision(c.A, c.ShapeB, c.ShapeA));
 			}
 		}
 
-		// what collides with `self`: one contact midway between the centres, its normal from the other to self
-		static Collision MakeCollision(Collider other, Vector3 selfCenter, Vector3 otherCenter)
+		// what collides with `self`: one contact at the middle of where their boxes overlap, its normal
+		// from the other to self (for boxes across the face they meet at, the axis of least overlap)
+		static Collision MakeCollision(Collider other, Collider.Shape self, Collider.Shape with)
 		{
 			Collision collision = new Collision();
 			collision.collider = other;
 			Rigidbody body = other.attachedRigidbody;
 			collision.gameObject = body != null ? body.gameObject : other.gameObject;
+			Vector3 min = new Vector3(Math.Max(self.Min.x, with.Min.x), Math.Max(self.Min.y, with.Min.y), Math.Max(self.Min.z, with.Min.z));
+			Vector3 max = new Vector3(Math.Min(self.Max.x, with.Max.x), Math.Min(self.Max.y, with.Max.y), Math.Min(self.Max.z, with.Max.z));
 			ContactPoint contact = new ContactPoint();
-			contact.point = (selfCenter + otherCenter) * 0.5f;
-			contact.normal = (selfCenter - otherCenter).normalized;
+			contact.point = (min + max) * 0.5f;
+			Vector3 away = self.Center - with.Center;
+			contact.normal = away.normalized;
+			if (!self.Sphere && !with.Sphere)
+			{
+				Vector3 depth = max - min;
+				if (depth.x <= depth.y && depth.x <= depth.z)
+					contact.normal = new Vector3(away.x < 0 ? -1 : 1, 0, 0);
+				else if (depth.y <= depth.z)
+					contact.normal = new Vector3(0, away.y < 0 ? -1 : 1, 0);
+				else
+					contact.normal = new Vector3(0, 0, away.z < 0 ? -1 : 1);
+			}
 			collision.contacts = new ContactPoint[] { contact };
 			return collision;
 		}

@@ -53,6 +53,7 @@ public class GateServiceTests : GameTest
 		Vector3 door = plane.transform.FindChild("02JB_Front_pos").position;
 		Assert.True(Vector3.Distance(door, jb.m_Front.position) < 1);
 		Assert.Single(jb.m_Front.GetComponent<CS_Collision>().m_CollidedObjects);
+		Assert.True(jb.m_Front.position.x < plane.transform.position.x - 2.4f);	// stopped at the fuselage, short of its full reach
 		Run("key space", "wait 1");
 		Assert.Equal(1, jb.m_CarState);
 		Assert.NotNull(jb.m_LoadingBar);
