@@ -59,7 +59,7 @@ public static partial class Scenes
 		CS_GameMain gameMain = main.AddComponent<CS_GameMain>();
 		CS_GateManager gateManager = main.AddComponent<CS_GateManager>();
 		CS_ControlCenter control = main.AddComponent<CS_ControlCenter>();
-		main.AddComponent<CS_NPCCarManager>();
+		main.AddComponent<CS_NPCCarManager>().m_Cars = GroundTraffic();
 		gameMain.m_CarGUI = gui.m_GuiChangeCar;
 		gameMain.m_MissionTutTexture = new Texture[3];	// as many as lang.xml's /mission/popup
 		gameMain.m_Carpark = new GameObject("Carpark").transform;
@@ -89,6 +89,8 @@ public static partial class Scenes
 		gateManager.m_Gates = new CS_Gate[GATE_X.Length];
 		for(int i = 0; i < GATE_X.Length; i++)
 			gateManager.m_Gates[i] = Gate(i + 1, GATE_X[i], bridge);
+
+		Weather();
 
 		// the first missions' hints at gate 2, one place per CS_Tips index, the de-icer's with its two sides
 		CS_Tips tips = new GameObject("Tips").AddComponent<CS_Tips>();
@@ -345,6 +347,7 @@ public static partial class Scenes
 		plane.m_ConesPos = new Transform[] { Child(go.transform, "ConePos0", new Vector3(-3, 0, 7)).transform, Child(go.transform, "ConePos1", new Vector3(3, 0, -7)).transform };
 		plane.m_IceWingPrefabs = IceWingPrefab();
 		plane.m_IcesPos = new Transform[] { Child(go.transform, "IcePos", new Vector3(0, 3, 0)).transform };
+		Livery(go, type);
 
 		CS_Minigame01 m1 = Minigame<CS_Minigame01>(go, "Minigame01", 1, new Vector3(0, 0, 9));
 		m1.m_Airplane = plane;
@@ -379,6 +382,140 @@ public static partial class Scenes
 		}
 		plane.m_MinigameTiggers = new GameObject[] { m1.gameObject, jb, m3.gameObject, m5.gameObject, m6.gameObject, deice };
 		return go;
+	}
+
+	// The weather (CS_Weather, by the mission's: 0 sunny, 1 winter): the sky, the light, the snow over
+	// the apron, the cars' glass, and the lamp posts by the carpark, lit in winter.
+	static void Weather()
+	{
+		CS_Weather weather = new GameObject("Weather").AddComponent<CS_Weather>();
+		weather.m_SkyBoxs = Liveries("sky_", 2);
+		weather.m_Cubemap = new Cubemap[] { new Cubemap(), new Cubemap() };
+		weather.m_MatColor = new Color[] { Color.white, new Color(0.5f, 0.5f, 0.6f, 1) };
+		weather.m_DirectionalPrefab = new GameObject[] { LightPrefab("Sun"), LightPrefab("WinterLight") };
+		GameObject snow = Engine.Prefab(new GameObject("Snow"));
+		snow.AddComponent<ParticleEmitter>();
+		weather.m_ParticlePrefab = new GameObject[] { null, snow };
+		weather.m_ParticlePos = new Transform[] { null, Child(weather.transform, "SnowPos", new Vector3(0, 30, 0)).transform };
+		weather.m_Glasses = Liveries("glass", 1);
+		weather.m_Lamps = new CS_LampControl[2];
+		for(int i = 0; i < weather.m_Lamps.Length; i++)
+		{
+			GameObject post = new GameObject("LampPost" + i);
+			post.transform.position = new Vector3(i == 0 ? -36 : 36, 0, -6);
+			CS_LampControl lamp = post.AddComponent<CS_LampControl>();
+			lamp.m_Top = Child(post.transform, "Top", new Vector3(0, 8, 0)).AddComponent<Light>();
+			lamp.m_Bottom = Child(post.transform, "Bottom", new Vector3(0, 1, 0)).AddComponent<Light>();
+			lamp.m_Lamp = new Transform[] { Lamp(post, "Lamp", new Vector3(0, 8, 0)) };
+			lamp.m_Indicate = new Transform[] { Lamp(post, "Glow", new Vector3(0, 7.5f, 0)) };
+			lamp.m_LightOnMat = Materials("lamp_post");
+			weather.m_Lamps[i] = lamp;
+		}
+	}
+
+	static GameObject LightPrefab(string name)
+	{
+		GameObject go = Engine.Prefab(new GameObject(name));
+		go.AddComponent<Light>();
+		return go;
+	}
+
+	// The liveries: the 747's body (CS_747RanTex), the A380's body, windows and doors (CS_A380RanTex).
+	static void Livery(GameObject plane, int type)
+	{
+		Transform body = Child(plane.transform, "Body", Vector3.zero).transform;
+		body.gameObject.AddComponent<MeshRenderer>();
+		if(type == 12)
+		{
+			CS_747RanTex livery = plane.AddComponent<CS_747RanTex>();
+			livery.m_Body = body;
+			livery.m_Mat1 = Liveries("747_a", 2);
+			livery.m_Mat2 = Liveries("747_b", 2);
+			livery.m_Mat3 = Liveries("747_c", 2);
+		}
+		else if(type == 13)
+		{
+			CS_A380RanTex livery = plane.AddComponent<CS_A380RanTex>();
+			livery.m_Body = body;
+			livery.m_Wind = Child(plane.transform, "Windows", Vector3.zero).transform;
+			livery.m_Wind.gameObject.AddComponent<MeshRenderer>();
+			livery.m_Doors = new Transform[] { Child(plane.transform, "Door", new Vector3(-2, 2, 5)).transform };
+			livery.m_Doors[0].gameObject.AddComponent<MeshRenderer>();
+			livery.m_BodyMats = Liveries("a380_body", 3);
+			livery.m_WindMats = Liveries("a380_windows", 3);
+		}
+	}
+
+	static Material[] Liveries(string name, int count)
+	{
+		Material[] mats = new Material[count];
+		for(int i = 0; i < count; i++)
+		{
+			mats[i] = new Material();
+			mats[i].name = name + i;
+		}
+		return mats;
+	}
+
+	// The ground traffic (CS_CarNPC on CAR paths): a loop of road south of the taxiway, three cars on it,
+	// the last a baggage tractor with a dolly; they wait at home until CS_NPCCarManager.Run.
+	static CS_CarNPC[] GroundTraffic()
+	{
+		GameObject road = new GameObject("Road");
+		road.AddComponent<CS_TransformPath>();
+		Vector3[] loop = { new Vector3(-20, 0, -32), new Vector3(0, 0, -32), new Vector3(20, 0, -32), new Vector3(40, 0, -32),
+			new Vector3(40, 0, -46), new Vector3(20, 0, -46), new Vector3(0, 0, -46), new Vector3(-20, 0, -46) };
+		CS_NPCPoint first = null;
+		CS_NPCPoint next = null;
+		for(int i = loop.Length - 1; i >= 0; i--)
+		{
+			next = next == null ? NPCPoint(road.transform, 100 + i, loop[i]) : NPCPoint(road.transform, 100 + i, loop[i], next);
+			if(first == null)
+				first = next;
+		}
+		first.connectedPoint = new Transform[] { next.transform };	// round again
+
+		int[] types = { 5, 6, 4 };
+		int[] starts = { 100, 102, 105 };
+		CS_CarNPC[] cars = new CS_CarNPC[types.Length];
+		for(int i = 0; i < cars.Length; i++)
+		{
+			GameObject go = new GameObject("GroundCar" + i);
+			go.layer = (int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_NPC;
+			go.transform.position = loop[starts[i] - 100];
+			go.AddComponent<Rigidbody>();
+			Box(go, new Vector3(1.6f, 1.5f, 2.6f));
+			CS_CarNPC car = go.AddComponent<CS_CarNPC>();
+			car.m_Type = types[i];
+			car.m_PathSpeed = 3;
+			car.m_Loop = true;
+			car.m_MaxWheelAngle = 45;
+			car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
+			car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
+			car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
+			car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
+			car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
+			car.m_DriverPrefab = DriverPrefab();
+			CarSwitches(go, car);
+			CS_NPCPath path = go.AddComponent<CS_NPCPath>();
+			path.m_Paths = road.GetComponent<CS_TransformPath>();
+			path.m_PathType = PathType.CAR;
+			path.m_PointIDs = new int[] { starts[i] };
+			car.m_Path = path;
+			if(types[i] == 4)
+			{
+				car.m_DollyJoint = DollyJoint(go, -0.85f, 0);
+				GameObject dolly = new GameObject("GroundDolly");
+				dolly.layer = go.layer;
+				dolly.transform.position = go.transform.position - new Vector3(-1.45f, 0, 0);
+				dolly.AddComponent<Rigidbody>();
+				Box(dolly, new Vector3(1.2f, 1, 1.4f));
+				DollyJoint(dolly, -1.05f, 0.6f);
+				car.m_DollyJoint.m_NextTransform = dolly.transform;
+			}
+			cars[i] = car;
+		}
+		return cars;
 	}
 
 	// A minigame trigger, a direct child of the airplane (CS_TriggerArea reports to its parent).

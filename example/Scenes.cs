@@ -64,7 +64,7 @@ public static partial class Scenes
 		sound.m_Horn = gui.AddComponent<AudioSource>();
 		sound.m_InfoLight = gui.AddComponent<AudioSource>();
 		CS_BGM bgm = gui.AddComponent<CS_BGM>();
-		bgm.m_BGMClips = new AudioClip[] { new AudioClip() };
+		bgm.m_BGMClips = new AudioClip[] { new AudioClip(), new AudioClip(), new AudioClip() };	// three tracks
 		bgm.m_BGMAudio = gui.AddComponent<AudioSource>();
 		bgm.m_BGMAudio.clip = bgm.m_BGMClips[0];
 		CS_SimpleSoundControl volume = gui.AddComponent<CS_SimpleSoundControl>();

@@ -110,6 +110,7 @@ public class GateServiceTests : GameTest
 		Assert.DoesNotContain(gate, CS_GuiManager.g_GuiManager.m_GuiGateBoard.m_Gates);
 		Assert.False(Shows("G1"));
 		Assert.Equal(0, Car.GetComponent<CS_CarBase>().m_CarState);
+		Assert.All(CS_GameMain.g_GameMain.GetComponent<CS_NPCCarManager>().m_Cars, c => Assert.True(c.m_IsRunning));	// the ground traffic goes
 
 		Run("wait 200");	// along the taxiway (after the NPC airplane ahead), then the departure path
 		Assert.Contains("Destroy Airplane " + plane.name, Output);
