@@ -275,13 +275,8 @@ public static partial class Scenes
 			wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 2, 30);
 		}
 
-		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
-		cue.m_CueType = CS_CueSystem.CueType.GATE;
-		cue.m_Gate = gate;
-		cue.m_CuePrefab = m_Cue;
-		cue.m_GrowMat = m_GrowMats;
-		cue.m_ArrowMat = m_ArrowMats;
-		gate.m_CueSystem = cue;
+		gate.m_CueSystem = CueSystem(go, CS_CueSystem.CueType.GATE);
+		gate.m_CueSystem.m_Gate = gate;
 		return gate;
 	}
 
@@ -305,6 +300,16 @@ public static partial class Scenes
 	static Material[] m_ArrowMats;
 	static Material[] m_GrowMats;
 	static GameObject m_Cue;
+
+	static CS_CueSystem CueSystem(GameObject go, CS_CueSystem.CueType type)
+	{
+		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
+		cue.m_CueType = type;
+		cue.m_CuePrefab = m_Cue;
+		cue.m_GrowMat = m_GrowMats;
+		cue.m_ArrowMat = m_ArrowMats;
+		return cue;
+	}
 
 	static void CuePrefab()
 	{
@@ -773,13 +778,8 @@ public static partial class Scenes
 		center.m_Items.onActive.background = Texture("cargo_item_selected", 53, 53);
 		center.m_Items.onHover.background = Texture("cargo_item_free", 53, 53);
 
-		CS_CueSystem cue = go.AddComponent<CS_CueSystem>();
-		cue.m_CueType = CS_CueSystem.CueType.CENTER;
-		cue.m_CargoCenter = center;
-		cue.m_CuePrefab = m_Cue;
-		cue.m_GrowMat = m_GrowMats;
-		cue.m_ArrowMat = m_ArrowMats;
-		center.m_CueSystem = cue;
+		center.m_CueSystem = CueSystem(go, CS_CueSystem.CueType.CENTER);
+		center.m_CueSystem.m_CargoCenter = center;
 		return center;
 	}
 

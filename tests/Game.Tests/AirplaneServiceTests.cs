@@ -5,23 +5,7 @@ using Xunit;
 // has ice on both wings.
 public class AirplaneServiceTests : GameTest
 {
-	void AirplanesAtTheGates()
-	{
-		WriteSave(("unlock", "6"), ("trophy", "111111111111111111111111111111"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK", "wait 40");
-	}
-
 	static CS_Airplane Plane(int gate) { return CS_GateManager.g_GateManager.GetGateByID(gate).m_ConnectedAirplane; }
-	static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
-
-	void Drive(params float[] xz)
-	{
-		Vector3[] points = new Vector3[xz.Length / 2];
-		for (int i = 0; i < points.Length; i++)
-			points[i] = new Vector3(xz[2 * i], 0, xz[2 * i + 1]);
-		DriveTo(points);
-	}
 
 	[Fact]
 	public void FuelFlowsThroughTheConnectedBoomThenItGoesDown()

@@ -5,21 +5,6 @@ using Xunit;
 // The ground traffic, the weather and the level's small behaviours.
 public class AirportLifeTests : GameTest
 {
-	void PlayMission1()
-	{
-		WriteSave(("unlock", "6"), ("trophy", "111111111111111111111111111111"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK");
-	}
-
-	// Tutorial 7, which is winter.
-	void PlayTutorial7()
-	{
-		WriteSave(("unlock", "6"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 432", "wait 0.1", "click OK", "click OK", "wait 0.5");
-	}
-
 	static CS_CarNPC[] GroundCars { get { return CS_GameMain.g_GameMain.GetComponent<CS_NPCCarManager>().m_Cars; } }
 
 	[Fact]

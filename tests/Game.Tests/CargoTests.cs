@@ -7,25 +7,8 @@ using Xunit;
 // the cargo centers (A serves gates 1 and 2) and the cargo loader at the tail's door.
 public class CargoTests : GameTest
 {
-	void AirplanesAtTheGates()
-	{
-		WriteSave(("unlock", "6"), ("trophy", "111111111111111111111111111111"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK", "wait 40");
-	}
-
-	static CS_Gate Gate(int id) { return CS_GateManager.g_GateManager.GetGateByID(id); }
-	static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
 	static CS_CargoCenter CenterA { get { return CS_GuiManager.g_GuiManager.m_GuiGateBoard.m_CargoCenters[0]; } }
 	static CS_DollyJoint[] Dollies(GameObject tractor) { return tractor.GetComponent<CS_DollyJoint>().m_ConnectedDollys.Skip(1).ToArray(); }
-
-	void Drive(params float[] xz)
-	{
-		Vector3[] points = new Vector3[xz.Length / 2];
-		for (int i = 0; i < points.Length; i++)
-			points[i] = new Vector3(xz[2 * i], 0, xz[2 * i + 1]);
-		DriveTo(points);
-	}
 
 	// The tractor into center A's load area, Space, then Ready with the gate's cargo on its dollies.
 	GameObject TractorLoadedAtCenterA()

@@ -5,14 +5,6 @@ using Xunit;
 // Choosing a car and driving it in the level (mission 1), by keys, clicks and the mouse.
 public class DrivingTests : GameTest
 {
-	void PlayMission1(string assetLevels = "00000000")
-	{
-		WriteSave(("unlock", "6"), ("assetlv", assetLevels), ("trophy", "111111111111111111111111111111"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK");
-	}
-
-	static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
 
 	static GameObject[] Cars(int type)
 	{

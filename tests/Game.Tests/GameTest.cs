@@ -99,6 +99,37 @@ public abstract class GameTest : IDisposable
 			Commands.Run(c);
 	}
 
+	// Every trophy already won: no award popup pauses the sub menu on entering.
+	protected const string ALL_TROPHIES = "111111111111111111111111111111";
+
+	// Mission 1 played from the sub menu, its three intro pages closed.
+	protected void PlayMission1(string assetLevels = "00000000")
+	{
+		WriteSave(("unlock", "6"), ("trophy", ALL_TROPHIES), ("assetlv", assetLevels));
+		Start("Submenu");
+		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK");
+	}
+
+	// Mission 1 until both airplanes stand at their gates (1 and 2).
+	protected void AirplanesAtTheGates()
+	{
+		PlayMission1();
+		Run("wait 40");
+	}
+
+	protected static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
+
+	protected static CS_Gate Gate(int id) { return CS_GateManager.g_GateManager.GetGateByID(id); }
+
+	// DriveTo by x, z pairs.
+	protected void Drive(params float[] xz)
+	{
+		Vector3[] points = new Vector3[xz.Length / 2];
+		for (int i = 0; i < points.Length; i++)
+			points[i] = new Vector3(xz[2 * i], 0, xz[2 * i + 1]);
+		DriveTo(points);
+	}
+
 	// Drives the car in control through the points by the keys, as a player steers: w held, and
 	// a or d towards the next point; then lets it roll to a stop. False if it got lost.
 	protected bool DriveTo(params Vector3[] points)

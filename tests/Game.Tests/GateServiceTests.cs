@@ -5,16 +5,6 @@ using Xunit;
 // The jet bridge and the pushback, which open and close an airplane's turn at a gate (mission 1).
 public class GateServiceTests : GameTest
 {
-	// Mission 1 until both airplanes stand at their gates (1 and 2).
-	void AirplanesAtTheGates()
-	{
-		WriteSave(("unlock", "6"), ("trophy", "111111111111111111111111111111"));
-		Start("Submenu");
-		Run("wait 0.5", "click 962 545", "wait 0.1", "click OK", "click OK", "click OK", "wait 40");
-	}
-
-	static CS_Gate Gate(int id) { return CS_GateManager.g_GateManager.GetGateByID(id); }
-	static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
 
 	// The tug from the carpark round to the nose of the gate's airplane, facing it.
 	bool TugToTheNose(CS_Gate gate)

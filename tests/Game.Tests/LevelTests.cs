@@ -12,14 +12,6 @@ public class LevelTests : GameTest
 	const string LEFT = "click 360 731";
 	const string RESULT_CLICK = "click 500 500";
 
-	// Mission 1 from the sub menu, its three intro pages closed.
-	void PlayMission1()
-	{
-		WriteSave(("unlock", "6"));
-		Start("Submenu");
-		Run("wait 0.5", PLAY_ENTRY_6, "wait 0.1", "click OK", "click OK", "click OK");
-	}
-
 	static CS_Gate[] Gates { get { return CS_GateManager.g_GateManager.m_Gates; } }
 
 	[Fact]

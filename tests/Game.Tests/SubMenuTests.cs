@@ -15,8 +15,6 @@ public class SubMenuTests : GameTest
 	const string ASSET_RIGHT = "click 1001 399";
 	const string UPGRADE = "click 941 674";
 
-	// Every trophy already won: no award popup pauses the sub menu on entering.
-	const string ALL_TROPHIES = "111111111111111111111111111111";
 
 	GuiRecord[] Plays()
 	{

@@ -8,7 +8,7 @@ public class TutorialTests : GameTest
 	// Tutorial entries 0 to 3 on the sub menu's first page, 4 and 5 on the second.
 	void PlayTutorial(int entry)
 	{
-		WriteSave(("unlock", "6"), ("trophy", "111111111111111111111111111111"));
+		WriteSave(("unlock", "6"), ("trophy", ALL_TROPHIES));
 		Start("Submenu");
 		Run("wait 0.5");
 		if (entry < 4)
@@ -17,16 +17,7 @@ public class TutorialTests : GameTest
 	}
 
 	static int Step { get { return CS_Tutorial.g_Tutorial.m_Step; } }
-	static GameObject Car { get { return CS_CarControl.g_CarControl.m_Car; } }
 	static CS_Gate Gate2 { get { return CS_GateManager.g_GateManager.GetGateByID(2); } }
-
-	void Drive(params float[] xz)
-	{
-		Vector3[] points = new Vector3[xz.Length / 2];
-		for (int i = 0; i < points.Length; i++)
-			points[i] = new Vector3(xz[2 * i], 0, xz[2 * i + 1]);
-		DriveTo(points);
-	}
 
 	// The end: its popup, the result screen, back in the sub menu the entry cleared, in the save too.
 	void FinishAndCheck(string popup, int tutorial, string assetLevels)

@@ -142,6 +142,15 @@ public class CS_Minigame : MonoBehaviour {
 			return false;
 	}
 	
+	// the set-up car free again, when a service that ends by itself has put its machine back
+	protected void ReleaseConnectedCar()
+	{
+		if(CS_CarControl.IsPlayerControlling(m_ConnectedCar.gameObject))
+			CS_CameraControl.g_CameraControl.ReleaseFixedCam();
+		m_ConnectedCar.ChangeState(CS_CarSystem.CAR_STATE.NORMAL);
+		m_OnProgress = false;
+	}
+
 	public void SkinToPos()
 	{
 		if(m_FixPos)

@@ -47,19 +47,12 @@ public class CS_Minigame06 : CS_Minigame {
 			}
 		}
 		else if(m_Machine.m_MachineState == 0 && !m_Machine.m_Autoback){
-			ReleaseMachine();
+			ReleaseConnectedCar();
+			m_Machine = null;
 			return;
 		}
 
 		if(CS_CarControl.IsPlayerControlling(m_Machine.gameObject))
 			SetFixedCamera();
-	}
-
-	private void ReleaseMachine(){
-		m_ConnectedCar.ChangeState(CS_CarSystem.CAR_STATE.NORMAL);
-		if(CS_CarControl.IsPlayerControlling(m_Machine.gameObject))
-			CS_CameraControl.g_CameraControl.ReleaseFixedCam();
-		m_Machine = null;
-		m_OnProgress = false;
 	}
 }
