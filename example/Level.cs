@@ -115,8 +115,6 @@ public static partial class Scenes
 		topBar.m_Skin.box.normal.background = Texture("topbar", 1024, 28);
 		topBar.m_MoneyTexture = Texture("money", 28, 28);
 		topBar.m_ClockTexture = Texture("clock", 28, 28);
-		topBar.m_OptionTexture = Texture("option", 28, 28);
-		topBar.m_CrossTexture = Texture("cross", 32, 32);
 
 		CS_GuiChangeCar changeCar = go.AddComponent<CS_GuiChangeCar>();
 		changeCar.m_HoverBG = Texture("changecar_hover", 300, 56);
@@ -567,7 +565,6 @@ public static partial class Scenes
 		CS_CarSystem car = go.AddComponent<CS_CarSystem>();
 		car.m_Type = type;
 		car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
-		car.m_Back = Child(go.transform, "Back", new Vector3(0, 0, -1.3f)).transform;
 		car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
 		car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
 		car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
@@ -820,7 +817,6 @@ public static partial class Scenes
 		jb.m_Type = 2;
 		jb.m_RotAnchor = Child(go.transform, "RotAnchor", Vector3.zero).transform;
 		jb.m_Joystick = Child(go.transform, "Joystick", new Vector3(0, 3, 1)).transform;
-		jb.m_JoystickRotPoint = jb.m_Joystick;
 		jb.m_SecondBridge = Child(go.transform, "SecondBridge", new Vector3(0, 0, 2)).transform;
 		jb.m_SecondBrigdeMaxDis = 6;
 		jb.m_MaxAngle = 30;
