@@ -286,10 +286,9 @@ public static partial class Scenes
 		go.AddComponent<CS_TriggerArea_Danger>();
 		Child(go.transform, "Grow", Vector3.zero).AddComponent<MeshRenderer>();
 		CS_GrowAreaHandler grow = go.AddComponent<CS_GrowAreaHandler>();
-		grow.m_Yellow = new Material();
-		grow.m_Yellow.name = "grow_yellow";
-		grow.m_Green = new Material();
-		grow.m_Green.name = "grow_green";
+		Material[] colors = Materials("grow_area", 2);	// yellow, green
+		grow.m_Yellow = colors[0];
+		grow.m_Green = colors[1];
 		return go;
 	}
 
@@ -311,8 +310,8 @@ public static partial class Scenes
 
 	static void CuePrefab()
 	{
-		m_ArrowMats = Materials("arrow");
-		m_GrowMats = Materials("grow");
+		m_ArrowMats = Materials("arrow", 2);
+		m_GrowMats = Materials("grow", 2);
 		m_Cue = Engine.Prefab(new GameObject("Cue"));
 		Child(m_Cue.transform, "Arrow", new Vector3(0, 2, 0)).AddComponent<MeshRenderer>().material = m_ArrowMats[0];
 		Child(m_Cue.transform, "GrowArea", Vector3.zero).AddComponent<MeshRenderer>().material = m_GrowMats[0];
@@ -372,17 +371,7 @@ public static partial class Scenes
 		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", 6, new Vector3(4, 0, -5));
 		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);	// an area by each wing's tip
 		foreach(float side in new float[] { -8, 8 })
-		{
-			GameObject area = Child(deice.transform, side < 0 ? "Left" : "Right", new Vector3(side, 0, 0));
-			Box(area, new Vector3(4, 4, 4), true);
-			CS_Minigame07 m7 = area.AddComponent<CS_Minigame07>();
-			m7.m_Area = area.AddComponent<CS_TriggerArea>();
-			m7.m_Area.m_TargetType = 7;
-			m7.m_CuePos = area.transform;
-			m7.m_FixPos = Child(area.transform, "FixPos", Vector3.zero).transform;	// facing the nose, the arm turns to the wing
-			m7.m_FixCam = Child(area.transform, "FixCam", new Vector3(0, 8, -8)).transform;
-			m7.m_FixCamLook = area.transform;
-		}
+			Minigame<CS_Minigame07>(deice, side < 0 ? "Left" : "Right", 7, new Vector3(side, 0, 0));	// facing the nose, the arm turns to the wing
 		plane.m_MinigameTiggers = new GameObject[] { m1.gameObject, jb, m3.gameObject, m5.gameObject, m6.gameObject, deice };
 		return go;
 	}
@@ -392,7 +381,7 @@ public static partial class Scenes
 	static void Weather()
 	{
 		CS_Weather weather = new GameObject("Weather").AddComponent<CS_Weather>();
-		weather.m_SkyBoxs = Liveries("sky_", 2);
+		weather.m_SkyBoxs = Materials("sky", 2);
 		weather.m_Cubemap = new Cubemap[] { new Cubemap(), new Cubemap() };
 		weather.m_MatColor = new Color[] { Color.white, new Color(0.5f, 0.5f, 0.6f, 1) };
 		weather.m_DirectionalPrefab = new GameObject[] { LightPrefab("Sun"), LightPrefab("WinterLight") };
@@ -400,7 +389,7 @@ public static partial class Scenes
 		snow.AddComponent<ParticleEmitter>();
 		weather.m_ParticlePrefab = new GameObject[] { null, snow };
 		weather.m_ParticlePos = new Transform[] { null, Child(weather.transform, "SnowPos", new Vector3(0, 30, 0)).transform };
-		weather.m_Glasses = Liveries("glass", 1);
+		weather.m_Glasses = Materials("glass", 1);
 		weather.m_Lamps = new CS_LampControl[2];
 		for(int i = 0; i < weather.m_Lamps.Length; i++)
 		{
@@ -411,7 +400,7 @@ public static partial class Scenes
 			lamp.m_Bottom = Child(post.transform, "Bottom", new Vector3(0, 1, 0)).AddComponent<Light>();
 			lamp.m_Lamp = new Transform[] { Lamp(post, "Lamp", new Vector3(0, 8, 0)) };
 			lamp.m_Indicate = new Transform[] { Lamp(post, "Glow", new Vector3(0, 7.5f, 0)) };
-			lamp.m_LightOnMat = Materials("lamp_post");
+			lamp.m_LightOnMat = Materials("lamp_post", 2);
 			weather.m_Lamps[i] = lamp;
 		}
 	}
@@ -432,9 +421,9 @@ public static partial class Scenes
 		{
 			CS_747RanTex livery = plane.AddComponent<CS_747RanTex>();
 			livery.m_Body = body;
-			livery.m_Mat1 = Liveries("747_a", 2);
-			livery.m_Mat2 = Liveries("747_b", 2);
-			livery.m_Mat3 = Liveries("747_c", 2);
+			livery.m_Mat1 = Materials("747_a", 2);
+			livery.m_Mat2 = Materials("747_b", 2);
+			livery.m_Mat3 = Materials("747_c", 2);
 		}
 		else if(type == 13)
 		{
@@ -444,12 +433,13 @@ public static partial class Scenes
 			livery.m_Wind.gameObject.AddComponent<MeshRenderer>();
 			livery.m_Doors = new Transform[] { Child(plane.transform, "Door", new Vector3(-2, 2, 5)).transform };
 			livery.m_Doors[0].gameObject.AddComponent<MeshRenderer>();
-			livery.m_BodyMats = Liveries("a380_body", 3);
-			livery.m_WindMats = Liveries("a380_windows", 3);
+			livery.m_BodyMats = Materials("a380_body", 3);
+			livery.m_WindMats = Materials("a380_windows", 3);
 		}
 	}
 
-	static Material[] Liveries(string name, int count)
+	// Placeholder materials, named after what they are, with their index (a lamp's: 0 off, 1 on).
+	static Material[] Materials(string name, int count)
 	{
 		Material[] mats = new Material[count];
 		for(int i = 0; i < count; i++)
@@ -486,20 +476,10 @@ public static partial class Scenes
 			GameObject go = new GameObject("GroundCar" + i);
 			go.layer = (int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_NPC;
 			go.transform.position = loop[starts[i] - 100];
-			go.AddComponent<Rigidbody>();
-			Box(go, new Vector3(1.6f, 1.5f, 2.6f));
-			CS_CarNPC car = go.AddComponent<CS_CarNPC>();
-			car.m_Type = types[i];
+			CS_CarNPC car = Car<CS_CarNPC>(go, types[i]);
 			car.m_PathSpeed = 3;
 			car.m_Loop = true;
 			car.m_MaxWheelAngle = 45;
-			car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
-			car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
-			car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
-			car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
-			car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
-			car.m_DriverPrefab = DriverPrefab();
-			CarSwitches(go, car);
 			CS_NPCPath path = go.AddComponent<CS_NPCPath>();
 			path.m_Paths = road.GetComponent<CS_TransformPath>();
 			path.m_PathType = PathType.CAR;
@@ -509,11 +489,8 @@ public static partial class Scenes
 			{
 				car.m_DollyJoint = DollyJoint(go, -0.85f, 0);
 				GameObject dolly = new GameObject("GroundDolly");
-				dolly.layer = go.layer;
 				dolly.transform.position = go.transform.position - new Vector3(-1.45f, 0, 0);
-				dolly.AddComponent<Rigidbody>();
-				Box(dolly, new Vector3(1.2f, 1, 1.4f));
-				DollyJoint(dolly, -1.05f, 0.6f);
+				Dolly(dolly, go.layer);
 				car.m_DollyJoint.m_NextTransform = dolly.transform;
 			}
 			cars[i] = car;
@@ -521,10 +498,10 @@ public static partial class Scenes
 		return cars;
 	}
 
-	// A minigame trigger, a direct child of the airplane (CS_TriggerArea reports to its parent).
-	static T Minigame<T>(GameObject plane, string name, int carType, Vector3 local) where T : CS_Minigame
+	// A minigame trigger, a direct child of the airplane (CS_TriggerArea reports to its parent), or of the de-ice areas' group.
+	static T Minigame<T>(GameObject parent, string name, int carType, Vector3 local) where T : CS_Minigame
 	{
-		GameObject go = Child(plane.transform, name, local);
+		GameObject go = Child(parent.transform, name, local);
 		Box(go, new Vector3(4, 4, 4), true);
 		CS_TriggerArea area = go.AddComponent<CS_TriggerArea>();
 		area.m_TargetType = carType;
@@ -560,18 +537,8 @@ public static partial class Scenes
 	{
 		GameObject go = Engine.Prefab(new GameObject(CS_STATIC.GetCarName(type)));
 		go.layer = 8;	// the player's cars: the danger areas (layer 9) see them, a car hitting one crashes
-		go.AddComponent<Rigidbody>();
-		BoxCollider body = Box(go, new Vector3(1.6f, 1.5f, 2.6f));
-		CS_CarSystem car = go.AddComponent<CS_CarSystem>();
-		car.m_Type = type;
-		car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
-		car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
-		car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
-		car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
+		CS_CarSystem car = Car<CS_CarSystem>(go, type);
 		car.m_FirstPersionView = Child(go.transform, "FirstPersonView", new Vector3(0, 1.6f, 0.3f)).transform;
-		car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
-		car.m_DriverPrefab = DriverPrefab();
-		CarSwitches(go, car);
 		switch(type)
 		{
 			case 1:
@@ -579,7 +546,7 @@ public static partial class Scenes
 				m1.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, -1.3f)).transform;	// the tow bar's hitch
 				m1.m_StickPos = m1.m_Anchor;
 				m1.m_StickPrefab = Engine.Prefab(new GameObject("Stick"));
-				m1.m_Collider = body;
+				m1.m_Collider = go.GetComponent<BoxCollider>();
 				m1.m_ConnnectAudio = go.AddComponent<AudioSource>();
 				break;
 			case 3:
@@ -661,6 +628,24 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A car's body (CS_CarSystem or CS_CarNPC): its box, wheels, the points its scripts look up, its
+	// driver, its switches.
+	static T Car<T>(GameObject go, int type) where T : CS_CarSystem
+	{
+		go.AddComponent<Rigidbody>();
+		Box(go, new Vector3(1.6f, 1.5f, 2.6f));
+		T car = go.AddComponent<T>();
+		car.m_Type = type;
+		car.m_Head = Child(go.transform, "Head", new Vector3(0, 0, 1.3f)).transform;
+		car.m_FrontWheels = new Transform[] { Child(go.transform, "WheelFront", new Vector3(0, 0, 0.9f)).transform };
+		car.m_RearWheels = new Transform[] { Child(go.transform, "WheelRearL", new Vector3(-0.7f, 0, -0.9f)).transform, Child(go.transform, "WheelRearR", new Vector3(0.7f, 0, -0.9f)).transform };
+		car.m_LookAtPoint = Child(go.transform, "LookAt", new Vector3(0, 1, 0)).transform;
+		car.m_DirverPoint = Child(go.transform, "DriverPoint", new Vector3(0, 0.8f, 0.3f)).transform;
+		car.m_DriverPrefab = DriverPrefab();
+		CarSwitches(go, car);
+		return car;
+	}
+
 	// The car's lamps (CS_CarLamp: head, rear and indicator lamps with their lights), its beacon
 	// (CS_CarFlashLight) and its wiper (CS_Wiper).
 	static void CarSwitches(GameObject go, CS_CarSystem car)
@@ -677,9 +662,9 @@ public static partial class Scenes
 		lamp.m_RedLight = new Light[] { lamp.m_Red[0].gameObject.AddComponent<Light>() };
 		lamp.m_YellowLeftLight = new Light[] { lamp.m_YellowLeft[0].gameObject.AddComponent<Light>() };
 		lamp.m_YellowRightLight = new Light[] { lamp.m_YellowRight[0].gameObject.AddComponent<Light>() };
-		lamp.m_WhiteMat = Materials("white");
-		lamp.m_RedMat = Materials("red");
-		lamp.m_YellowMat = Materials("yellow");
+		lamp.m_WhiteMat = Materials("white", 2);
+		lamp.m_RedMat = Materials("red", 2);
+		lamp.m_YellowMat = Materials("yellow", 2);
 		lamp.m_IndicateSound = new AudioClip[] { new AudioClip(), new AudioClip() };
 		car.m_CarLamp = lamp;
 
@@ -688,7 +673,7 @@ public static partial class Scenes
 		CS_CarFlashLight flash = beacon.AddComponent<CS_CarFlashLight>();
 		flash.m_Light = Lamp(beacon, "BeaconLamp", Vector3.zero);
 		flash.m_PointLight = flash.m_Light.gameObject.AddComponent<Light>();
-		flash.m_LightMat = Materials("beacon");
+		flash.m_LightMat = Materials("beacon", 2);
 		car.m_FlashLight = flash;
 
 		GameObject wipers = Child(go.transform, "Wipers", new Vector3(0, 1.2f, 0.8f));
@@ -704,16 +689,6 @@ public static partial class Scenes
 		GameObject go = Child(parent.transform, name, local);
 		go.AddComponent<MeshRenderer>();
 		return go.transform;
-	}
-
-	// a lamp's materials: off, on
-	static Material[] Materials(string name)
-	{
-		Material off = new Material();
-		off.name = name + "_off";
-		Material on = new Material();
-		on.name = name + "_on";
-		return new Material[] { off, on };
 	}
 
 	// CS_DollyJoint of the baggage tractor or a dolly: the hitch behind, the front anchor, the cargo's place.
@@ -792,13 +767,18 @@ public static partial class Scenes
 	static GameObject DollyPrefab()
 	{
 		GameObject go = Engine.Prefab(new GameObject("Dolly"));
-		go.layer = 8;
-		go.AddComponent<Rigidbody>();
-		Box(go, new Vector3(1.2f, 1, 1.4f));
-		CS_DollyJoint joint = DollyJoint(go, -1.05f, 0.6f);
+		CS_DollyJoint joint = Dolly(go, 8);
 		joint.m_CargoSPrefab = m_CargoS;
 		joint.m_CargoLPrefab = m_CargoL;
 		return go;
+	}
+
+	static CS_DollyJoint Dolly(GameObject go, int layer)
+	{
+		go.layer = layer;
+		go.AddComponent<Rigidbody>();
+		Box(go, new Vector3(1.2f, 1, 1.4f));
+		return DollyJoint(go, -1.05f, 0.6f);
 	}
 
 	static GameObject DriverPrefab()
