@@ -142,6 +142,20 @@ public class CS_Minigame : MonoBehaviour {
 			return false;
 	}
 	
+	// a service that runs for its minigame time: the task's share done so far; when it is all done,
+	// the minigame finished and paid, and true
+	protected bool ServiceDone(CS_Task tasks, int task, ref float elapsed)
+	{
+		float total = CS_GameData.g_MinigameTime[m_Type];
+		elapsed += Time.deltaTime;
+		tasks.m_Currs[task] = tasks.m_Tasks[task] * Mathf.Min(elapsed / total, 1);
+		if(elapsed < total)
+			return false;
+		m_IsMinigameFinish = true;
+		CS_GameData.FinishMinigame(m_Type);
+		return true;
+	}
+
 	// the set-up car free again, when a service that ends by itself has put its machine back
 	protected void ReleaseConnectedCar()
 	{

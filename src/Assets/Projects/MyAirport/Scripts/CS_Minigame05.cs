@@ -42,12 +42,7 @@ public class CS_Minigame05 : CS_Minigame {
 			}
 		}
 		else if(m_Machine.m_MachineState == 4){
-			float total = CS_GameData.g_MinigameTime[m_Type];
-			m_FuelTime += Time.deltaTime;
-			m_Airplane.m_TasksList.m_Currs[CS_Task.OIL] = m_Airplane.m_TasksList.m_Tasks[CS_Task.OIL] * Mathf.Min(m_FuelTime / total, 1);
-			if(m_FuelTime >= total){
-				m_IsMinigameFinish = true;
-				CS_GameData.FinishMinigame(m_Type);
+			if(ServiceDone(m_Airplane.m_TasksList, CS_Task.OIL, ref m_FuelTime)){
 				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T5_FINISHED);
 				m_Machine.m_MachineState = 2;
 				m_Machine.ResetMachine();	// the boom goes back down by itself

@@ -32,17 +32,10 @@ public class CS_Minigame06 : CS_Minigame {
 		if(!m_IsMinigameFinish){
 			if(m_Machine.m_Loading){
 				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T6_START_LOADING);
-				if(m_Machine.m_MachineState == 4){
-					float total = CS_GameData.g_MinigameTime[m_Type];
-					m_LoadTime += Time.deltaTime;
-					m_Airplane.m_TasksList.m_Currs[CS_Task.FOOD] = m_Airplane.m_TasksList.m_Tasks[CS_Task.FOOD] * Mathf.Min(m_LoadTime / total, 1);
-					if(m_LoadTime >= total){
-						m_IsMinigameFinish = true;
-						CS_GameData.FinishMinigame(m_Type);
-						CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T6_LOADING_COMPLETED);
-						m_Airplane.CloseCaterDoor();
-						m_Machine.m_Autoback = true;	// the box closes and goes back down by itself
-					}
+				if(m_Machine.m_MachineState == 4 && ServiceDone(m_Airplane.m_TasksList, CS_Task.FOOD, ref m_LoadTime)){
+					CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T6_LOADING_COMPLETED);
+					m_Airplane.CloseCaterDoor();
+					m_Machine.m_Autoback = true;	// the box closes and goes back down by itself
 				}
 			}
 		}
