@@ -10,11 +10,12 @@ public static partial class Scenes
 	static readonly float[] GATE_X = { -65, -45, 45, 65 };
 	const float PLANE_Z = 14;
 	const float TAXI_Z = -26;
-	static readonly Vector3 CARPARK = new Vector3(-6, 0, -10);
+	static readonly Vector3 CARPARK = new Vector3(0, 0, -10);	// on x = 0, across which CS_GameMain mirrors every second car of a type:
+	// a full carpark's outer tractors and their dollies stay clear of the airplanes' turns to gates 2 and 3
 	// cargo center A north of the baggage tractor's stall (B mirrored east); its load area there, its
 	// unload area between gates 1 and 2; the tractor parks in them heading north
 	static readonly Vector3 CENTER_A = new Vector3(-27, 0, 5);
-	static readonly Vector3 LOAD_AREA = new Vector3(-3, 0, -8);
+	static readonly Vector3 LOAD_AREA = new Vector3(3, 0, -8);
 	static readonly Vector3 UNLOAD_AREA = new Vector3(-28, 0, 9);	// between gates 1 and 2, reached from their loaders
 
 	// airplane types (CS_STATIC.GetAirplaneName), as CS_GateManager.GetRandomPlaneType's indices
@@ -49,17 +50,18 @@ public static partial class Scenes
 		Wall("EdgeEast", 12, new Vector3(130, 1, 17), new Vector3(1, 2, 62));
 		Wall("EdgeEast2", 12, new Vector3(130, 1, -43), new Vector3(1, 2, 14));
 
-		CS_GuiManager gui = BuildLevelGui();
 		CuePrefab();
 		CargoPrefabs();
 
-		// the main object
+		// the main object, before the GUI so that its scripts update first: the frame of the result's
+		// click, which unpauses the game and leaves the level, does not see the mission end again
 		GameObject main = new GameObject("GameMain");
 		main.AddComponent<AudioSource>();	// the control center's arrival and departure sounds
 		CS_GameMain gameMain = main.AddComponent<CS_GameMain>();
 		CS_GateManager gateManager = main.AddComponent<CS_GateManager>();
 		CS_ControlCenter control = main.AddComponent<CS_ControlCenter>();
 		main.AddComponent<CS_NPCCarManager>().m_Cars = GroundTraffic();
+		CS_GuiManager gui = BuildLevelGui();
 		gameMain.m_CarGUI = gui.m_GuiChangeCar;
 		gameMain.m_MissionTutTexture = new Texture[3];	// as many as lang.xml's /mission/popup
 		gameMain.m_Carpark = new GameObject("Carpark").transform;
@@ -776,7 +778,7 @@ public static partial class Scenes
 	static CS_DollyJoint Dolly(GameObject go, int layer)
 	{
 		go.layer = layer;
-		go.AddComponent<Rigidbody>();
+		go.AddComponent<Rigidbody>().drag = 10;	// left rolling (the tractor backs it by its velocity), it stops within a few centimetres
 		Box(go, new Vector3(1.2f, 1, 1.4f));
 		return DollyJoint(go, -1.05f, 0.6f);
 	}

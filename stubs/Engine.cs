@@ -75,7 +75,7 @@ namespace UnityEngine
 		public static bool LoadScene(string name)
 		{
 			foreach (GameObject go in s_Objects.ToArray())
-				if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_Keep && !go.m_Prefab)
+				if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_Keep)	// a scene's prefabs go with it
 					DestroyNow(go);
 			Compact();
 			bool built = false;

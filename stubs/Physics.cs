@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics (Unity engine, not available here): Physics, Rigidbody, Collider, BoxCollider, SphereCollider, Collision, ContactPoint, RaycastHit. The least the scripts need: velocity moves a body, overlaps of boxes and spheres send trigger/collision messages, rays hit those shapes. No forces or contact response.
+// Stand-in for UnityEngine's physics (Unity engine, not available here): Physics, Rigidbody, Collider, BoxCollider, SphereCollider, Collision, ContactPoint, RaycastHit. The least the scripts need: velocity moves a body and its drag slows it, overlaps of boxes and spheres send trigger/collision messages, rays hit those shapes. No forces or contact response.
 using System;
 using System.Collections.Generic;
 
@@ -22,6 +22,7 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
+		public float drag;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 	}
@@ -200,7 +201,7 @@ namespace UnityEngine
 			return a.Min.x <= b.Max.x && b.Min.x <= a.Max.x && a.Min.y <= b.Max.y && b.Min.y <= a.Max.y && a.Min.z <= b.Max.z && b.Min.z <= a.Max.z;
 		}
 
-		// after FixedUpdate: bodies move by their velocity, then overlaps send their messages
+		// after FixedUpdate: bodies move by their velocity, which their drag then slows, then overlaps send their messages
 		internal static void Step(float dt)
 		{
 			List<Collider> colliders = new List<Collider>();
@@ -214,6 +215,7 @@ namespace UnityEngine
 					if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) d.y = 0;
 					if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) d.z = 0;
 					rb.transform.position = rb.transform.position + d;
+					rb.velocity = rb.velocity / (1 + rb.drag * dt);	// then its drag slows it, as Unity's damping does
 				}
 				if (c is Collider && ((Collider)c).InScene)
 					colliders.Add((Collider)c);

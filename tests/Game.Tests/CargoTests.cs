@@ -14,7 +14,7 @@ public class CargoTests : GameTest
 	GameObject TractorLoadedAtCenterA()
 	{
 		Run("key 4");
-		Drive(-30, -3);
+		Drive(-24, -3);
 		Run("key space", "wait 0.5", "click Auto Fill", "click OK", "click Ready", "wait 0.5");
 		return Car;
 	}
@@ -62,7 +62,7 @@ public class CargoTests : GameTest
 		AirplanesAtTheGates();
 		Run("key 4");
 		GameObject tractor = Car;
-		Drive(-30, -3);
+		Drive(-24, -3);
 		Assert.Equal(CS_GuiSpeedBoard.StatusType.CONNECT, tractor.GetComponent<CS_CarBase>().m_StatusType);
 		Run("key space", "wait 0.5");
 		Assert.True(Shows("Cargo Center A"));
@@ -145,18 +145,23 @@ public class CargoTests : GameTest
 
 		Run("key 4");
 		GameObject tractor = Car;
-		float x = gate.transform.position.x - 2.5f;
-		Drive(-30, -6, x + 6, -8, x, -3, x, 4.6f);
-		Run("key space", "wait 0.2", "key 3", "hold s 2", "hold down 2", "wait 3.5");	// down, onto the dolly
-		Assert.Equal("G2>A", Dollies(tractor)[0].m_Cargo.GetComponent<CS_Cargo>().GetInfo());
+		float x = gate.transform.position.x - 3;	// beside the fuselage, past the dolly's place
+		Drive(-30, -6, x + 6, -8, x, -3, x, 8.5f);
+		Run("hold s 2", "key space", "wait 10");	// backed into it and locked: the last dolly stays there
+		Assert.Equal(Dollies(tractor)[1], loader.m_Minigame04.m_Area.m_MatchedTarget);
+		Run("key space");
+		Assert.Equal(0, tractor.GetComponent<CS_CarBase>().m_CarState);	// Space frees it, and locks it again
+		Run("key space", "key 3", "hold s 2", "hold down 2", "wait 3.5");	// down, onto the dolly
+		Assert.Equal("G2>A", Dollies(tractor)[1].m_Cargo.GetComponent<CS_Cargo>().GetInfo());
 		Assert.Equal(tractor, Car);
 
-		Drive(-52, 10, -55, 15);	// to center A's unload area, between the gates
+		Run("hold s 3");	// out of the place, then to center A's unload area, between the gates
+		Drive(-50, 6, -55, 9, -55, 15);
 		Run("key space", "wait 0.5");
 		Assert.True(Shows("Unloading..."));
 		Run("wait 8");
 		Assert.Equal(1f, tasks.m_Currs[CS_Task.UNLOAD_S]);
-		Assert.Null(Dollies(tractor)[0].m_Cargo);
+		Assert.Null(Dollies(tractor)[1].m_Cargo);
 		Assert.Equal(0, tractor.GetComponent<CS_CarBase>().m_CarState);
 		Assert.False(Shows("Unloading..."));
 	}

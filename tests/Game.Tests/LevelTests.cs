@@ -1,5 +1,7 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -111,6 +113,21 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
+	public void AFullCarparkLeavesEveryGatesTaxiwayFree()
+	{
+		WriteSave(("unlock", "10"), ("trophy", ALL_TROPHIES), ("assetlv", "05555555"));
+		Start("Submenu");
+		Run("wait 0.5", "click 962 545", "wait 0.1");	// mission 5: four airplanes, every asset at level 5
+		Assert.Equal(18, CS_GameMain.g_GameMain.m_PlayerCars.Count);
+		CS_ControlCenter control = CS_ControlCenter.g_ControlCenter;
+		control.SendMessage("RandomAirplane");	// the next two land as the control center's interval brings them
+		Run("wait 40");
+		control.SendMessage("RandomAirplane");
+		Run("wait 50");
+		Assert.All(Gates, g => Assert.Equal(2, g.m_ConnectedAirplane.m_AirplaneState));	// parked, gate 3's too
+	}
+
+	[Fact]
 	public void TopBarCountsDownAndItsOptionsRestartOrLeave()
 	{
 		PlayMission1();
@@ -130,6 +147,11 @@ public class LevelTests : GameTest
 		Assert.Equal(360f, CS_GameData.g_TimeRemind);
 		Assert.Equal(0, CS_GameData.g_LevelMoney);
 		Assert.True(Shows("Airplanes wait at the gates. Serve them with your vehicles."));
+		IList objects = (IList)typeof(Engine).GetField("s_Objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		int loaded = objects.Count;
+		for (int i = 0; i < 10; i++)
+			Run("click m_Option", "click Restart", "wait 0.1");
+		Assert.True(objects.Count <= loaded);	// the level's prefabs went with it each time
 
 		Run("click OK", "click OK", "click OK", "key escape");
 		Assert.True(Shows("Main Menu"));
@@ -178,11 +200,15 @@ public class LevelTests : GameTest
 
 		Run(RESULT_CLICK, "wait 0.1");
 		Assert.Equal("Submenu", Engine.LoadedLevel);
+		Assert.False(CS_GameData.g_GamePause);
 		Assert.Equal(total, CS_GameData.g_PlayerMoney, 0);
 		Run("quit");
 		string save = File.ReadAllText(SavePath);
 		Assert.Contains("<mission bestTime=\"" + Mathf.CeilToInt(used) + "\">" + total + "</mission>", save);
 		Assert.Contains("<unlock>7</unlock>", save);
+		Run(PLAY_ENTRY_7, "wait 0.1");	// the next mission plays
+		Assert.Equal("GameMain", Engine.LoadedLevel);
+		Assert.Equal(2, CS_GameData.g_Level);
 	}
 
 	[Fact]
@@ -195,6 +221,8 @@ public class LevelTests : GameTest
 		Assert.False(Shows("New record!"));
 		Run(RESULT_CLICK, "wait 0.1");
 		Assert.Equal("Submenu", Engine.LoadedLevel);
+		Assert.False(Shows("Time up !!"));
+		Assert.False(CS_GameData.g_GamePause);
 		Assert.Equal(0f, CS_GameData.g_PlayerMoney);
 		Assert.Equal(6, CS_GameData.g_UnlockStage);
 		Assert.Equal(0, CS_GameData.g_HighScoreMission[0]);

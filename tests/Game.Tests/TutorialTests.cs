@@ -86,7 +86,7 @@ public class TutorialTests : GameTest
 		Assert.Equal(3, Step);
 		Run("key 4");
 		Assert.Equal(4, Step);
-		Drive(-30, -3);	// the tractor into center A
+		Drive(-24, -3);	// the tractor into center A
 		Assert.Equal(5, Step);
 		Run("key space", "wait 0.5");
 		Assert.Equal(6, Step);
