@@ -35,6 +35,7 @@ public static partial class Scenes
 		CS_CameraControl cameraControl = cam.AddComponent<CS_CameraControl>();
 		cameraControl.m_CarControl = carControl;
 		cameraControl.m_Camera = cam.GetComponent<Camera>();
+		cameraControl.m_FP_MaxHorizontalAngle = 90;	// q/e turn the first-person view up to either side
 		GameObject avoider = Child(cam.transform, "Avoider", Vector3.zero);
 		avoider.AddComponent<SphereCollider>().isTrigger = true;
 		avoider.AddComponent<Rigidbody>().isKinematic = true;
@@ -68,7 +69,8 @@ public static partial class Scenes
 		gameMain.m_Carpark.position = CARPARK;
 		GameObject radio = new GameObject("Radar", new System.Type[] { typeof(Animation) });
 		radio.transform.position = new Vector3(0, 0, 60);
-		radio.animation["Rader"].time = 0;
+		radio.animation["Rader"].wrapMode = WrapMode.Loop;	// it turns round and round from the start (Play Automatically)
+		radio.animation.Play("Rader");
 		gameMain.m_Radio = new GameObject[] { radio };
 		gameMain.m_DollyPrefabs = DollyPrefab();
 		GameObject bridge = JetBridgePrefab();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's other components and assets (Unity engine, not available here): Renderer, MeshRenderer, Material, MeshFilter, Mesh, Camera, Light, AudioSource, AudioClip, Animation, AnimationState, ParticleEmitter, TextMesh, Terrain. They hold their values; Play() and the like only set state.
+// Stand-in for UnityEngine's other components and assets (Unity engine, not available here): Renderer, MeshRenderer, Material, MeshFilter, Mesh, Camera, Light, AudioSource, AudioClip, Animation, AnimationState, WrapMode, ParticleEmitter, TextMesh, Terrain. They hold their values; Play() and the like only set state, and a playing animation or clip advances by the frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -102,11 +102,14 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+		// the sounds are missing: a placeholder clip's fixed length, as a missing texture has a fixed size
+		public float length { get { return 1f; } }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		bool m_Playing;
+		float m_Time;
 
 		public AudioClip clip;
 		public float volume = 1;
@@ -117,6 +120,7 @@ namespace UnityEngine
 		public void Play()
 		{
 			m_Playing = true;
+			m_Time = 0;
 		}
 
 		public void Stop()
@@ -132,6 +136,23 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip)
 		{
 		}
+
+		// a playing clip advances by the frame and stops at its end
+		internal void Step(float dt)
+		{
+			if (!m_Playing || clip == null)
+				return;
+			m_Time += dt;
+			if (m_Time >= clip.length)
+				m_Playing = false;
+		}
+	}
+
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Loop = 2
 	}
 
 	public class AnimationState
@@ -140,6 +161,7 @@ namespace UnityEngine
 
 		public float speed = 1;
 		public float time;
+		public WrapMode wrapMode;
 
 		public float length { get { return 1f; } }
 	}
@@ -157,6 +179,7 @@ namespace UnityEngine
 				AnimationState s = this[pair.Key];
 				s.speed = pair.Value.speed;
 				s.time = pair.Value.time;
+				s.wrapMode = pair.Value.wrapMode;
 				s.m_Playing = pair.Value.m_Playing;
 			}
 		}
@@ -219,7 +242,8 @@ namespace UnityEngine
 			}
 		}
 
-		// a playing state advances by its speed and stops (rewound) past either end, as clips that play once
+		// a playing state advances by its speed and stops (rewound) past either end, as clips that play once;
+		// a looping one starts again
 		internal void Step(float dt)
 		{
 			foreach (AnimationState s in m_States.Values)
@@ -227,7 +251,9 @@ namespace UnityEngine
 				if (!s.m_Playing)
 					continue;
 				s.time += dt * s.speed;
-				if ((s.speed > 0 && s.time >= s.length) || (s.speed < 0 && s.time <= 0))
+				if (s.wrapMode == WrapMode.Loop)
+					s.time = Mathf.Repeat(s.time, s.length);
+				else if ((s.speed > 0 && s.time >= s.length) || (s.speed < 0 && s.time <= 0))
 				{
 					s.m_Playing = false;
 					s.time = 0;

@@ -139,6 +139,8 @@ namespace UnityEngine
 			foreach (Component c in s_Components.ToArray())
 				if (c is Animation && ((Animation)c).enabled && !c.m_Destroyed && c.m_GameObject.live)
 					((Animation)c).Step(FrameTime);
+				else if (c is AudioSource && ((AudioSource)c).enabled && !c.m_Destroyed && c.m_GameObject.live)
+					((AudioSource)c).Step(FrameTime);
 			Run("LateUpdate");
 
 			// as in Unity, a click is an event pass of OnGUI before the repaint pass that the frame shows

@@ -69,7 +69,11 @@ public class AirplaneServiceTests : GameTest
 		CS_MachineControl07 arm = Car.GetComponent<CS_MachineControl07>();
 		Drive(-6, 0, -30, 8, -37, 14);	// the area by the right wing's tip
 		Run("key space", "wait 1.5", "hold w 2", "hold up 2", "hold a 1");	// up, out, turned to the wing
-		Run("hold left ctrl 1.5");
+		Engine.KeyDown("left ctrl");
+		Run("wait 1.5");
+		Assert.True(Shows("094"));	// the spray's pumping on the info board
+		Engine.KeyUp("left ctrl");
+		Engine.Frame();
 		Assert.True(plane.CountIceQty() < 4);
 		Assert.True(plane.m_TasksList.m_Currs[CS_Task.DEICE] > 0);
 		Assert.Equal(0, CS_GameData.g_LevelMoney);

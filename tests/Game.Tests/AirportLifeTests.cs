@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -80,10 +81,18 @@ public class AirportLifeTests : GameTest
 		}
 
 		AnimationState radar = CS_GameMain.g_GameMain.m_Radio[0].animation["Rader"];
+		float turned = radar.time;
+		Run("wait 1.5");
+		Assert.True(CS_GameMain.g_GameMain.m_Radio[0].animation.isPlaying);	// it turns round from the start
+		Assert.NotEqual(turned, radar.time);
 		Run("key escape", "wait 0.1");
 		Assert.Equal(0f, radar.speed);	// paused with the game
-		Run("click cross", "wait 0.1");
+		turned = radar.time;
+		Run("wait 0.5");
+		Assert.Equal(turned, radar.time);
+		Run("click cross", "wait 0.5");
 		Assert.Equal(1f, radar.speed);
+		Assert.NotEqual(turned, radar.time);
 
 		Run("key 1", "key x", "wait 0.1");
 		CS_CarFlashLight beacon = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarSystem>().m_FlashLight;
@@ -91,12 +100,13 @@ public class AirportLifeTests : GameTest
 		Assert.Equal(beacon.m_LightMat[1], beacon.m_Light.renderer.material);
 
 		CS_BGM music = GameObject.Find("GUI").GetComponent<CS_BGM>();
-		for (int i = 0; i < 11; i++)
-		{
-			music.m_BGMAudio.Stop();	// the track ends
-			Run("wait 0.1");
-			Assert.True(music.m_BGMAudio.isPlaying);
-		}
-		Assert.Contains(music.m_BGMAudio.clip, music.m_BGMClips);	// after ten repeats, a track drawn anew
+		FieldInfo repeats = typeof(CS_BGM).GetField("m_BGMCount", BindingFlags.NonPublic | BindingFlags.Instance);
+		int repeated = (int)repeats.GetValue(music);
+		Run("wait " + music.m_BGMAudio.clip.length);	// the track ends and plays again
+		Assert.True(music.m_BGMAudio.isPlaying);
+		Assert.Equal(repeated + 1, (int)repeats.GetValue(music));
+		Run("wait " + music.m_BGMAudio.clip.length * (10 - repeated));	// after ten repeats, a track drawn anew
+		Assert.Equal(0, (int)repeats.GetValue(music));
+		Assert.True(music.m_BGMAudio.isPlaying);
 	}
 }

@@ -158,6 +158,10 @@ public class DrivingTests : GameTest
 		Run("hold = 2");	// zoom in past the nearest distance
 		Assert.Equal(CS_CameraControl.CAMERA_FP, cam.m_CameraMode);
 		Assert.Equal(Car.GetComponent<CS_CarBase>().m_FirstPersionView, cam.transform.parent);
+		Run("hold e 4");	// the view turns right, up to its maximum
+		Assert.Equal(90f, cam.transform.localEulerAngles.y, 0);
+		Run("hold q 1");
+		Assert.Equal(60f, cam.transform.localEulerAngles.y, 0);
 		Run("key -");
 		Assert.Equal(CS_CameraControl.CAMERA_NORMAL, cam.m_CameraMode);
 		Engine.ScrollWheel = -1;	// the mouse wheel zooms out

@@ -20,6 +20,10 @@ public class CS_Minigame07 : CS_Minigame {
 
 	// the arm aimed and sprayed by its keys; CS_Airplane counts the ice that melts
 	private void OnMinigameUpdate(){
+		if(CS_CarControl.IsPlayerControlling(m_Machine.gameObject)){
+			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo(m_Type, m_Machine.GetMinigameValue(0), m_Machine.GetMinigameValue(1));
+		}
+
 		if(m_Machine.m_Emitter.Emit)
 			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T7_SHOOT_DEICE);
 
