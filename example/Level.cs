@@ -481,8 +481,10 @@ public static partial class Scenes
 			go.layer = (int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_NPC;
 			go.transform.position = loop[starts[i] - 100];
 			CS_CarNPC car = Car<CS_CarNPC>(go, types[i]);
+			car.rigidbody.drag = 10;	// stopped by what it hits, it does not slide on through its crash pause
 			car.m_PathSpeed = 3;
 			car.m_Loop = true;
+			car.m_MoveToPath = true;	// round again by driving from its last point to its first
 			car.m_MaxWheelAngle = 45;
 			CS_NPCPath path = go.AddComponent<CS_NPCPath>();
 			path.m_Paths = road.GetComponent<CS_TransformPath>();

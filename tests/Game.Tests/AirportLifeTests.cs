@@ -28,7 +28,9 @@ public class AirportLifeTests : GameTest
 		Assert.Equal(stopped, blocked.transform.position);
 		Assert.True(GroundCars[0].m_IsWaiting);	// behind it, at the point it holds
 
-		Run("hold w 3", "wait 4");	// out of the way: after a while they go on
+		Run("hold w 3");	// out of its way, then off the road: after a pause it goes on, not sliding on through it
+		Assert.True(Vector3.Distance(stopped, blocked.transform.position) < 0.01f);
+		Drive(40, -20);
 		Assert.True(Vector3.Distance(stopped, blocked.transform.position) > 3);
 		Run("wait 10");
 		Assert.False(GroundCars[0].m_IsWaiting);
@@ -37,6 +39,18 @@ public class AirportLifeTests : GameTest
 		CS_DollyJoint dolly = tractor.m_NextTransform.GetComponent<CS_DollyJoint>();
 		Assert.True(Vector3.Distance(tractor.m_Anchor.position, dolly.m_FrontAnchor.position) < 0.2f);
 		Assert.True(Vector3.Distance(dollyHome, dolly.transform.position) > 10);
+
+		Vector3[] at = GroundCars.Select(c => c.transform.position).ToArray();	// lap after lap, never put back
+		for (int frame = 0; frame < 150 * 30; frame++)
+		{
+			Engine.Frame();
+			for (int i = 0; i < at.Length; i++)
+			{
+				Assert.True(Vector3.Distance(at[i], GroundCars[i].transform.position) < 0.5f);
+				at[i] = GroundCars[i].transform.position;
+			}
+		}
+		Assert.All(GroundCars, c => Assert.True(Output.Split('\n').Count(l => l.StartsWith(c.name + " set point to 0 at ResetPath")) >= 3));
 	}
 
 	[Fact]

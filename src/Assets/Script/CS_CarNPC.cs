@@ -174,7 +174,7 @@ public class CS_CarNPC : CS_CarSystem {
 
 	private void OnPathFinished(){
 		
-		if(m_Loop) ResetPath();
+		if(m_Loop){ m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>().Passed(); ResetPath(); }
 		else{
 			
 			m_IsRunning = false;
