@@ -32,6 +32,7 @@ public class CS_CueSystem : MonoBehaviour
         if (m_Cue[i] == null)
         {
             m_Cue[i] = (GameObject)Instantiate(m_CuePrefab);
+            m_CurrMatIndex = -1;
         }
         m_Cue[i].transform.parent = trm;
         m_Cue[i].transform.localPosition = Vector3.zero;
@@ -143,7 +144,7 @@ public class CS_CueSystem : MonoBehaviour
         CS_DollyJoint dolly = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_DollyJoint>();
         foreach (CS_DollyJoint connected in dolly.m_ConnectedDollys)
         {
-            if (connected.m_Cargo == null)
+            if (connected.m_Cargo == null && connected != dolly)
                 return true;
         }
         return false;
@@ -455,6 +456,10 @@ public class CS_CueSystem : MonoBehaviour
 
     bool CheckDollyConnection()
     {
+        if (m_Car.m_ConnectTarget == null)
+        {
+            return false;
+        }
         CS_Minigame04 minigame = m_Car.m_ConnectTarget.GetComponent<CS_Minigame04>();
         if (minigame == null)
         {

@@ -295,8 +295,9 @@ public class CS_MachineControl03 : MonoBehaviour {
 
 		
 		// 先到先上，此存貨存在 -> 乾脆直接false
+		int slot = m_Cargo[0] ? 1 : 0;
 		if( m_CargoSizeUsed > 0 ) {
-			if( m_Cargo[0].localPosition.y < 0.4f ) {
+			if( m_Cargo[1 - slot].localPosition.y < 0.4f ) {
 				return false;
 			}
 
@@ -305,9 +306,9 @@ public class CS_MachineControl03 : MonoBehaviour {
 		
 		m_LockMachine = true;
 		
-		m_Cargo[m_CargoSizeUsed] = cargo;
+		m_Cargo[slot] = cargo;
 		
-		iTween.MoveTo( m_Cargo[m_CargoSizeUsed].gameObject,
+		iTween.MoveTo( m_Cargo[slot].gameObject,
 		              iTween.Hash(
 		"position", m_CargoOnBoardPos.position,
 		"time", 3,
@@ -318,7 +319,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 		
 		m_MachineLightSound.Play();
 		
-		m_Cargo[m_CargoSizeUsed].parent = m_RearBoard;
+		m_Cargo[slot].parent = m_RearBoard;
 		m_CargoSizeUsed += c.m_CargoSize;
 
 		return true;

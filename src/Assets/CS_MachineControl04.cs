@@ -21,10 +21,10 @@ public class CS_MachineControl04 : MonoBehaviour {
 		}
 		else {
 			
-			CS_DollyJoint d = m_LockedDolly.GetComponent<CS_DollyJoint>();
+			CS_DollyJoint d = m_LockedDolly ? m_LockedDolly.GetComponent<CS_DollyJoint>() : null;
 			
 			
-			if( d.m_Cargo == null ) {
+			if( d != null && d.m_Cargo == null ) {
 				if( Input.GetKeyUp( "down" ) ||
 				   Input.GetKeyUp( "s" ) ) {
 					CS_PopupSystem.g_PopupSystem.ShowPopup( 1, m_Popup,

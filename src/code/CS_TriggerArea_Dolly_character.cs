@@ -42,7 +42,7 @@ public class CS_TriggerArea_Dolly : MonoBehaviour {
 					if (carSystem.m_Type == m_TargetType) {
 						m_ControllingCar = carSystem;
 						m_MatchedTarget = system;
-						m_MatchedTargetIndex = m_EnteredCollider.Count-1;
+						m_MatchedTargetIndex = GetIndex(other);
 						m_MatchedCollider = other;
 					} else {
 						
@@ -89,6 +89,7 @@ public class CS_TriggerArea_Dolly : MonoBehaviour {
 		if (i >= 0){
 			m_EnteredCollider.RemoveAt(i);
 			m_StayShown.RemoveAt(i);
+			if (i < m_MatchedTargetIndex) m_MatchedTargetIndex--;
 			if (other == m_MatchedCollider){
 				m_MatchedTargetIndex = -1;
 				m_MatchedTarget = null;

@@ -15,7 +15,7 @@ public class CargoTests : GameTest
 	{
 		Run("key 4");
 		Drive(-24, -3);
-		Run("key space", "wait 0.5", "click Auto Fill", "click OK", "click Ready", "wait 0.5");
+		Run("key space", "wait 0.5", "click Auto Fill", "click Ready", "wait 0.5");
 		return Car;
 	}
 
@@ -69,20 +69,24 @@ public class CargoTests : GameTest
 		Assert.True(Shows("Gate 1"));	// the page of gate 1's airplane, the only one with cargo to take
 		Run("click 174 177");	// its first piece
 		Assert.Equal("A>G1", Dollies(tractor)[0].m_Cargo.GetComponent<CS_Cargo>().GetInfo());
+		CS_GuiManager.g_GuiManager.m_GuiGateBoard.ReleaseGate(2);	// gate 2's airplane leaves, its page goes
 		Run("click cargo_cross");	// cancelled: the screen closes, the cargo goes
 		Assert.False(Shows("Cargo Center A"));
 		Assert.Null(Dollies(tractor)[0].m_Cargo);
 		Assert.Equal(0, tractor.GetComponent<CS_CarBase>().m_CarState);
 
 		Run("key space", "wait 0.5", "click Auto Fill");
-		Assert.True(Shows("The dollies are full."));
-		Run("click OK", "click Ready", "wait 0.1");
+		Assert.False(Shows("The dollies are full."));	// the gate's two pieces, no empty slot tried
+		Run("click Ready", "wait 0.1");
 		Assert.False(Shows("Cargo Center A"));
 		Assert.Equal(new[] { 1, 2 }, Dollies(tractor).Select(d => d.m_Cargo.GetComponent<CS_Cargo>().m_CargoSize));
 		CS_Task tasks = Gate(1).m_ConnectedAirplane.m_TasksList;
 		Assert.Equal(1f, tasks.m_Taken[CS_Task.CARGO_S]);
 		Assert.Equal(1f, tasks.m_Taken[CS_Task.CARGO_L]);
 		Assert.False(CenterA.SomethingCanTake());
+		Assert.DoesNotContain("Exception", Output);
+		// center B, mirrored east, unloads between gates 3 and 4
+		Assert.InRange(CS_GuiManager.g_GuiManager.m_GuiGateBoard.m_CargoCenters[1].m_UnloadArea.transform.position.x, Gate(3).transform.position.x, Gate(4).transform.position.x);
 	}
 
 	[Fact]

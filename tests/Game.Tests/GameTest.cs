@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 	protected readonly string m_DataPath;
 	readonly StringWriter m_Output = new StringWriter();
 	readonly TextWriter m_Console = Console.Out;
+	readonly TextWriter m_Error = Console.Error;
 
 	protected GameTest()
 	{
@@ -25,11 +26,13 @@ public abstract class GameTest : IDisposable
 		Engine.Reset();
 		ResetGameStatics();
 		Console.SetOut(m_Output);
+		Console.SetError(m_Output);	// a script's exception, as the stand-in logs it
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(m_Console);
+		Console.SetError(m_Error);
 		Engine.Reset();
 		if (Directory.Exists(m_DataPath))
 			Directory.Delete(m_DataPath, true);

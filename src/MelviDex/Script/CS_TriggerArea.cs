@@ -61,9 +61,9 @@ public class CS_TriggerArea : MonoBehaviour {
 				Collider[] cols = m_EnteredCollider.ToArray();
 				for(int i=0;i<cols.Length;i++)
 				{
-					if( cols[i].transform.root.gameObject == m_MatchedCollider.transform.root.gameObject && m_EnteredCollider.Count < i)
+					if( cols[i].transform.root.gameObject == m_MatchedCollider.transform.root.gameObject)
 					{
-						m_EnteredCollider.RemoveAt(i);
+						m_EnteredCollider.Remove(cols[i]);
 					}
 
 				}

@@ -52,7 +52,7 @@ public class CS_TriggerArea_Cargo : MonoBehaviour {
 				if(m_MatchedTarget[i] == null)
 				{
 					CS_Cargo cargo = other.transform.GetComponent<CS_Cargo>() as CS_Cargo;
-					if(cargo == null){
+					if(cargo == null && other.transform.parent){
 						cargo = other.transform.parent.transform.GetComponent<CS_Cargo>() as CS_Cargo;
 					}
 					if(cargo)
@@ -109,7 +109,7 @@ public class CS_TriggerArea_Cargo : MonoBehaviour {
 			
 		}
 		
-		print( "Trigger Area - " + other.transform.parent.name + " is Exit" );
+		print( "Trigger Area - " + (other.transform.parent ? other.transform.parent.name : other.name) + " is Exit" );
 	}
 	
 	int GetIndex(Collider other)

@@ -206,12 +206,13 @@ public class CS_DollyJoint : MonoBehaviour {
 	{
 	
 		if(m_SizeUsed + CS_STATIC.GetCargoSize(type) > 2)return false;
+		GameObject created = null;
 		switch(type){
 		case 1:
 		case 3:
 		case 4:
 		case 5:
-			if(m_Cargo == null &&  AttachCargo((GameObject)Instantiate(m_CargoSPrefab),true))
+			if(m_Cargo == null &&  AttachCargo(created = (GameObject)Instantiate(m_CargoSPrefab),true))
 			{
 
 				return true;
@@ -219,13 +220,15 @@ public class CS_DollyJoint : MonoBehaviour {
 			}
 			break;
 		case 2:
-			if(m_Cargo == null && AttachCargo((GameObject)Instantiate(m_CargoLPrefab),true))
+			if(m_Cargo == null && AttachCargo(created = (GameObject)Instantiate(m_CargoLPrefab),true))
 			{
 				return true;
 				
 			}
 			break;
 		}
+		if(created)
+			Destroy(created);
 		return false;
 	}
 
@@ -317,7 +320,7 @@ public class CS_DollyJoint : MonoBehaviour {
 	}
 	public void OnCollisionEnter(Collision collision)
 	{
-		int i = UnityEngine.Random.Range(0,1);
+		int i = UnityEngine.Random.Range(0,m_DollyCrashClips.Length);
 		if(m_DollyCrashAudio && m_DollyCrashClips[i]){
 			m_DollyCrashAudio.PlayOneShot(m_DollyCrashClips[i]);
 		}

@@ -161,6 +161,8 @@ public class CS_CargoCenter : MonoBehaviour {
 			if(m_Pages[i].m_Gate == gate)
 			{
 				m_Pages.RemoveAt(i);
+				if(m_Page > 0 && m_Page > m_Pages.Count - 1)
+					m_Page = m_Pages.Count - 1;
 				break;
 			}
 		}
@@ -572,7 +574,10 @@ public class CS_CargoCenter : MonoBehaviour {
 			}
 			
 			if(autofill)
-				OnButtonClicked(i, Type, true);
+			{
+				if(Type > 0 && !isTaken)
+					OnButtonClicked(i, Type, true);
+			}
 			else
 				ToggleButton(i, Type, isTaken);
 		}
@@ -592,7 +597,7 @@ public class CS_CargoCenter : MonoBehaviour {
 		
 		m_CarDollysOriginCargo.Clear();
 		m_CarDollys.Clear();
-		for(int i = 0; i < m_TotalPage; i++)
+		for(int i = 0; i < m_Pages.Count; i++)
 		{
 			m_Pages[i].Reset();						
 		}
@@ -620,7 +625,7 @@ public class CS_CargoCenter : MonoBehaviour {
 	
 	void Confirm()
 	{
-		for(int i = 0; i < m_TotalPage; i++)
+		for(int i = 0; i < m_Pages.Count; i++)
 		{
 			for(int j = 0; j < 15 ; j++)
 			{
