@@ -88,7 +88,7 @@ public class CS_ControlCenter : MonoBehaviour
 		{
 			goAirplane = (GameObject)Instantiate(m_AirplanePrefabs[type]);
 		}
-        goAirplane.name = m_AirplanePrefabs[type].name + "(" + m_Airplanes.Count + ")";
+        goAirplane.name = goAirplane.name.Replace("(Clone)", "(" + m_Airplanes.Count + ")");
         CS_Airplane airplane = goAirplane.GetComponent<CS_Airplane>();
         airplane.Init();
         airplane.m_IsNPC = npc;

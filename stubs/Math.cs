@@ -378,7 +378,7 @@ namespace UnityEngine
 		internal static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		internal static float Clamp01(float v) { return Clamp(v, 0, 1); }
 		internal static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
-		internal static float DeltaAngle(float from, float to) { float d = Repeat(to - from, 360); return d > 180 ? d - 360 : d; }
+		public static float DeltaAngle(float from, float to) { float d = Repeat(to - from, 360); return d > 180 ? d - 360 : d; }
 	}
 
 	public static class Random

@@ -54,6 +54,17 @@ public class AirportLifeTests : GameTest
 	}
 
 	[Fact]
+	public void AGroundCarArrivesAtPointsAboveTheGround()
+	{
+		PlayMission1();
+		CS_GameMain.g_GameMain.GetComponent<CS_NPCCarManager>().Run();
+		foreach (Transform point in GroundCars[0].m_Points)
+			point.position += Vector3.up * 2;	// a road laid higher than the ground
+		Run("wait 15");
+		Assert.True(GroundCars[0].m_CurrPoint >= 2);
+	}
+
+	[Fact]
 	public void WinterDarkensTheSkySnowsAndLightsTheLampsTheCarsAndTheirWipers()
 	{
 		PlayMission1();
@@ -91,7 +102,7 @@ public class AirportLifeTests : GameTest
 		{
 			CS_747RanTex livery = plane.GetComponent<CS_747RanTex>();
 			if (livery)
-				Assert.Equal(livery.m_Mat2[1], livery.m_Body.renderer.material);
+				Assert.Contains(livery.m_Body.renderer.material, livery.m_Mat1);
 		}
 
 		AnimationState radar = CS_GameMain.g_GameMain.m_Radio[0].animation["Rader"];

@@ -59,6 +59,11 @@ public class GateServiceTests : GameTest
 
 		Run("hold s 8");
 		Assert.False(jb.m_Open);
+
+		Run("key 2", "key 1");	// gate 2's bridge chosen last, then its airplane leaves
+		CS_GuiManager.g_GuiManager.m_GuiGateBoard.ReleaseGate(2);
+		Run("key 2");
+		Assert.Equal(jb.gameObject, Car);	// the one bridge left
 	}
 
 	[Fact]
@@ -127,6 +132,8 @@ public class GateServiceTests : GameTest
 		Assert.True(DriveTo(new Vector3(-6, 0, 0), new Vector3(-40, 0, 0), new Vector3(-58, 0, 2)));
 		Run("key 1", "key space");
 		Assert.True(Shows("The area behind the airplane is not clear."));
+		CS_Minigame01 pushback = plane.GetComponentInChildren<CS_Minigame01>();
+		Assert.DoesNotContain(Car, pushback.m_Danger1.m_EnterObject.Concat(pushback.m_Danger2.m_EnterObject));	// the tug at the nose is in neither area
 		Assert.True(Shows("grow_yellow") || gate.m_PushBackDangerArea.GetComponent<CS_GrowAreaHandler>().m_Visible);
 		Run("click OK", "key 7", "hold w 4", "key 1", "key space", "wait 1.5");
 		Assert.Equal(1, Car.GetComponent<CS_CarBase>().m_CarState);	// hooked

@@ -110,6 +110,11 @@ public class LevelTests : GameTest
 		Assert.Equal(2, Gates.Count(g => g.m_ConnectedAirplane != null));
 		Assert.DoesNotContain("Exception", Output);
 		Assert.DoesNotContain("has no receiver", Output);
+
+		GameObject another = (GameObject)Object.Instantiate(control.m_AirplanePrefabs[0]);
+		another.GetComponent<CS_Airplane>().Init();
+		CS_GateManager.g_GateManager.NewBusiness(another, 3);	// a gate's business of a type of the mission's choice
+		Assert.Equal(another, Gates[2].m_Airplane);
 	}
 
 	[Fact]
@@ -121,6 +126,7 @@ public class LevelTests : GameTest
 		Assert.Equal(18, CS_GameMain.g_GameMain.m_PlayerCars.Count);
 		CS_ControlCenter control = CS_ControlCenter.g_ControlCenter;
 		control.SendMessage("RandomAirplane");	// the next two land as the control center's interval brings them
+		Assert.Equal(-20f, CS_STATIC.ConvertDegTo180(control.m_Airplanes.Last().transform.eulerAngles.x), 0);	// nose up on the approach
 		Run("wait 40");
 		control.SendMessage("RandomAirplane");
 		Run("wait 50");

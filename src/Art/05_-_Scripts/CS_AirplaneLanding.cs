@@ -32,6 +32,7 @@ public class CS_AirplaneLanding : MonoBehaviour
 		int gate)
 	{
 		m_Path=path;
+		m_PitchRotation=pitch;
 		m_StartSpeed=startSpeed;
 		m_EndSpeed=endSpeed;
 		m_TimeToSlowDown=slowDown;

@@ -561,6 +561,7 @@ public class CS_CameraControl : MonoBehaviour
 		else
 		{
 			m_FixCamAngleH=0;
+			m_EnableFixCamRot=false;
 			iTween.MoveTo(this.gameObject,
 				iTween.Hash("position",fixcam,
 					"time",3,

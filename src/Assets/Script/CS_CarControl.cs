@@ -11,7 +11,9 @@ public class CS_CarControl : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		g_CarControl = transform.GetComponent<CS_CarControl>();
-		ChangeControl(m_Car);
+		GameObject car = m_Car;
+		m_Car = null;
+		ChangeControl(car);
 		
 	}
 	

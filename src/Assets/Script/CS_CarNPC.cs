@@ -90,7 +90,7 @@ public class CS_CarNPC : CS_CarSystem {
 			if( m_MoveToPathAtStart == false ) {
 				transform.position = startPos;
 				// 面向下個目的地
-				transform.LookAt( m_Points[ m_StartIndex+1 ].position );
+				transform.LookAt( m_Points[ (m_CurrPoint+1) % m_Points.Length ].position );
 			}
 			
 			m_IsRunning = true;
@@ -150,7 +150,9 @@ public class CS_CarNPC : CS_CarSystem {
 		
 		Vector3 carPos = transform.position;
 		carPos.y = 0; //計算xz平面上的距離;
-		float dist = Vector3.Distance(carPos , m_Points[m_CurrPoint].position);
+		Vector3 pointPos = m_Points[m_CurrPoint].position;
+		pointPos.y = 0;
+		float dist = Vector3.Distance(carPos , pointPos);
 		if(dist < 1f){ 
 			
 			return true;
@@ -432,7 +434,7 @@ public class CS_CarNPC : CS_CarSystem {
 	void OnCollisionExit(Collision collision)
 	{
 		if(m_CollisiionObject == null) return;
-		if(m_Path && m_IsCrashing == true)
+		if(m_Path && m_IsCrashing == true && m_CollisionCollider.Contains( collision.collider ) && m_CollisionCollider.Count == 1)
 		{
 			m_IsCrashing = false;
 			m_CrashTimer = 5;

@@ -114,7 +114,8 @@ public class CS_TriggerArea_Danger : MonoBehaviour {
 	{
 		foreach(GameObject go in m_NPCObject)
 		{
-			SetGameObjectActive(go,flag);
+			if(go)
+				SetGameObjectActive(go,flag);
 		}
 		if(flag)m_NPCObject.Clear();
 	}

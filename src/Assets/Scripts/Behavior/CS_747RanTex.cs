@@ -11,6 +11,6 @@ public class CS_747RanTex : MonoBehaviour
 	{
 	  	int index = Random.Range(0, m_Mat1.Length );
 	  	
-	  	m_Body.renderer.material = m_Mat2[1];
+	  	m_Body.renderer.material = m_Mat1[index];
 	}
 }

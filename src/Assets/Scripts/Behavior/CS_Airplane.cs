@@ -389,6 +389,8 @@ public class CS_Airplane : MonoBehaviour
 			animation[ name ].time = animation[ name ].length;
 			animation[ name ].speed = -1;
 		}
+		else
+			animation[ name ].speed = 1;
 		animation.CrossFade( name );
 	}
 

@@ -354,8 +354,8 @@ public class CS_Minigame01 : CS_Minigame
 		else
 		{
 			// Remove target
-			m_Danger1.m_EnterObject.Remove(m_Area.m_MatchedTarget.gameObject);
-			m_Danger2.m_EnterObject.Remove(m_Area.m_MatchedTarget.gameObject);
+			bool inDanger1 = m_Danger1.m_EnterObject.Remove(m_Area.m_MatchedTarget.gameObject);
+			bool inDanger2 = m_Danger2.m_EnterObject.Remove(m_Area.m_MatchedTarget.gameObject);
 			
 			// No object in area
 			if (m_Danger1.m_EnterObject.Count == 0 && m_Danger2.m_EnterObject.Count == 0)
@@ -364,8 +364,8 @@ public class CS_Minigame01 : CS_Minigame
 			}
 			else
 			{
-				m_Danger1.m_EnterObject.Add(m_Area.m_MatchedTarget.gameObject);
-				m_Danger2.m_EnterObject.Add(m_Area.m_MatchedTarget.gameObject);
+				if (inDanger1) m_Danger1.m_EnterObject.Add(m_Area.m_MatchedTarget.gameObject);
+				if (inDanger2) m_Danger2.m_EnterObject.Add(m_Area.m_MatchedTarget.gameObject);
 			}
 		}
 

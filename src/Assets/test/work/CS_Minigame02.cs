@@ -47,7 +47,7 @@ public class CS_Minigame02 : MonoBehaviour {
 		{
 			Transform temp = m_Airplane.transform.FindChild("02JB_Front_pos");
 			float dis = Vector3.Distance(m_JetBridge.m_Front.position, temp.position);
-			float ang = temp.eulerAngles.y - m_JetBridge.m_Front.eulerAngles.y;
+			float ang = Mathf.DeltaAngle(m_JetBridge.m_Front.eulerAngles.y, temp.eulerAngles.y);
 			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo(2, dis, ang);
 
 			// Status board value
@@ -144,7 +144,7 @@ public class CS_Minigame02 : MonoBehaviour {
 
 		Transform temp = m_Airplane.transform.FindChild("02JB_Front_pos");
 		float dis = Vector3.Distance(m_JetBridge.m_Front.position, temp.position);
-		float angle = temp.eulerAngles.y - m_JetBridge.m_Front.eulerAngles.y;
+		float angle = Mathf.DeltaAngle(m_JetBridge.m_Front.eulerAngles.y, temp.eulerAngles.y);
 		if (dis < 1 && Mathf.Abs(angle) < 1)
 		{
 			m_ParkingCorrect = true;

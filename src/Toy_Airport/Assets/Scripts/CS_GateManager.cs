@@ -33,7 +33,7 @@ public class CS_GateManager : MonoBehaviour
 							 bool npc = false )
 	{
 		int gate = i == 0? GetRandomGate() : i;
-		int planeType = type == 0? GetRandomPlaneType() : type;
+		int planeType = type == 0? GetRandomPlaneType() + 11 : type;
 		int planeStatus = status ==-1? GetRandomPlaneStatus() : status;
 		
 		if( m_GuiGateBoard.GetEnabledGate() >= 0 && !npc && gate > 0 )

@@ -129,6 +129,7 @@ public class CS_GuiChangeCar : MonoBehaviour
 				case 7:	m_CarType7.Remove( cartrm );	break;
 				default:						break;
 			}
+			if( m_CarIndex[cb.m_Type-1] > ((System.Collections.Generic.List<Transform>)m_Cars[cb.m_Type-1]).Count-1 ) m_CarIndex[cb.m_Type-1] = 0;
 
 			UpdateSubListWidth( cb.m_Type-1 );
 		}

@@ -58,7 +58,7 @@ public class CS_CarSystem : CS_CarBase
         m_PrevWheelsPos = new Vector3[m_WheelsRoll.Length];
         for (int i = 0; i < m_WheelsRoll.Length; i++)
         {
-            m_PrevWheelsPos[i] = m_WheelsRoll[i].position;
+            m_PrevWheelsPos[i] = m_WheelsRoll[i].parent.position;
         }
 
         // Get Car Name
