@@ -133,7 +133,7 @@ public class CS_Task : MonoBehaviour {
 	
 	private void RandomCargos(CS_Mission mission,bool repair)
 	{
-		int hasExtra = UnityEngine.Random.Range(-1,1);
+		int hasExtra = UnityEngine.Random.Range(-1,1+1);
 		int midium = UnityEngine.Random.Range(0,100);
 		int totalCargo = mission.m_CargoAmountForEachAirplane + hasExtra;
 		int small = UnityEngine.Random.Range(0,totalCargo);
@@ -172,7 +172,7 @@ public class CS_Task : MonoBehaviour {
 	
 	private int GetRandomRepairAmount()
 	{
-		return UnityEngine.Random.Range(1,2);
+		return UnityEngine.Random.Range(1,MAX_REPAIR+1);
 	}
 	
 	private int GetTaskCount()
