@@ -36,7 +36,12 @@ public static class Commands
 		switch(w[0])
 		{
 			case "wait":
-				Engine.RunFor(Number(rest));
+				if(!TryNumber(rest, out x))
+				{
+					Console.WriteLine("usage: wait S");
+					break;
+				}
+				Engine.RunFor(x);
 				break;
 			case "click":
 				if(w.Length == 3 && TryNumber(w[1], out x) && TryNumber(w[2], out y))
@@ -56,7 +61,12 @@ public static class Commands
 					Click(found.Rect.x + found.Rect.width / 2, found.Rect.y + found.Rect.height / 2);
 				break;
 			case "mouse":
-				Engine.MouseMove(Number(w[1]), Number(w[2]));
+				if(w.Length != 3 || !TryNumber(w[1], out x) || !TryNumber(w[2], out y))
+				{
+					Console.WriteLine("usage: mouse X Y");
+					break;
+				}
+				Engine.MouseMove(x, y);
 				break;
 			case "key":
 				Engine.KeyDown(rest);
@@ -65,9 +75,14 @@ public static class Commands
 				Engine.Frame();
 				break;
 			case "hold":
+				if(w.Length < 3 || !TryNumber(w[w.Length - 1], out x))
+				{
+					Console.WriteLine("usage: hold K S");
+					break;
+				}
 				string key = line.Substring(w[0].Length, line.LastIndexOf(' ') - w[0].Length).Trim();
 				Engine.KeyDown(key);
-				Engine.RunFor(Number(w[w.Length - 1]));
+				Engine.RunFor(x);
 				Engine.KeyUp(key);
 				Engine.Frame();
 				break;
@@ -99,10 +114,5 @@ public static class Commands
 	static bool TryNumber(string s, out float f)
 	{
 		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
-	}
-
-	static float Number(string s)
-	{
-		return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 	}
 }

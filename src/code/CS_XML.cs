@@ -76,7 +76,7 @@ public class CS_XML : MonoBehaviour {
 
 		sw.WriteLine ("<xml>");
 		for (int i = 0 ; i < elements.Length; i ++){
-			sw.WriteLine("<" + elements[i]+">" +datas[i] + "</"+elements[i]+">");
+			sw.WriteLine("<" + elements[i]+">" +System.Security.SecurityElement.Escape(datas[i]) + "</"+elements[i]+">");
 		}
 		sw.Write("</xml>");
 		sw.Close();

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System;
+using System.Globalization;
 
 public class CS_GameData : MonoBehaviour
 {
@@ -277,7 +278,7 @@ public class CS_GameData : MonoBehaviour
 
     void SetSingleNodeValue(string nodeName, float val)
     {
-        SetSingleNodeValue(nodeName, val.ToString());
+        SetSingleNodeValue(nodeName, val.ToString(CultureInfo.InvariantCulture));
     }
 
     void SetSingleNodeValue(string nodeName, string val)
@@ -400,10 +401,10 @@ public class CS_GameData : MonoBehaviour
 
         g_PlayerName = GetSingleNodeValue("player");
         g_Quality = int.Parse(GetSingleNodeValue("quality"));
-        g_PlayerMoney = float.Parse(GetSingleNodeValue("money"));
-        g_SoundVolume = float.Parse(GetSingleNodeValue("soundvolume"));
-        g_MusicVolume = float.Parse(GetSingleNodeValue("musicvolume"));
-        g_GameTimePlayed = float.Parse(GetSingleNodeValue("gametime"));
+        g_PlayerMoney = float.Parse(GetSingleNodeValue("money"), CultureInfo.InvariantCulture);
+        g_SoundVolume = float.Parse(GetSingleNodeValue("soundvolume"), CultureInfo.InvariantCulture);
+        g_MusicVolume = float.Parse(GetSingleNodeValue("musicvolume"), CultureInfo.InvariantCulture);
+        g_GameTimePlayed = float.Parse(GetSingleNodeValue("gametime"), CultureInfo.InvariantCulture);
 
         g_IsFullscreen = int.Parse(GetSingleNodeValue("fullscreen"));
         g_IsAdvLight = int.Parse(GetSingleNodeValue("advlight"));

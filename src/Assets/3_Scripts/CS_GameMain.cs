@@ -310,7 +310,7 @@ public class CS_GameMain : MonoBehaviour {
                 CS_GameData.g_TimeUsed = CS_GameData.g_TimeLimited;
                 CS_PopupSystem.g_PopupSystem.ShowPopup(
                     (int)E_POPUP.STANDARD_OK_BUTTON,
-                    "Time up !!",
+                    m_Timeup,
                     this,
                     "FinishMissionCallback",
                     string.Empty);

@@ -77,7 +77,7 @@ public class CS_GuiResult : MonoBehaviour {
 	    }
 	    }
 	   m_ResultChar = CS_STATIC.GetGrade ( Mathf.CeilToInt(m_TotalScore) , CS_GameData.g_TargetMoney ) ;
-	    if ( m_TimeRemained == 0 && CS_GameData.g_TutorialLv == 0 ){
+	    if ( isFailed ){
 	        m_ResultChar = "F" ; 
 	    }
         else if ( CS_GameData.g_LevelIndex == CS_GameData.g_UnlockStage ){
