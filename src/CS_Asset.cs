@@ -114,7 +114,6 @@ public class CS_AssetConst
 
 	private int[] GetAssetCost(int i)
 	{
-		int[] a=new int[]{0,1250,2500,3500,5500,0};
-		return a;
+		return new int[]{0,1250,2500,3500,5500,0};
 	}
 }

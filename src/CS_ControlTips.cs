@@ -9,7 +9,7 @@ public class CS_ControlTips : MonoBehaviour
 	{
 		switch(carType)
 		{
-		case 5:
+		case CS_CarBase.TYPE_OILPUMPER:
 			return m_TipsTexMachine[0];
 		default:
 			break;
@@ -35,7 +35,7 @@ public class CS_ControlTips : MonoBehaviour
             int carType = GetTypeByIndex(i);
             string str = strFullPath + "ui_ControlTips_" + GetName(carType);
             m_TipsTex[i] = Resources.Load(str) as Texture;
-            if (carType == 5)
+            if (carType == CS_CarBase.TYPE_OILPUMPER)
             {
                 m_TipsTexMachine[0] = Resources.Load(str + "_2") as Texture;
             }
@@ -47,28 +47,28 @@ public class CS_ControlTips : MonoBehaviour
     {
         switch (i)
         {
-            case 0: return 3;
-            case 1: return 4;
-            case 2: return 5;
-            case 3: return 6;
-            case 4: return 1;
-            case 5: return 2;
-            case 6: return 7;
+            case 0: return CS_CarBase.TYPE_LOADER;
+            case 1: return CS_CarBase.TYPE_TRANSPORTER;
+            case 2: return CS_CarBase.TYPE_OILPUMPER;
+            case 3: return CS_CarBase.TYPE_CATER;
+            case 4: return CS_CarBase.TYPE_PUSHBACK;
+            case 5: return CS_CarBase.TYPE_BRIDGE;
+            case 6: return CS_CarBase.TYPE_DEICER;
         }
-        return 1;
+        return CS_CarBase.TYPE_PUSHBACK;
     }
     
     string GetName(int carType)
     {
         switch (carType)
         {
-            case 1: return "01PT";
-            case 2: return "02JB";
-            case 3: return "03CL";
-            case 4: return "04CPT";
-            case 5: return "05Oil";
-            case 6: return "06FD";
-			case 7: return "07DI";
+            case CS_CarBase.TYPE_PUSHBACK: return "01PT";
+            case CS_CarBase.TYPE_BRIDGE: return "02JB";
+            case CS_CarBase.TYPE_LOADER: return "03CL";
+            case CS_CarBase.TYPE_TRANSPORTER: return "04CPT";
+            case CS_CarBase.TYPE_OILPUMPER: return "05Oil";
+            case CS_CarBase.TYPE_CATER: return "06FD";
+			case CS_CarBase.TYPE_DEICER: return "07DI";
             default : return "01PT";
         }
     }
@@ -77,13 +77,13 @@ public class CS_ControlTips : MonoBehaviour
     {
         switch (carType)
         {
-            case 1: return m_TipsTex[4]; // 푸시백
-            case 2: return m_TipsTex[5]; //Jet bridge
-			case 3: return m_TipsTex[0]; //카고로더
-			case 4: return m_TipsTex[1]; //cpt Cart
-			case 5: return m_TipsTex[2]; //원유보급차
-			case 6: return m_TipsTex[3]; //기내식 및 음료수트럭
-			case 7: return m_TipsTex[6]; // 디싱
+            case CS_CarBase.TYPE_PUSHBACK: return m_TipsTex[4]; // 푸시백
+            case CS_CarBase.TYPE_BRIDGE: return m_TipsTex[5]; //Jet bridge
+			case CS_CarBase.TYPE_LOADER: return m_TipsTex[0]; //카고로더
+			case CS_CarBase.TYPE_TRANSPORTER: return m_TipsTex[1]; //cpt Cart
+			case CS_CarBase.TYPE_OILPUMPER: return m_TipsTex[2]; //원유보급차
+			case CS_CarBase.TYPE_CATER: return m_TipsTex[3]; //기내식 및 음료수트럭
+			case CS_CarBase.TYPE_DEICER: return m_TipsTex[6]; // 디싱
         }
         return null;
     }
@@ -98,17 +98,16 @@ public class CS_ControlTips : MonoBehaviour
         if (CS_GameData.g_TutorialLv > 0)
             return;
 
-        CS_CarBase goCar = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>();
-        int i = goCar.m_Type;
-        Texture tex = GetTexture(i);
-        if (goCar.m_Type == 1 && goCar.m_CarState == 1)
+        CS_CarBase car = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>();
+        Texture tex = GetTexture(car.m_Type);
+        if (car.m_Type == CS_CarBase.TYPE_PUSHBACK && car.m_CarState == CS_CarBase.CAR_STATE_ATTACH)
             tex = null;
 
-		if(goCar.m_Type == 5 && goCar.m_CarState ==  1)
+		if(car.m_Type == CS_CarBase.TYPE_OILPUMPER && car.m_CarState ==  CS_CarBase.CAR_STATE_ATTACH)
 		{
-			CS_MachineControl05 machine = goCar.GetComponent<CS_MachineControl05>();	
+			CS_MachineControl05 machine = car.GetComponent<CS_MachineControl05>();	
 			if(machine.m_MachineState > 2)
-				tex = GetMachineTexture(5);
+				tex = GetMachineTexture(CS_CarBase.TYPE_OILPUMPER);
 		}
 
         if (tex)

@@ -151,11 +151,11 @@ public class CS_GameData : MonoBehaviour
 
         g_GameData = transform.GetComponent<CS_GameData>();
         g_LevelConsts = new CS_LevelConst();
-        g_AssetLevel = new int[(int)(CS_GameData.MAX_CARTYPE + 1)];
-        g_NumOfCars = new int[(int)(CS_GameData.MAX_CARTYPE + 1)];
-        g_CarsSpeed = new float[(int)(CS_GameData.MAX_CARTYPE + 1)];
-        g_MinigameTime = new int[(int)(CS_GameData.MAX_CARTYPE + 1)];
-        g_MinigameScore = new int[(int)(CS_GameData.MAX_CARTYPE + 1)];
+        g_AssetLevel = new int[CS_GameData.MAX_CARTYPE + 1];
+        g_NumOfCars = new int[CS_GameData.MAX_CARTYPE + 1];
+        g_CarsSpeed = new float[CS_GameData.MAX_CARTYPE + 1];
+        g_MinigameTime = new int[CS_GameData.MAX_CARTYPE + 1];
+        g_MinigameScore = new int[CS_GameData.MAX_CARTYPE + 1];
         g_TutorialState = new int[CS_GameData.MAX_TUTORIAL];
         g_NumOfDollys = 2;
         g_TutorialLv = 0;
@@ -199,7 +199,7 @@ public class CS_GameData : MonoBehaviour
         for (int i = 0; i < CS_GameData.MAX_CARTYPE; i++)
         {
             // cargo
-            if (i + 1 == 3) { g_NumOfCars[i + 1] = 4; continue; }
+            if (i + 1 == (int)E_CARTYPE.CARGO) { g_NumOfCars[i + 1] = 4; continue; }
             g_NumOfCars[i + 1] = 1;
         }
 
@@ -465,26 +465,26 @@ public class CS_GameData : MonoBehaviour
     {
         switch (type)
         {
-            case 1:
+            case CS_LevelConst.NUM:
                 g_NumOfCars[i] += Mathf.FloorToInt(val);
                 if (i == (int)E_CARTYPE.BAGGAGE) { g_NumOfDollys += Mathf.FloorToInt(sub); }
 
                 break;
-            case 2:
+            case CS_LevelConst.SPEED:
                 g_CarsSpeed[i] += val;
 
                 break;
-            case 3:
+            case CS_LevelConst.TIME:
 
                 g_MinigameTime[i] += Mathf.FloorToInt(val);
 
                 break;
-            case 4:
+            case CS_LevelConst.SCORE:
 
                 g_MinigameScore[i] += Mathf.FloorToInt(val);
 
                 break;
-            case 5:
+            case CS_LevelConst.UNLOCK:
 
                 g_A380Release = true;
 

@@ -36,7 +36,7 @@ public class CS_GameMain : MonoBehaviour {
         CS_STATIC.IgnoreAllCollisionWithoutLayer((int)LAYER.PLAYERCAR_MOVABLE, (int)LAYER.BARRIER); // player barrier
         CS_STATIC.IgnoreAllCollisionWithoutLayer((int)LAYER.PLAYERCAR_PATHFIND_MINIGAME, (int)LAYER.BARRIER); // player barrier
 
-        Physics.IgnoreLayerCollision(18 , 13 , false );
+        Physics.IgnoreLayerCollision((int)LAYER.PLAYERCAR_PATHFIND_MINIGAME , 13 , false );
 
 
     }
@@ -94,11 +94,11 @@ public class CS_GameMain : MonoBehaviour {
 
             m_CarparkStalls[i] = new GameObject("Stall " + (i + 1));
 			m_CarparkStalls[i].transform.parent = m_Carpark;
-            if (i < NUM_STALL_RANK+7)
+            if (i < NUM_STALL_RANK+NUM_STALL_RANK)
             {
-                float x = (i%7) * STALL_SPACE_FILE;
-                float z = Mathf.Floor(i / 7) * STALL_SPACE_RANK;
-                float angle = Mathf.Floor(i / 7) *180;
+                float x = (i%NUM_STALL_RANK) * STALL_SPACE_FILE;
+                float z = Mathf.Floor(i / NUM_STALL_RANK) * STALL_SPACE_RANK;
+                float angle = Mathf.Floor(i / NUM_STALL_RANK) *180;
 
                 m_CarparkStalls[i].transform.localPosition = new Vector3(x, 0f, z);
                 m_CarparkStalls[i].transform.localEulerAngles = new Vector3(0f, angle, 0f);
@@ -181,16 +181,16 @@ public class CS_GameMain : MonoBehaviour {
 
     void CreateTutorialCars(int car1, int car2, int car3, int car4, int car5, int car6, int car7)
     {
-        int[] x =new int[CS_GameData.MAX_CARTYPE + 1];
-        x[(int)E_CARTYPE.REFUEL] =car1;
-        x[(int)E_CARTYPE.CARWASH] = car2;
-        x[(int)E_CARTYPE.CARGO] = car3;
-        x[(int)E_CARTYPE.BAGGAGE] = car4;
-        x[(int)E_CARTYPE.PREPARE] = car5;
-        x[(int)E_CARTYPE.COFFEE] = car6;
-        x[(int)E_CARTYPE.CLEAN] = car7;
+        int[] numOfCars =new int[CS_GameData.MAX_CARTYPE + 1];
+        numOfCars[(int)E_CARTYPE.REFUEL] =car1;
+        numOfCars[(int)E_CARTYPE.CARWASH] = car2;
+        numOfCars[(int)E_CARTYPE.CARGO] = car3;
+        numOfCars[(int)E_CARTYPE.BAGGAGE] = car4;
+        numOfCars[(int)E_CARTYPE.PREPARE] = car5;
+        numOfCars[(int)E_CARTYPE.COFFEE] = car6;
+        numOfCars[(int)E_CARTYPE.CLEAN] = car7;
 
-        CreateCars(x);
+        CreateCars(numOfCars);
 
     }
 

@@ -88,12 +88,12 @@ public class CS_GuiGateBoard : MonoBehaviour
         m_GateStatus = new int[4];
                       
         //Find Language Data
-        XmlNodeList gateStatusList = CS_GameData.FindLanuageNodeList("/gamemain/gateboard");
+        XmlNodeList titleList = CS_GameData.FindLanuageNodeList("/gamemain/gateboard");
         
-        m_Title = new string[gateStatusList.Count];
-        for (int i = 0; i < gateStatusList.Count; i++)
+        m_Title = new string[titleList.Count];
+        for (int i = 0; i < titleList.Count; i++)
         {
-            m_Title[i] = gateStatusList[i].FirstChild.Value;
+            m_Title[i] = titleList[i].FirstChild.Value;
         }
         
         m_FirstBoardRect = new Rect(Screen.width - m_TitleTex.width, 30, m_TitleTex.width, 100);
@@ -134,7 +134,7 @@ public class CS_GuiGateBoard : MonoBehaviour
         string[] gateTaskName = new string[7];
         string[] gateTaskPersent = new string[7];
         bool[] gateTaskComplete = new bool[7];
-        int[] gateTaskPersent2 = new int[7];
+        int[] gateTaskPersentValue = new int[7];
            
         int show_count = 0;
         
@@ -151,7 +151,7 @@ public class CS_GuiGateBoard : MonoBehaviour
                 int c = (int)task;
                 if (c > 0)
                 {
-                    if (j == 2 || j == 9)
+                    if (j == CS_Task.CARGO_L || j == CS_Task.UNLOAD_L)
                     {
                         if (m_Gates[index].m_ConnectedAirplane.m_TasksList.m_Tasks[j - 1] > 0) 
                         {
@@ -163,7 +163,7 @@ public class CS_GuiGateBoard : MonoBehaviour
                     gateTaskName[show_count] = m_Gates[index].m_ConnectedAirplane.m_TasksList.GetTaskName(j);
                     gateTaskPersent[show_count] = m_Gates[index].m_ConnectedAirplane.m_TasksList.GetTaskPersentString(j);
                     gateTaskComplete[show_count] = m_Gates[index].m_ConnectedAirplane.m_TasksList.GetTaskCompleted(j);
-                    gateTaskPersent2[show_count] = m_Gates[index].m_ConnectedAirplane.m_TasksList.GetTaskPersent(j);
+                    gateTaskPersentValue[show_count] = m_Gates[index].m_ConnectedAirplane.m_TasksList.GetTaskPersent(j);
                     
                     show_count++;
                 }
@@ -208,7 +208,7 @@ public class CS_GuiGateBoard : MonoBehaviour
         //Task list
         for (int i = 0; i < show_count; i++)
         {
-            if (gateTaskPersent2[i] > 0 && gateTaskPersent2[i] < 100) 
+            if (gateTaskPersentValue[i] > 0 && gateTaskPersentValue[i] < 100) 
             {
                 DrawTexture(0,60+i*20,m_OddEvenTex[2]);
             }
@@ -261,11 +261,11 @@ public class CS_GuiGateBoard : MonoBehaviour
         }
         else
         {
-            CS_Task task = m_Gates[i].m_ConnectedAirplane.m_TasksList;
-            int tasks = task.m_TaskCount;
-            if (tasks > 2)
+            CS_Task taskList = m_Gates[i].m_ConnectedAirplane.m_TasksList;
+            int taskCount = taskList.m_TaskCount;
+            if (taskCount > 2)
             {
-                m_TargetBoardRect[i].height = 100.0f + (tasks - 2) * 20.0f;
+                m_TargetBoardRect[i].height = 100.0f + (taskCount - 2) * 20.0f;
                 print(m_Gates[i] + " " + m_TargetBoardRect[i]);
             }
             else
@@ -279,16 +279,16 @@ public class CS_GuiGateBoard : MonoBehaviour
     {
         for (int i = 0; i < 4; i++)
         {
-            int case00 = GetIndexByOrder(i);
-            if (m_Gates[case00] == null)
+            int index = GetIndexByOrder(i);
+            if (m_Gates[index] == null)
             {
                 for (int j = i + 1; j < 4; j++)
                 {
-                    int case01 = GetIndexByOrder(j);
+                    int otherIndex = GetIndexByOrder(j);
                     
-                    int t = m_GateOrder[case00];
-                    m_GateOrder[case00] = m_GateOrder[case01];
-                    m_GateOrder[case01] = t;
+                    int t = m_GateOrder[index];
+                    m_GateOrder[index] = m_GateOrder[otherIndex];
+                    m_GateOrder[otherIndex] = t;
                 }
             }
         }

@@ -58,18 +58,18 @@ public class CS_GuiInfoBoard : MonoBehaviour
         m_ResetBtnStyle.active.background = m_StatusBG;
         
         //Find Language Data
-        XmlNodeList gateStatusList = CS_GameData.FindLanuageNodeList("/gamemain/info");
+        XmlNodeList infoNameList = CS_GameData.FindLanuageNodeList("/gamemain/info");
         
-        m_InfoName = new string[gateStatusList.Count];
-        for (int i = 0; i < gateStatusList.Count; i++)
+        m_InfoName = new string[infoNameList.Count];
+        for (int i = 0; i < infoNameList.Count; i++)
         {
-            m_InfoName[i] = gateStatusList[i].FirstChild.Value;
+            m_InfoName[i] = infoNameList[i].FirstChild.Value;
         }
         
         m_Reset = m_InfoName[8];
          
-        m_InfoName1 = new string[7];
-        m_InfoName2 = new string[7];
+        m_InfoName1 = new string[CS_GameData.MAX_CARTYPE];
+        m_InfoName2 = new string[CS_GameData.MAX_CARTYPE];
         m_InfoName1[0] = m_InfoName[0];
         m_InfoName1[1] = m_InfoName[0];
         m_InfoName1[2] = m_InfoName[1];
@@ -252,7 +252,7 @@ public class CS_GuiInfoBoard : MonoBehaviour
             if (go != null)
             {
                 CS_CarBase carBase = go.GetComponent<CS_CarBase>();
-                if (carBase.m_CarState > 0 || carBase.m_Type == 2)
+                if (carBase.m_CarState > 0 || carBase.m_Type == CS_CarBase.TYPE_BRIDGE)
                 {
                     //Minigame info 1
                     if(m_InfoName1[carBase.m_Type-1].Length > 0)

@@ -59,7 +59,7 @@ public class CS_GuiManager : MonoBehaviour
     {
         m_GuiTopBar.LockGUI(isLock);
         if (CS_GameData.g_TutorialLv == 3 && !isLock) {
-            m_GuiChangeCar.LockGUI(true, 4);
+            m_GuiChangeCar.LockGUI(true, CS_CarBase.TYPE_TRANSPORTER);
         }
         else{
             m_GuiChangeCar.LockGUI(isLock);

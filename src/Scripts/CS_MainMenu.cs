@@ -94,13 +94,13 @@ public class CS_MainMenu : MonoBehaviour {
 
 	void FadeInUI()
 	{
-		float[] m_FinishedX = new float[]{789,777,781,781};
+		float[] finishedX = new float[]{789,777,781,781};
 		
 		for(int i=0; i<4; i++)
 		{
 			iTween.ValueTo(gameObject,iTween.Hash(
 				"from", Screen.width,
-				"to", m_FinishedX[i],
+				"to", finishedX[i],
 				"time", 0.5f,
 				"easetype", iTween.EaseType.easeOutCirc,
 				"delay", i*0.1f,
@@ -141,7 +141,7 @@ public class CS_MainMenu : MonoBehaviour {
 		GUI.BeginGroup(CS_ResolutionHandle.screenrect);
 		
 		float ofs = (CS_ResolutionHandle.screenrect.height - 768);
-		float[] m_FinishedY = new float[] {416+ofs,485+ofs, 556+ofs, 629+ofs};
+		float[] finishedY = new float[] {416+ofs,485+ofs, 556+ofs, 629+ofs};
 		
 		GUI.DrawTexture(new Rect(CS_ResolutionHandle.screenrect.width-m_BG.width, CS_ResolutionHandle.screenrect.height-m_BG.height, m_BG.width, m_BG.height), m_BG);
 		GUI.DrawTexture(new Rect(0,CS_ResolutionHandle.screenrect.height-m_Logo.height,m_Logo.width, m_Logo.height), m_Logo);
@@ -149,21 +149,21 @@ public class CS_MainMenu : MonoBehaviour {
 		if(CS_GameData.g_GamePause)
 			GUI.enabled = false;
 		
-		if(GUI.Button(new Rect(m_ButtonX[0], m_FinishedY[0], m_StartNormal.width, m_StartNormal.height), "", m_Start))
+		if(GUI.Button(new Rect(m_ButtonX[0], finishedY[0], m_StartNormal.width, m_StartNormal.height), "", m_Start))
 		{
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 			
 			Application.LoadLevel("Submenu");
 		}
 		
-		if(GUI.Button(new Rect(m_ButtonX[1], m_FinishedY[1], m_HelpNormal.width, m_HelpNormal.height), "", m_Help))
+		if(GUI.Button(new Rect(m_ButtonX[1], finishedY[1], m_HelpNormal.width, m_HelpNormal.height), "", m_Help))
 		{
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 			CS_Help.g_Help.ShowHelp(0, false);
 	
 		}
 		
-		if(GUI.Button(new Rect(m_ButtonX[2], m_FinishedY[2], m_OptionNormal.width, m_OptionNormal.height), "", m_Option))
+		if(GUI.Button(new Rect(m_ButtonX[2], finishedY[2], m_OptionNormal.width, m_OptionNormal.height), "", m_Option))
 		{
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 		
@@ -171,7 +171,7 @@ public class CS_MainMenu : MonoBehaviour {
 			CS_GuiOption.g_OptionMenu.enabled = true;
 		}
 		
-		if(GUI.Button(new Rect(m_ButtonX[3], m_FinishedY[3], m_ExitNormal.width, m_ExitNormal.height), "", m_Exit))
+		if(GUI.Button(new Rect(m_ButtonX[3], finishedY[3], m_ExitNormal.width, m_ExitNormal.height), "", m_Exit))
 		{
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 

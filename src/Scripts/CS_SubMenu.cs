@@ -156,12 +156,12 @@ public class CS_SubMenu : MonoBehaviour {
 	
 	private void ShowAwardPopup (){
 		if(CS_GameData.g_TrophyConsts.m_NewAward.Count > 0){
-			int tmp = CS_GameData.g_TrophyConsts.m_NewAward[0];
+			int trophyIndex = CS_GameData.g_TrophyConsts.m_NewAward[0];
 			CS_PopupSystem.g_PopupSystem.ShowPopup(1,
 			CS_GameData.g_TrophyConsts.GetAwardPopupString(),
 			this,
 			"AwardPopupCallback",
-			m_TrophyTextures[CS_GameData.g_TrophyConsts.GetTexture(tmp)],
+			m_TrophyTextures[CS_GameData.g_TrophyConsts.GetTexture(trophyIndex)],
 			string.Empty);
 		}
 	}
@@ -254,12 +254,12 @@ public class CS_SubMenu : MonoBehaviour {
 	}
 	
 	private void LevelBar (int lv){
-		if(lv < 5){
-			int m_tmp = 449 + m_ContentLv_Locked.width;
-			GUI.DrawTexture(new Rect(m_tmp, 69.0f, -m_ContentLv_Locked.width, m_ContentLv_Locked.height), m_ContentLv_Locked);
+		if(lv < MAX_CONTENT_LEVEL){
+			int lockedBarX = 449 + m_ContentLv_Locked.width;
+			GUI.DrawTexture(new Rect(lockedBarX, 69.0f, -m_ContentLv_Locked.width, m_ContentLv_Locked.height), m_ContentLv_Locked);
 		}
-		for(int i = 5; i > 0; i--){
-			if(i == 5 && lv < 5) continue;
+		for(int i = MAX_CONTENT_LEVEL; i > 0; i--){
+			if(i == MAX_CONTENT_LEVEL && lv < MAX_CONTENT_LEVEL) continue;
 			Rect barRect = new Rect(149 + i * 63, 69.0f, m_ContentLv.width, m_ContentLv.height);
 			GUI.DrawTexture(barRect, i <= lv ? m_ContentLv: m_ContentLv_Locked);
 		}
@@ -309,8 +309,8 @@ public class CS_SubMenu : MonoBehaviour {
 				m_CurrPage.ToString() + " / " + m_PageCount.ToString(), 
 				m_PageNum);
 		}
-		float[] temp = {4, 1, 3};
-		m_PageCount = Mathf.CeilToInt((float)max / temp[m_CurrTab]);
+		float[] itemsPerPage = {4, 1, 3};
+		m_PageCount = Mathf.CeilToInt((float)max / itemsPerPage[m_CurrTab]);
 		if(GUI.Button(leftArrow, string.Empty, m_Allow)){
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 			m_CurrPage--;
@@ -351,7 +351,7 @@ public class CS_SubMenu : MonoBehaviour {
 				GUI.Label(new Rect(offset[1] - 45, 58, 300, 60), CS_GameData.g_MissionConsts.GetDescription(i), m_MissionDes);
 				
 				string score = "-";
-				int adv = 0;
+				int highScore = 0;
 				int missionLv = CS_GameData.g_MissionConsts.m_Missions[i].m_Level;
 				int tutLv = CS_GameData.g_MissionConsts.m_Missions[i].m_TutorialLv;
 
@@ -364,14 +364,14 @@ public class CS_SubMenu : MonoBehaviour {
 					}
 					ImageBox(m_MissionTutIcon[tutLv-1]);
 				}else{
-					adv = CS_GameData.g_HighScoreMission[missionLv-1];
+					highScore = CS_GameData.g_HighScoreMission[missionLv-1];
 					score = CS_STATIC.GetGrade(CS_GameData.g_HighScoreMission[missionLv-1], CS_GameData.g_MissionConsts.m_Missions[i].m_TargetProfit);
 					ImageBox(m_MissionIcon[missionLv-1]);
 				}
 				
 				GUI.Label(new Rect(offset[4] - 51, 2, 100, 34), score, m_MissionTextSmall);
-				if(adv > 0){
-					GUI.Label(new Rect(offset[4] - 51, 34, 100, 34), adv.ToString(), m_MissionTextSmall);
+				if(highScore > 0){
+					GUI.Label(new Rect(offset[4] - 51, 34, 100, 34), highScore.ToString(), m_MissionTextSmall);
 				}
 				
 				if(ContentButton(CS_GameData.g_MissionConsts.IsUnlocked(i), m_Play)){
@@ -385,8 +385,7 @@ public class CS_SubMenu : MonoBehaviour {
 	}
 
 	private float[] GetFloatArray (float a, float b, float c, float d){
-		float[] temp = {a, b, c, d};
-		return temp;
+		return new float[]{a, b, c, d};
 	}
 
 	private int GetShowUpgradeIconIndex (int i, int lv){
@@ -573,7 +572,7 @@ public class CS_SubMenu : MonoBehaviour {
 	private void ShowAsset (){
 		GUI.BeginGroup(new Rect(65.0f, 0, m_AssetBG.width, m_AssetBG.height), m_AssetBG);
 		if(m_CurrTab == 1){
-			m_AssetX = iTween.FloatUpdate(m_AssetX, (m_CurrPage - 1) * (int)m_AssetBG.width * -1, 3);
+			m_AssetX = iTween.FloatUpdate(m_AssetX, (m_CurrPage - 1) * m_AssetBG.width * -1, 3);
 		}
 		if(m_CurrTab != 1){
 			GUI.EndGroup();
@@ -662,11 +661,11 @@ public class CS_SubMenu : MonoBehaviour {
 				ImageBox(m_TrophyTextures[CS_GameData.g_TrophyConsts.GetTexture(i)]);
 			}
 			GUIContent objText = new GUIContent(CS_GameData.g_TrophyConsts.GetTitle(i));
-			Vector2 vector = m_TrophyTitle.CalcSize(objText);
+			Vector2 titleSize = m_TrophyTitle.CalcSize(objText);
 			int fontSize = m_TrophyTitle.fontSize;
-			while(vector.x > 452){
+			while(titleSize.x > 452){
 				m_TrophyTitle.fontSize = m_TrophyTitle.fontSize - 1;
-				vector = m_TrophyTitle.CalcSize(objText);
+				titleSize = m_TrophyTitle.CalcSize(objText);
 			}
 			
 			GUI.Label(new Rect(147, 16, 452, 40), CS_GameData.g_TrophyConsts.GetTitle(i), m_TrophyTitle);
@@ -701,7 +700,7 @@ public class CS_SubMenu : MonoBehaviour {
 		int barX1 = (m_CurrTab == 0)? 367: 367 - 309; 
 		int barX2 = (m_CurrTab == 1)? 367: 367 - 309;
 		int barX3 = (m_CurrTab == 2)? 367: 367 - 309;
-		int tmp = m_CurrTab;
+		int prevTab = m_CurrTab;
 		
 		string barString1 = (m_CurrTab == 0)? m_PageName[0]: string.Empty;
 		string barString2 = (m_CurrTab == 1)? m_PageName[1]: string.Empty;
@@ -738,7 +737,7 @@ public class CS_SubMenu : MonoBehaviour {
 		GUILayout.EndHorizontal();
 		GUILayout.EndArea();
 		
-		if(tmp != m_CurrTab){
+		if(prevTab != m_CurrTab){
 			if(m_CurrTab == 0){
 				m_CurrPage = GetLastMissionPage();
 			} else {
@@ -831,7 +830,7 @@ print("CS_GameData.g_NumOfGate = " + CS_GameData.g_NumOfGate);
 		if(lastStage >= MAX_MISSION){
 			lastStage = MAX_MISSION;
 		}
-		return (Mathf.FloorToInt((float)(lastStage / 4)) + 1);
+		return (Mathf.FloorToInt(lastStage / 4) + 1);
 	}
 
 	private void Update () {

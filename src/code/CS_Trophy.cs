@@ -97,13 +97,13 @@ public class CS_Trophy{
 
 	public bool CheckUpgrade()
 	{
-		int[] total = new int[m_Requirment.Length];
+		int[] required = new int[m_Requirment.Length];
 		for (int i = 0 ; i < m_Requirment.Length; i ++){
-			total[i] = int.Parse(m_Requirment[i]+"");
-			if (total[i]  == 0){
+			required[i] = int.Parse(m_Requirment[i]+"");
+			if (required[i]  == 0){
 				continue;
 			}
-			if (CS_GameData.g_AssetLevel[i]  < total[i] ){
+			if (CS_GameData.g_AssetLevel[i]  < required[i] ){
 				// not pass
 				return false;
 			}

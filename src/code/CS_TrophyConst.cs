@@ -19,36 +19,36 @@ public class CS_TrophyConst {
 		for (int i = 0 ; i < m_Trophys.Length; i ++){
 			m_Trophys[i] = new CS_Trophy();
 		}
-		SetTrophy(0,1,1,0,"1111111");
-		SetTrophy(1,2,2,3,"1");
-		SetTrophy(2,3,3,3,"10");
-		SetTrophy(3,4,4,3,"19");
-		SetTrophy(4,5,6,1,"A1");
-		SetTrophy(5,6,7,1,"A10");
-		SetTrophy(6,7,8,1,"A19");
-		SetTrophy(7,8,9,2,"300");
-		SetTrophy(8,9,10,2,"600");
-		SetTrophy(9,10,11,4,"01000000");
-		SetTrophy(10,11,12,4,"03000000");
-		SetTrophy(11,12,13,4,"05000000");
-		SetTrophy(12,13,14,4,"00100000");
-		SetTrophy(13,14,15,4,"00300000");
-		SetTrophy(14,15,16,4,"00500000");
-		SetTrophy(15,16,17,4,"00010000");
-		SetTrophy(16,17,18,4,"00030000");
-		SetTrophy(17,18,19,4,"00050000");
-		SetTrophy(18,19,20,4,"00001000");
-		SetTrophy(19,20,21,4,"00003000");
-		SetTrophy(20,21,22,4,"00005000");
-		SetTrophy(21,22,23,4,"00000100");
-		SetTrophy(22,23,24,4,"00000300");
-		SetTrophy(23,24,25,4,"00000500");
-		SetTrophy(24,25,26,4,"00000010");
-		SetTrophy(25,26,27,4,"00000030");
-		SetTrophy(26,27,28,4,"00000050");
-		SetTrophy(27,28,29,4,"00000001");
-		SetTrophy(28,29,30,4,"00000003");
-		SetTrophy(29,30,31,4,"00000005");
+		SetTrophy(0,1,1,CS_Trophy.REQUIRMENT_TUTORIAL,"1111111");
+		SetTrophy(1,2,2,CS_Trophy.REQUIRMENT_MISSION_COUNT,"1");
+		SetTrophy(2,3,3,CS_Trophy.REQUIRMENT_MISSION_COUNT,"10");
+		SetTrophy(3,4,4,CS_Trophy.REQUIRMENT_MISSION_COUNT,"19");
+		SetTrophy(4,5,6,CS_Trophy.REQUIRMENT_RANK,"A1");
+		SetTrophy(5,6,7,CS_Trophy.REQUIRMENT_RANK,"A10");
+		SetTrophy(6,7,8,CS_Trophy.REQUIRMENT_RANK,"A19");
+		SetTrophy(7,8,9,CS_Trophy.REQUIRMENT_MISSION_TIME,"300");
+		SetTrophy(8,9,10,CS_Trophy.REQUIRMENT_MISSION_TIME,"600");
+		SetTrophy(9,10,11,CS_Trophy.REQUIRMENT_UPGRADE,"01000000");
+		SetTrophy(10,11,12,CS_Trophy.REQUIRMENT_UPGRADE,"03000000");
+		SetTrophy(11,12,13,CS_Trophy.REQUIRMENT_UPGRADE,"05000000");
+		SetTrophy(12,13,14,CS_Trophy.REQUIRMENT_UPGRADE,"00100000");
+		SetTrophy(13,14,15,CS_Trophy.REQUIRMENT_UPGRADE,"00300000");
+		SetTrophy(14,15,16,CS_Trophy.REQUIRMENT_UPGRADE,"00500000");
+		SetTrophy(15,16,17,CS_Trophy.REQUIRMENT_UPGRADE,"00010000");
+		SetTrophy(16,17,18,CS_Trophy.REQUIRMENT_UPGRADE,"00030000");
+		SetTrophy(17,18,19,CS_Trophy.REQUIRMENT_UPGRADE,"00050000");
+		SetTrophy(18,19,20,CS_Trophy.REQUIRMENT_UPGRADE,"00001000");
+		SetTrophy(19,20,21,CS_Trophy.REQUIRMENT_UPGRADE,"00003000");
+		SetTrophy(20,21,22,CS_Trophy.REQUIRMENT_UPGRADE,"00005000");
+		SetTrophy(21,22,23,CS_Trophy.REQUIRMENT_UPGRADE,"00000100");
+		SetTrophy(22,23,24,CS_Trophy.REQUIRMENT_UPGRADE,"00000300");
+		SetTrophy(23,24,25,CS_Trophy.REQUIRMENT_UPGRADE,"00000500");
+		SetTrophy(24,25,26,CS_Trophy.REQUIRMENT_UPGRADE,"00000010");
+		SetTrophy(25,26,27,CS_Trophy.REQUIRMENT_UPGRADE,"00000030");
+		SetTrophy(26,27,28,CS_Trophy.REQUIRMENT_UPGRADE,"00000050");
+		SetTrophy(27,28,29,CS_Trophy.REQUIRMENT_UPGRADE,"00000001");
+		SetTrophy(28,29,30,CS_Trophy.REQUIRMENT_UPGRADE,"00000003");
+		SetTrophy(29,30,31,CS_Trophy.REQUIRMENT_UPGRADE,"00000005");
 	}
 	
 	private void Localization ()

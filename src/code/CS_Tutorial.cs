@@ -186,7 +186,7 @@ public class CS_Tutorial : MonoBehaviour {
 		// when tutorial completed; m_Step++ by xml text 
 		if (m_Step >= m_Text.Count && !popupShowen){
 			popupShowen = true;
-			CS_PopupSystem.g_PopupSystem.ShowPopup(1,m_PopupString, this, string.Empty);
+			CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK,m_PopupString, this, string.Empty);
 		}
 	}
 
@@ -231,7 +231,7 @@ public class CS_Tutorial : MonoBehaviour {
 	public void  NextPopupTutorial (){
 		// show popup current tutorial
 		if (m_TutIndex < m_TutStep.Count && m_TutStep[m_TutIndex] == m_Step){
-			CS_PopupSystem.g_PopupSystem.ShowPopup(1,m_TutText[m_TutIndex], this,m_TutTexture[m_TutIndex],string.Empty);
+			CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK,m_TutText[m_TutIndex], this,m_TutTexture[m_TutIndex],string.Empty);
 		}
 	}
 	
@@ -245,11 +245,11 @@ public class CS_Tutorial : MonoBehaviour {
 		}
 		if (CS_GameData.g_TutorialLv == 3){
 			if (m_Step == T3_CHANGE_CONTROL){
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockGUI(true,4);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockGUI(true,CS_CarBase.TYPE_TRANSPORTER);
 			}
 			
 			if (m_Step == T3_CARGO_MOVING){
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockGUI(true,3);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockGUI(true,CS_CarBase.TYPE_LOADER);
 			}
 		}
 		
@@ -278,9 +278,9 @@ public class CS_Tutorial : MonoBehaviour {
 		case 5:
 			return T5_DRIVE_OILCAR;
 		case 6:
-			return T5_DRIVE_OILCAR;
+			return T6_DRIVE_CATER;
 		case 7:
-			return T5_DRIVE_OILCAR;
+			return T7_DRIVE_DEICE;
 		}
 		return 0;
 	}

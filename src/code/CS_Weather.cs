@@ -46,7 +46,7 @@ public class CS_Weather : MonoBehaviour {
 			m_Glasses[i].SetTexture ("_Cube",m_Cubemap[index]);
 			m_Glasses[i].SetColor ("_SpecularColor",m_MatColor[index]);
 		}
-		bool lampOn = (index == 1)?true:false;
+		bool lampOn = index == (int)GAMEMAP_WEATHER_TYPE.Winter;
 		for ( int i = 0 ; i < m_Lamps.Length; i ++){
 			m_Lamps[i].SetAllLightOn(lampOn);
 		}

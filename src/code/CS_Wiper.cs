@@ -59,8 +59,8 @@ public class CS_Wiper : MonoBehaviour {
 	public void  OnMoveupComplete ()
 	{
 
-		foreach( Transform m_Wiper in m_Wipers){
-			iTween.RotateTo(m_Wiper.gameObject, iTween.Hash("z", 0, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.linear,"oncomplete","OnMovedownComplete","oncompletetarget",gameObject));
+		foreach( Transform wiper in m_Wipers){
+			iTween.RotateTo(wiper.gameObject, iTween.Hash("z", 0, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.linear,"oncomplete","OnMovedownComplete","oncompletetarget",gameObject));
 		}
 	}
 

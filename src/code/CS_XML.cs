@@ -9,8 +9,7 @@ public class CS_XML : MonoBehaviour {
 	
 	public static XmlDocument LoadXMLAsDocWithDefaultPath (string filename){
 		string filePath = DEFAULT_DATA_PATH+filename+".xml";
-		XmlDocument doc = LoadXMLAsDoc(filePath);
-		return doc;
+		return LoadXMLAsDoc(filePath);
 	}
 	
 	public static XmlDocument LoadXMLAsDoc (string filepath){

@@ -58,11 +58,11 @@ public class CS_PopupSystem : MonoBehaviour
 		{
 			GUI.Label(new Rect(10, 5, r.width-20, r.height), new GUIContent(m_PopupContent), m_Label);
 		}
-		float mns = m_Label.CalcHeight(new GUIContent(m_PopupContent), r.width-20);
+		float contentHeight = m_Label.CalcHeight(new GUIContent(m_PopupContent), r.width-20);
 		if(m_PopupTexture)
 		{
 			float x = r.width / 2 - m_PopupTexture.width/2;
-			GUI.DrawTexture(new Rect(x,20 + mns, m_PopupTexture.width,m_PopupTexture.height), m_PopupTexture);
+			GUI.DrawTexture(new Rect(x,20 + contentHeight, m_PopupTexture.width,m_PopupTexture.height), m_PopupTexture);
 		}
 		float ww = r.width / 4;
 		float hh = 40;
@@ -127,13 +127,13 @@ public class CS_PopupSystem : MonoBehaviour
 		GUI.Box(new Rect(0,0,ww,hh), m_PopupTitle);
 		switch(m_PopupType)
 		{
-			case 1:
+			case POPUP_OK:
 				ShowPopupOK(r);
 				break;
-			case 2:
+			case POPUP_YN:
 				ShowPopupYesNo(r);
 				break;
-			case 3:
+			case POPUP_NEXT:
 				ShowPopupOK(r);
 				break;
 			default:

@@ -41,8 +41,7 @@ public Texture[]	m_AssetIcon_7;
 	private void InitTextures()
 	{
 		string lang = "English" + "/";
-		string t1 = "Tutorial/" + lang;
-		string imgPath = t1;
+		string imgPath = "Tutorial/" + lang;
 		for(int i=0;i < m_Tutorial_1.Length; i++)
 		{
 			string path = imgPath + "01PB/" + "ui_tut_01PB_" + string.Format("{0:00}", i);

@@ -5,9 +5,8 @@ public class CS_STATIC : MonoBehaviour
 {
     public static Vector3 GetLook(float yAngle)
     {
-		float pi = yAngle * Mathf.Deg2Rad;
-        Vector3 v3 = new Vector3(Mathf.Sin(pi), 0, Mathf.Cos(pi));
-        return v3;
+		float rad = yAngle * Mathf.Deg2Rad;
+        return new Vector3(Mathf.Sin(rad), 0, Mathf.Cos(rad));
     }
 
 	public static float ConvertDegTo180(float deg)
@@ -71,7 +70,7 @@ public class CS_STATIC : MonoBehaviour
 
 	public static string GetTypeName(int type)
 	{ // use for I/O file
-		if(type > 0 && type <= 7)
+		if(type > 0 && type <= CS_GameData.MAX_CARTYPE)
 		{
 			return GetCarName(type);
 		}
@@ -93,7 +92,7 @@ public class CS_STATIC : MonoBehaviour
 
 	public static int GetCarType(string name)
 	{
-		for(int i=1;i <= 7; i++)
+		for(int i=1;i <= CS_GameData.MAX_CARTYPE; i++)
 		{
 			if(GetCarName(i) == name)
 				return i;

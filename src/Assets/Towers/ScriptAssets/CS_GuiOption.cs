@@ -93,7 +93,7 @@ public class CS_GuiOption : MonoBehaviour {
             CS_GameData.g_GameData.SaveGame();
             
             CS_PopupSystem.g_PopupSystem.ClosePopup();
-	        CS_PopupSystem.g_PopupSystem.ShowPopup(2,m_MainMenuMsg,this,"PopupMainMenuCallback","") ;
+	        CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_YN,m_MainMenuMsg,this,"PopupMainMenuCallback","") ;
 		}
 		
 		
@@ -102,7 +102,7 @@ public class CS_GuiOption : MonoBehaviour {
 			CS_SoundManager.g_SoundManager.m_Click.Play();
             CloseOption();
             
-			CS_PopupSystem.g_PopupSystem.ShowPopup(2,m_QuitMsg,this,"PopupQuitCallback","") ;
+			CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_YN,m_QuitMsg,this,"PopupQuitCallback","") ;
 		}
 		//Draw Cross
 		GUIStyle myButtonStyle = new GUIStyle();

@@ -46,7 +46,7 @@ public class CS_GUIMap : MonoBehaviour {
 	
 
 
-		m_MinScale = (float)m_MapWidth / m_MapBG.width;
+		m_MinScale = m_MapWidth / m_MapBG.width;
 		m_MaxScale = 1.0f;
 		m_MapPos = new Vector2(- m_MapBG.width / 3 ,
 		                       m_MapHeight - m_MapBG.height);
@@ -162,9 +162,9 @@ public class CS_GUIMap : MonoBehaviour {
 		GUI.matrix = store;
 	}
 	void ScaleMap(){
-		string c = m_IsZoom ? "+":"-";
+		string label = m_IsZoom ? "+":"-";
 		if(GUI.Button(new Rect(m_MapWidth - 25.0f /2,
-		                       Screen.height -m_MapHeight - 25.0f/2,25,25),c,m_ZoomBtnStyle))
+		                       Screen.height -m_MapHeight - 25.0f/2,25,25),label,m_ZoomBtnStyle))
 		{
 			CS_SoundManager.g_SoundManager.m_Click.Play();
 			m_IsZoom = !m_IsZoom;
@@ -215,9 +215,9 @@ public class CS_GUIMap : MonoBehaviour {
 		
 	}
 	public static void AddObjToMap(Transform obj){
-		foreach(Transform tt in g_GuiMap.m_Objects)
+		foreach(Transform mapObject in g_GuiMap.m_Objects)
 		{
-			if(tt == obj){
+			if(mapObject == obj){
 				
 				return;
 			}

@@ -41,7 +41,7 @@ public class CS_GuiChangeCar : MonoBehaviour
 
 	void Awake()
 	{
-		int typeofCars = 7;
+		int typeofCars = CS_GameData.MAX_CARTYPE;
 		
 		m_CarType1 = new System.Collections.Generic.List<Transform>();
 		m_CarType2 = new System.Collections.Generic.List<Transform>();
@@ -202,7 +202,7 @@ public class CS_GuiChangeCar : MonoBehaviour
 
 		ShowSubList( i );
 		
-		Texture ico = CS_ResManager.g_ResManager.GetAssetIcon( i+1, (int)CS_GameData.g_AssetLevel[i+1] );
+		Texture ico = CS_ResManager.g_ResManager.GetAssetIcon( i+1, CS_GameData.g_AssetLevel[i+1] );
 
 		if( GUI.Button( new Rect( 0, m_ButtonY+i*61, m_ButtonTex[0].width, m_ButtonTex[0].height ),
 						  new GUIContent( ico, "hoverMain" ),
@@ -237,7 +237,7 @@ public class CS_GuiChangeCar : MonoBehaviour
 		GUI.DrawTexture( new Rect( 0, 0, m_CurrRect[i].width, m_CurrRect[i].height ), m_HoverBG );
 		GUI.Label( new Rect( 78, 2, Mathf.Max( 201, m_CurrRect[i].width ) + 22, 20 ), m_CarNames[i] );
 
-		Texture ico = CS_ResManager.g_ResManager.GetAssetIcon( i+1, (int)CS_GameData.g_AssetLevel[i+1] );
+		Texture ico = CS_ResManager.g_ResManager.GetAssetIcon( i+1, CS_GameData.g_AssetLevel[i+1] );
 		
 		System.Collections.Generic.List<Transform> ary = (System.Collections.Generic.List<Transform>)m_Cars[i];
 
@@ -334,7 +334,7 @@ public class CS_GuiChangeCar : MonoBehaviour
 	// For TUTORIAL
 	public void LockGUI( bool isLock, int without = 0 )
 	{
-		for( int i = 0 ; i < 7 ; i++ )
+		for( int i = 0 ; i < CS_GameData.MAX_CARTYPE ; i++ )
 		{
 			if( i+1 == without )
 			{
