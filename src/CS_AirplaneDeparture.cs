@@ -55,8 +55,7 @@ public class CS_AirplaneDeparture : MonoBehaviour
 			return;
 		}
 
-		float dis=0;
-		dis=Vector3.Distance(
+		float dis=Vector3.Distance(
 			new Vector3(0,0,this.transform.position.x),
 			new Vector3(0,0,m_Points[m_CurrIndex].position.x));
 		if(dis<m_Speed)

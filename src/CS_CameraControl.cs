@@ -72,8 +72,8 @@ public class CS_CameraControl : MonoBehaviour
 	private void LateUpdate()
 	{
 		if(m_CameraMode==CAMERA_NORMAL && 
-		   (bool)m_CarControl && 
-		   (bool)m_CarControl.m_Car)
+		   m_CarControl && 
+		   m_CarControl.m_Car)
 		{
 			if(m_FixedCam)
 			{
@@ -102,8 +102,8 @@ public class CS_CameraControl : MonoBehaviour
 		{
 		}
 		else if(m_CameraMode==CAMERA_FP && !m_FixedCam &&
-		        (bool)m_CarControl && 
-		        (bool)m_CarControl.m_Car)
+		        m_CarControl && 
+		        m_CarControl.m_Car)
 		{
 			FirstPersionCamera();
 		}
@@ -115,24 +115,24 @@ public class CS_CameraControl : MonoBehaviour
 		
 		Vector3 newPos=Vector3.zero;
 		float horizontal=m_CarControl.m_Car.transform.eulerAngles.y;
-		horizontal+=(float)m_HorizontalAngle;
+		horizontal+=m_HorizontalAngle;
 		Vector3 lookDir=CS_STATIC.GetLook(horizontal)*-1;
 
 		Vector3 carPos=car.transform.position;
-		if((bool)car.m_CurrLookAt)
+		if(car.m_CurrLookAt)
 			carPos=car.m_CurrLookAt.position;
 		
 		newPos=carPos+lookDir*m_NormalDistance;
 
-		float temp=(m_NormalDistance/m_MaxDistance)*15;
-		if(temp<5)temp=5;
-		if(temp>15)temp=15;
-		if(car.m_Type==2)
+		float pitchAngle=(m_NormalDistance/m_MaxDistance)*15;
+		if(pitchAngle<5)pitchAngle=5;
+		if(pitchAngle>15)pitchAngle=15;
+		if(car.m_Type==CS_CarBase.TYPE_BRIDGE)
 		{
-			temp=(m_NormalDistance/m_MaxDistance)*30;
-			if(temp<15)temp=15;
+			pitchAngle=(m_NormalDistance/m_MaxDistance)*30;
+			if(pitchAngle<15)pitchAngle=15;
 		}
-		newPos.y+=m_NormalDistance*Mathf.Tan(temp*Mathf.PI/180f);
+		newPos.y+=m_NormalDistance*Mathf.Tan(pitchAngle*Mathf.PI/180f);
 		
 		m_NewPos=newPos;
 	}
@@ -259,7 +259,7 @@ public class CS_CameraControl : MonoBehaviour
 
 			float currMaxDis=m_MaxDistance;
 			CS_CarBase car=CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>();
-			if(car.m_Type==4)
+			if(car.m_Type==CS_CarBase.TYPE_TRANSPORTER)
 			{
 				currMaxDis=m_MaxCargoDistance;
 			}
@@ -316,7 +316,7 @@ public class CS_CameraControl : MonoBehaviour
 			{
 				ChangeMode(CAMERA_NORMAL);
 				CS_CarBase car=CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>();
-				if(car.m_Type==1 && 
+				if(car.m_Type==CS_CarBase.TYPE_PUSHBACK && 
 				   car.m_StatusType==CS_GuiSpeedBoard.StatusType.STABILIZE)
 				{
 					m_HorizontalAngle=180;
@@ -359,16 +359,16 @@ public class CS_CameraControl : MonoBehaviour
 			if(hit.transform.gameObject.layer==9)
 				continue;
 			
-			if(hit.collider.gameObject.layer==15)
+			if(hit.collider.gameObject.layer==(int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_CHECKGROUND)
 				continue;
 			
-			if(hit.collider.gameObject.layer==16)
+			if(hit.collider.gameObject.layer==(int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_NPC)
 				continue;
 			
 			if(hit.transform.root==this.transform)
 				continue;
 			
-			if(car.m_Type==4)
+			if(car.m_Type==CS_CarBase.TYPE_TRANSPORTER)
 			{
 				if(hit.transform.GetComponent<CS_DollyJoint>()!=null)
 					continue;
@@ -391,8 +391,8 @@ public class CS_CameraControl : MonoBehaviour
 		this.transform.parent=pov;
 		this.transform.localPosition=Vector3.zero;
 		this.transform.localEulerAngles=new Vector3(0,m_FP_HorizontalAngle,0);
-		if(!(car.m_Type==7 && 
-		   car.m_CarState==1))
+		if(!(car.m_Type==CS_CarBase.TYPE_DEICER && 
+		   car.m_CarState==CS_CarBase.CAR_STATE_ATTACH))
 		{
 			this.transform.eulerAngles=new Vector3(0,this.transform.eulerAngles.y,0);
 		}
@@ -442,24 +442,24 @@ public class CS_CameraControl : MonoBehaviour
 		m_AutoMoving=false;
 		m_AutoMovingDirection=0;
 		
-		if((bool)m_CarControl.m_Car)
+		if(m_CarControl.m_Car)
 		{
 			CS_CarBase car=m_CarControl.m_Car.GetComponent<CS_CarBase>();
-			if(car.m_Type==2)
+			if(car.m_Type==CS_CarBase.TYPE_BRIDGE)
 			{
 				ChangeMode(CAMERA_FP);
 				return;
 			}
 			
-			if(car.m_Type!=4)
+			if(car.m_Type!=CS_CarBase.TYPE_TRANSPORTER)
 			{
 				m_NormalDistance=m_MaxDistance;
 			}
 			
 			ChangeMode(CAMERA_NORMAL);
 			
-			if(car.m_Type==1 && 
-			   car.m_CarState==1)
+			if(car.m_Type==CS_CarBase.TYPE_PUSHBACK && 
+			   car.m_CarState==CS_CarBase.CAR_STATE_ATTACH)
 			{
 				m_HorizontalAngle=180;
 			}

@@ -59,7 +59,7 @@ public class CS_CarBase : MonoBehaviour
 		if(m_2ndFPView==null)
 			return m_FirstPersionView;
 
-		if(m_CarState==0)
+		if(m_CarState==CAR_STATE_DETACH)
 			return m_FirstPersionView;
 		else
 			return m_2ndFPView;
@@ -70,22 +70,22 @@ public class CS_CarBase : MonoBehaviour
 		float r=0;
 		switch(m_Type)
 		{
-			case 1:
+			case TYPE_PUSHBACK:
 				CS_MachineControl01 mc=
 					this.transform.GetComponent<CS_MachineControl01>();
 				break;
-			case 2:
+			case TYPE_BRIDGE:
 				break;
-			case 3:
+			case TYPE_LOADER:
 				break;
-			case 4:
+			case TYPE_TRANSPORTER:
 				break;
-			case 5:
+			case TYPE_OILPUMPER:
 				break;
-			case 6:
+			case TYPE_CATER:
 
 				break;
-			case 7:
+			case TYPE_DEICER:
 				break;
 		}
 		return r;

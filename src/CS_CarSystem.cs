@@ -94,7 +94,7 @@ public class CS_CarSystem : CS_CarBase
                 CS_GuiWarning.g_GuiWarning.ShowWarning(CS_GuiWarning.WarningType.CRASH);
             }
 
-            if (collision.gameObject.layer == 12) // Outsite
+            if (collision.gameObject.layer == (int)LAYER.BARRIER) // Outsite
             {
                 CS_GuiWarning.g_GuiWarning.ShowWarning(CS_GuiWarning.WarningType.OUTSIDE);
             }
@@ -110,7 +110,7 @@ public class CS_CarSystem : CS_CarBase
                 CS_GuiWarning.g_GuiWarning.CloseWarning(CS_GuiWarning.WarningType.CRASH);
             }
 
-            if (collision.gameObject.layer == 12) // Outsite
+            if (collision.gameObject.layer == (int)LAYER.BARRIER) // Outsite
             {
                 CS_GuiWarning.g_GuiWarning.CloseWarning(CS_GuiWarning.WarningType.OUTSIDE);
             }
@@ -198,7 +198,7 @@ public class CS_CarSystem : CS_CarBase
 
 
         // update 2nd dolly position
-        if (m_Type == 4)
+        if (m_Type == TYPE_TRANSPORTER)
         {
             foreach (CS_DollyJoint dolly in m_DollyJoint.m_ConnectedDollys)
             {
@@ -262,7 +262,7 @@ public class CS_CarSystem : CS_CarBase
         float vel = m_CurrSpeed;
         if (m_IsTurning)
         {
-            if (m_Type > 7 && m_IsNPC)
+            if (m_Type > CS_GameData.MAX_CARTYPE && m_IsNPC)
                 vel *= 0.5f;
         }
 
@@ -285,7 +285,7 @@ public class CS_CarSystem : CS_CarBase
         if (rigidbody.velocity.magnitude > 0.1f)
         {
             float v = m_CurrSpeed;
-            if (!m_IsNPC && m_Type <= 7)
+            if (!m_IsNPC && m_Type <= CS_GameData.MAX_CARTYPE)
                 v *= 0.45f;
 
             float turnAngle = m_CarTurnAngle;
@@ -399,7 +399,7 @@ public class CS_CarSystem : CS_CarBase
             m_FrontWheels[i].localEulerAngles = new Vector3(0, m_FrontWheelDefaultLocalAngle + angle, 0);
         }
 
-        if (m_Type == 1 && m_CarState == 1) // 2nd wheel handle
+        if (m_Type == TYPE_PUSHBACK && m_CarState == CAR_STATE.LOCKING) // 2nd wheel handle
         {
             WheelHandlerRotate(m_2ndWheelHandler, angle);
         }
@@ -486,9 +486,9 @@ public class CS_CarSystem : CS_CarBase
 
         switch (state)
         {
-            case 0:
+            case CAR_STATE.NORMAL:
 
-                if (m_Type == 7)
+                if (m_Type == TYPE_DEICER)
                 {
                     iTween.MoveTo(m_CurrLookAt.gameObject, iTween.Hash("time", 1, "position", m_LookAtPoint.position, "oncomplete", "ChangedLookAt", "oncompleteparams", m_LookAtPoint, "oncompletetarget", this.gameObject));
                     SendMessage("SwitchBackCarControl");
@@ -498,9 +498,9 @@ public class CS_CarSystem : CS_CarBase
                 else
                     RigibodyFreezeNormal();
                 break;
-            case 1:
+            case CAR_STATE.LOCKING:
 
-                if (m_Type == 7)
+                if (m_Type == TYPE_DEICER)
                 {
                     iTween.MoveTo(m_CurrLookAt.gameObject, iTween.Hash("time", 1, "position", m_2ndLookAt.position, "oncomplete", "ChangedLookAt", "oncompleteparams", m_2ndLookAt, "oncompletetarget", this.gameObject));
                     SendMessage("SwitchToMachine");
@@ -519,14 +519,14 @@ public class CS_CarSystem : CS_CarBase
 
     public void InputHandle()
     {
-        if (m_CarState == 0)
+        if (m_CarState == CAR_STATE.NORMAL)
         {
             float v = Input.GetAxis(CS_KeyCodeSetting.GetVertical());
             float h = Input.GetAxis(CS_KeyCodeSetting.GetHorizontal());
 
             CarDriving(v, h);
         }
-        else if (m_CarState == 1)
+        else if (m_CarState == CAR_STATE.LOCKING)
         {
             RigibodyFreezeAll();
             SendMessage("MachineControl");
@@ -685,7 +685,7 @@ public class CS_CarSystem : CS_CarBase
         
         ChangeDriver();
 
-        if (m_CarState == 0)
+        if (m_CarState == CAR_STATE.NORMAL)
         {
             RigibodyFreezeDriving();
         }
@@ -712,7 +712,7 @@ public class CS_CarSystem : CS_CarBase
     {
         if (m_2ndDriver)
         {
-            if (m_CarState == 1)
+            if (m_CarState == CAR_STATE.LOCKING)
             {
                 m_CurrDriver = m_2ndDriver.transform;
                 SetDriverVisible(m_2ndDriver.transform, true);
@@ -732,7 +732,7 @@ public class CS_CarSystem : CS_CarBase
         else if (m_Driver)
         {
             m_CurrDriver = m_Driver.transform;
-            if (m_StartEngine && m_CarState == 0)
+            if (m_StartEngine && m_CarState == CAR_STATE.NORMAL)
             {
                 m_StartEngine.Play();
             }
@@ -753,7 +753,7 @@ public class CS_CarSystem : CS_CarBase
             m_2ndDriver = null;
         }
         
-        if (m_CarState == 0)
+        if (m_CarState == CAR_STATE.NORMAL)
         {
             RigibodyFreezeNormal();
         }

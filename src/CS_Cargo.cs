@@ -56,12 +56,12 @@ public class CS_Cargo : MonoBehaviour {
     public int GetTaskCargoType()
     {
         if(m_IsRepairItem)
-            return 5;
+            return CargoType.TYPE5;
 
         if (m_CargoSize == 1)
-            return 1;
+            return CargoType.TYPE1;
         else if (m_CargoSize == 2)
-            return 2;
+            return CargoType.TYPE2;
 
         return 0;
     }

@@ -47,9 +47,9 @@ public class CS_ControlCenter : MonoBehaviour
 		}
         m_NextInterval = Random.Range(60, 120);
         m_NPCGateInterval = 300.0f;
-        int carType = CS_GateManager.g_GateManager.GetRandomPlaneType();
+        int planeType = CS_GateManager.g_GateManager.GetRandomPlaneType();
         if (CS_GameData.g_TutorialLv > 0) {
-			CreateAirplane(carType, 2, false, false);
+			CreateAirplane(planeType, 2, false, false);
         }
         else {
 			RandomAirplane();
@@ -120,8 +120,8 @@ public class CS_ControlCenter : MonoBehaviour
         if (skip == true)
 			airplane.SkipLanding();
 
-        int index2 = Random.Range(0, m_ArrivalSounds.Length);
-        audio.clip = m_ArrivalSounds[index2];
+        int arrivalSoundIndex = Random.Range(0, m_ArrivalSounds.Length);
+        audio.clip = m_ArrivalSounds[arrivalSoundIndex];
         audio.Play();
 
         if (npc == false)
@@ -144,7 +144,7 @@ public class CS_ControlCenter : MonoBehaviour
     {
         CS_Mission mission = CS_GameData.g_MissionConsts.GetMissionConst(CS_GameData.g_CurrMissionIndex);
 
-        int carType = CS_GateManager.g_GateManager.GetRandomPlaneType();
+        int planeType = CS_GateManager.g_GateManager.GetRandomPlaneType();
         int gate = CS_GateManager.g_GateManager.GetRandomGate();
 
         bool emergency = false;
@@ -164,9 +164,9 @@ public class CS_ControlCenter : MonoBehaviour
             }
             else
             {
-                int[] ret = { 0, 10, 11 };
-                int rndIndex = Random.Range(0, ret.Length);
-                gate = ret[rndIndex];
+                int[] npcGates = { 0, 10, 11 };
+                int rndIndex = Random.Range(0, npcGates.Length);
+                gate = npcGates[rndIndex];
             }
 
             npc = true;
@@ -185,7 +185,7 @@ public class CS_ControlCenter : MonoBehaviour
             else
                 trgGate.m_Reserved = true;
         }
-        CreateAirplane(carType, gate, npc, emergency);
+        CreateAirplane(planeType, gate, npc, emergency);
     }
 
     bool IsAirplaneForPlayer()

@@ -193,7 +193,7 @@ public class CS_CueSystem : MonoBehaviour
     {
         if (m_Gate.m_ConnectedAirplane)
         {
-            if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Tasks[4] == 0)
+            if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Tasks[CS_Task.OIL] == 0)
             {
                 return null;
             }
@@ -269,7 +269,7 @@ public class CS_CueSystem : MonoBehaviour
         {
             CS_DollyJoint dolly = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_DollyJoint>();
             
-            int num = 0;
+            int numLoaded = 0;
             int numConnected = 0;
 
             foreach (CS_DollyJoint connected in dolly.m_ConnectedDollys)
@@ -281,7 +281,7 @@ public class CS_CueSystem : MonoBehaviour
 
                 if (connected.m_Cargo)
                 {
-                    num++;
+                    numLoaded++;
                     CS_Cargo cargo = connected.m_Cargo.GetComponent<CS_Cargo>();
                     if (cargo.m_LogistcType == CS_Cargo.LogistcType.TO_CENTER)
                     {
@@ -291,7 +291,7 @@ public class CS_CueSystem : MonoBehaviour
                 }
             }
 
-            if ((num < numConnected) && (m_CargoCenter.m_Pages.Count > 0))
+            if ((numLoaded < numConnected) && (m_CargoCenter.m_Pages.Count > 0))
             {
                 if (m_CargoCenter.SomethingCanTake())
                     return m_CargoCenter.m_CuePos_Load;
@@ -316,12 +316,12 @@ public class CS_CueSystem : MonoBehaviour
             return null;
         }
 
-        if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Completed[6])
+        if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Completed[CS_Task.DEICE])
         {
             return null;
         }
 
-        if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Tasks[6] > 0)
+        if (m_Gate.m_ConnectedAirplane.m_TasksList.m_Tasks[CS_Task.DEICE] > 0)
         {
             if (m_Gate.m_ConnectedAirplane.m_MinigameTiggers[5] == null)
             {
@@ -384,7 +384,7 @@ public class CS_CueSystem : MonoBehaviour
     {
         Transform[] trmArr = GetDeiceTransform();
 
-        int num = -1;
+        int connectedCueIndex = -1;
 
         if (trmArr != null)
         {
@@ -398,11 +398,11 @@ public class CS_CueSystem : MonoBehaviour
             DestroyCue();
         }
 
-        num = CheckDeiceConnection(trmArr);
+        connectedCueIndex = CheckDeiceConnection(trmArr);
 
-        if (num >= 0)
+        if (connectedCueIndex >= 0)
         {
-            ChangeCueColor(true, num);
+            ChangeCueColor(true, connectedCueIndex);
         }
         else
         {
@@ -467,9 +467,9 @@ public class CS_CueSystem : MonoBehaviour
         }
 
         CS_DollyJoint dolly = m_Car.GetComponent<CS_DollyJoint>();
-        foreach (CS_DollyJoint trLeft in dolly.m_ConnectedDollys)
+        foreach (CS_DollyJoint connected in dolly.m_ConnectedDollys)
         {
-            if (minigame.IsParkCorrectly(trLeft))
+            if (minigame.IsParkCorrectly(connected))
                 return true;
         }
 

@@ -106,7 +106,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 					m_Animation.Play( m_AniName[1] );
 					m_Animation[m_AniName[1]].time = m_Animation[m_AniName[1]].length;
 
-					CS_Tutorial.g_Tutorial.TutorialNextStep( 12 );
+					CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T3_PLATFORM_RAISE );
 					
 					PlayAnimation( 1, 0 );
 				}
@@ -286,7 +286,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 		
 		if( c.m_To != m_CarSystem.m_ConnectedAirplane.m_ConnectedGate.m_GateID ) {
 
-			CS_PopupSystem.g_PopupSystem.ShowPopup( 1, m_PopupIncorrect,
+			CS_PopupSystem.g_PopupSystem.ShowPopup( CS_PopupSystem.POPUP_OK, m_PopupIncorrect,
 			                                       this, "PopupIncorrectCb", string.Empty );
 			
 			return false;
@@ -337,7 +337,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 							if( m_MachineState < 4 ) {
 								y = 0;
 								
-								CS_Tutorial.g_Tutorial.TutorialNextStep( 11 );
+								CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T3_CARGO_MOVING );
 							}
 							
 							CS_Cargo c = m_Cargo[i].GetComponent<CS_Cargo>();
@@ -442,7 +442,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 
 			if( Input.GetKey( "up" ) ) {
 
-				if( CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != 12 ) {
+				if( CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != CS_Tutorial.T3_PLATFORM_RAISE ) {
 					return;
 				}
 				
@@ -450,7 +450,7 @@ public class CS_MachineControl03 : MonoBehaviour {
 				ResetLightSound();
 			}
 			else if( Input.GetKey( "down" ) ) {
-				if( CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != 12 ) {
+				if( CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != CS_Tutorial.T3_PLATFORM_RAISE ) {
 					return;
 				}
 				
@@ -505,9 +505,9 @@ public class CS_MachineControl03 : MonoBehaviour {
 			
 			m_Autoback = false;
 			
-			m_CarSystem.ChangeState( 0 );
+			m_CarSystem.ChangeState( CS_CarSystem.CAR_STATE.NORMAL );
 			
-			CS_Tutorial.g_Tutorial.TutorialNextStep( 13 );
+			CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T3_PASS_TO_AIRPLANE );
 
 
 			
@@ -530,9 +530,8 @@ public class CS_MachineControl03 : MonoBehaviour {
 				return 0.0f;
 			}
 			else if( m_MachineState == 3 ) {
-				float v = m_Animation[m_AniName[1]].time/
+				return m_Animation[m_AniName[1]].time/
 					m_Animation[m_AniName[1]].length*5.2f;
-				return v;
 			}
 			else if( m_MachineState == 4 ) {
 				return 5.2f;

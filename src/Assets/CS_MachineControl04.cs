@@ -27,7 +27,7 @@ public class CS_MachineControl04 : MonoBehaviour {
 			if( d != null && d.m_Cargo == null ) {
 				if( Input.GetKeyUp( "down" ) ||
 				   Input.GetKeyUp( "s" ) ) {
-					CS_PopupSystem.g_PopupSystem.ShowPopup( 1, m_Popup,
+					CS_PopupSystem.g_PopupSystem.ShowPopup( CS_PopupSystem.POPUP_OK, m_Popup,
 					                                       this, "CargoEmptyCallback", string.Empty
 					                                       );
 				}
@@ -60,7 +60,7 @@ public class CS_MachineControl04 : MonoBehaviour {
 		
 		if( d.m_Cargo == null ) {
 			
-			CS_PopupSystem.g_PopupSystem.ShowPopup( 1, m_Popup,
+			CS_PopupSystem.g_PopupSystem.ShowPopup( CS_PopupSystem.POPUP_OK, m_Popup,
 			                                       this, "CargoEmptyCallback", string.Empty
 			                                       );
 			
@@ -79,7 +79,7 @@ public class CS_MachineControl04 : MonoBehaviour {
 				d.ReleaseCargo();
 				
 				CS_CarControl.ChangeControl( m_TargetLoader.gameObject );
-				CS_Tutorial.g_Tutorial.TutorialNextStep( 10 );
+				CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T3_CARGO_ONBOARD );
 		}
 		
 	}

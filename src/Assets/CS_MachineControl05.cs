@@ -31,7 +31,7 @@ public class CS_MachineControl05 : MonoBehaviour {
 	
 	void SetInfoValue() {
 		if( CS_CarControl.IsPlayerControlling( gameObject ) ) {
-			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo( 5, GetMinigameValue( 0 ), 0 );
+			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo( CS_CarBase.TYPE_OILPUMPER, GetMinigameValue( 0 ), 0 );
 		}
 	}
 	
@@ -86,7 +86,7 @@ public class CS_MachineControl05 : MonoBehaviour {
 					m_Animation.Play( m_AniName[0] );
 					m_Animation[m_AniName[0]].time = m_Animation[m_AniName[0]].length;
 					
-					CS_Tutorial.g_Tutorial.TutorialNextStep( 3 );
+					CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T5_RAISE_PLATFORM );
 				}
 				else {
 					m_Animation.Play( m_AniName[0] );
@@ -173,9 +173,8 @@ public class CS_MachineControl05 : MonoBehaviour {
 				return 2.0f;
 			}
 			else if( m_MachineState == 1 ) {
-				float v = m_Animation[m_AniName[0]].time/
+				return m_Animation[m_AniName[0]].time/
 					m_Animation[m_AniName[0]].length*3f+2;
-				return v;
 			}
 			else if( m_MachineState >= 2 ) {
 				return 5.0f;

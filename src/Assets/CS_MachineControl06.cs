@@ -75,7 +75,7 @@ public class CS_MachineControl06 : MonoBehaviour {
 					animation[m_AniName[0]].time = animation[m_AniName[0]].length;
 					
 					
-					CS_Tutorial.g_Tutorial.TutorialNextStep( 3 );
+					CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T6_RAISE_CATER );
 
 					m_MachineSound.Stop();
 				}
@@ -231,9 +231,8 @@ public class CS_MachineControl06 : MonoBehaviour {
 				return 3.0f;
 			}
 			else if( m_MachineState == 1 ) {
-				float v = animation[m_AniName[0]].time/
+				return animation[m_AniName[0]].time/
 					animation[m_AniName[0]].length*4.5f+3;
-				return v;
 			}
 			else if( m_MachineState >= 2 ) {
 				return 7.5f;
@@ -245,7 +244,7 @@ public class CS_MachineControl06 : MonoBehaviour {
 	
 	void SetInfoValue() {
 		if( CS_CarControl.IsPlayerControlling( gameObject ) ) {
-			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo( 6, GetMinigameValue( 0 ), 0 );
+			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo( CS_CarBase.TYPE_CATER, GetMinigameValue( 0 ), 0 );
 		}
 	}
 	

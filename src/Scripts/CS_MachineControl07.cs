@@ -100,23 +100,23 @@ public class CS_MachineControl07 : MonoBehaviour {
 
 		switch(CS_Tutorial.g_Tutorial.m_Step)
 		{
-			case 3:
+			case CS_Tutorial.T7_CONTROL_PLATFORM:
 				if(Input.GetKey("w") || Input.GetKey("s"))
 					MainArmPitch(v);
 				
 				if(m_MainArmState == 2)
-					CS_Tutorial.g_Tutorial.TutorialNextStep(3);
+					CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T7_CONTROL_PLATFORM);
 				break;
-			case 4:
+			case CS_Tutorial.T7_EXTEND_PLATFORM:
 				//Extend
 				if(Input.GetKey("up") || Input.GetKey("down"))
 					SecondArmExtend(arrowV);
 				
 				if(m_SecondArmState == 2)
-					CS_Tutorial.g_Tutorial.TutorialNextStep(4);
+					CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T7_EXTEND_PLATFORM);
 				break;
-			case 5:
-			case 6:
+			case CS_Tutorial.T7_SHOOT_DEICE:
+			case CS_Tutorial.T7_DEICE_20:
 				NormalHandle();
 				break;
 			default:

@@ -24,24 +24,24 @@ public class CS_TriggerArea_Dolly : MonoBehaviour {
 
 	void  CheckMatched (Collider other){
 		if (m_MatchedTarget == null) {
-			CS_DollyJoint system=other.transform.GetComponent<CS_DollyJoint>();
-			if (system == null) {
-				system = other.transform.root.GetComponent<CS_DollyJoint>();
+			CS_DollyJoint dolly=other.transform.GetComponent<CS_DollyJoint>();
+			if (dolly == null) {
+				dolly = other.transform.root.GetComponent<CS_DollyJoint>();
 			}
-			if (system == null) {
+			if (dolly == null) {
 				print ("Dolly Joint Null");
 				return;
 			}
 			
-			CS_CarSystem carSystem = system.m_Driver.GetComponent<CS_CarSystem>();
+			CS_CarSystem carSystem = dolly.m_Driver.GetComponent<CS_CarSystem>();
 			if (carSystem != null) {
-				if (system.m_IsDriver) {
+				if (dolly.m_IsDriver) {
 					print ("Is Driver");
 					return;
 				} else {
 					if (carSystem.m_Type == m_TargetType) {
 						m_ControllingCar = carSystem;
-						m_MatchedTarget = system;
+						m_MatchedTarget = dolly;
 						m_MatchedTargetIndex = GetIndex(other);
 						m_MatchedCollider = other;
 					} else {
@@ -58,12 +58,12 @@ public class CS_TriggerArea_Dolly : MonoBehaviour {
 	
 	void  OnTriggerEnter (Collider other){
 		if (GetIndex (other) < 0) {
-			if (m_LoaderCarSystem && m_LoaderCarSystem.GetCarState() != 1 ) return;
-			CS_DollyJoint system=other.transform.root.GetComponent<CS_DollyJoint>();
-			if (system == null) {
+			if (m_LoaderCarSystem && m_LoaderCarSystem.GetCarState() != CS_CarSystem.CAR_STATE.LOCKING ) return;
+			CS_DollyJoint dolly=other.transform.root.GetComponent<CS_DollyJoint>();
+			if (dolly == null) {
 				return;
 			}
-			if (system.m_MajorCollider != other)
+			if (dolly.m_MajorCollider != other)
 				return;
 			m_EnteredCollider.Add (other);
 			m_StayShown.Add (false);

@@ -51,7 +51,7 @@ public class CS_CarControl : MonoBehaviour {
 			} //if
 
 			CS_CarBase carBase = g_CarControl.m_Car.GetComponent<CS_CarBase>();
-			if(carBase.m_Type == 2)
+			if(carBase.m_Type == CS_CarBase.TYPE_BRIDGE)
 			{
 				CS_02JB jb = carBase.gameObject.GetComponent<CS_02JB>();
 				jb.TakeControl();
@@ -72,26 +72,26 @@ public class CS_CarControl : MonoBehaviour {
 
 		CS_CarBase carBase = (CS_CarBase)m_Car.GetComponent("CS_CarBase");
 
-		if(IsCorrectTutorialStep(3, 3, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		if(IsCorrectTutorialStep(3, CS_CarBase.TYPE_LOADER, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_SELECT_LOADER);
 		}//if
-		else if(IsCorrectTutorialStep(3, 4, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(3);
+		else if(IsCorrectTutorialStep(3, CS_CarBase.TYPE_TRANSPORTER, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_CHANGE_CONTROL);
 		}//else if		
-		else if(IsCorrectTutorialStep(6, 6, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		else if(IsCorrectTutorialStep(6, CS_CarBase.TYPE_CATER, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T6_SELECT_CAR);
 		}//else if
-		else if(IsCorrectTutorialStep(5, 5, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		else if(IsCorrectTutorialStep(5, CS_CarBase.TYPE_OILPUMPER, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T5_SELECT_OILCAR);
 		}//else if
-		else if(IsCorrectTutorialStep(1, 1, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		else if(IsCorrectTutorialStep(1, CS_CarBase.TYPE_PUSHBACK, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_SELECT_PUSHBACK);
 		}//else if
-		else if(IsCorrectTutorialStep(2, 2, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		else if(IsCorrectTutorialStep(2, CS_CarBase.TYPE_BRIDGE, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T2_SELECT_BRIDGE);
 		}//else if
-		else if(IsCorrectTutorialStep(7, 7, carBase.m_Type)){
-			CS_Tutorial.g_Tutorial.TutorialNextStep(0);
+		else if(IsCorrectTutorialStep(7, CS_CarBase.TYPE_DEICER, carBase.m_Type)){
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T7_SELECT_DEICE);
 		}//else if
 
 	} //TutorialChecking()

@@ -110,8 +110,7 @@ public class CS_CarNPC : CS_CarSystem {
 		if(Safe(m_CurrPoint)){
 			Vector3 carPos = transform.position;
 			Vector3 targetPos = m_Points[m_CurrPoint].position;
-			Vector3 vNormal = Vector3.Normalize( targetPos - carPos );
-			return vNormal;
+			return Vector3.Normalize( targetPos - carPos );
 		} else {
 			return CS_STATIC.GetLook( transform.eulerAngles.y );
 		}
@@ -181,7 +180,7 @@ public class CS_CarNPC : CS_CarSystem {
 			
 			m_IsRunning = false;
 
-			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>();
 			npcPointScript.Passed();
 
 			if( m_Departure ) ConvertToDeparture();
@@ -216,7 +215,7 @@ public class CS_CarNPC : CS_CarSystem {
 
 		if(!Safe(m_CurrPoint)) return;
 
-		CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+		CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>();
 		if( npcPointScript.ReserveGoThrough( transform ) == true ){
 			RigibodyFreezeDriving();
 			m_IsWaiting = false;
@@ -233,19 +232,19 @@ public class CS_CarNPC : CS_CarSystem {
 	
 	private void PassedSafePoint(){
 		if( m_Junction < 0 ){
-			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>();
 			if( npcPointScript.ignoreReserve ){
 				npcPointScript.Passed();
 			}
 			else if(Safe(m_CurrPoint-1)){
-				CS_NPCPoint lastPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+				CS_NPCPoint lastPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>();
 				lastPointScript.Passed();
 			}
 		}
 		else
 		{
-			CS_NPCPoint junctionPointScript = m_Points[ m_Junction ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
-			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+			CS_NPCPoint junctionPointScript = m_Points[ m_Junction ].GetComponent<CS_NPCPoint>();
+			CS_NPCPoint npcPointScript = m_Points[ m_CurrPoint ].GetComponent<CS_NPCPoint>();
 			if( junctionPointScript.safe.Length <= 0){
 				junctionPointScript.Passed();
 				npcPointScript.Passed();
@@ -267,7 +266,7 @@ public class CS_CarNPC : CS_CarSystem {
 			}
 			if( npcPointScript.ignoreReserve == false && Safe(m_CurrPoint-1))
 			{
-				CS_NPCPoint lastPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+				CS_NPCPoint lastPointScript = m_Points[ m_CurrPoint - 1 ].GetComponent<CS_NPCPoint>();
 				lastPointScript.Passed();
 			}
 		}
@@ -403,14 +402,13 @@ public class CS_CarNPC : CS_CarSystem {
 	public float GetCollisionAngle(Vector3 point){
   		Vector3 toTarget = Vector3.Normalize(m_Head.position - point);
 		Vector3 carLook = CS_STATIC.GetLook( transform.eulerAngles.y  );
-		float angle = Vector3.Angle(carLook , toTarget);
+		return Vector3.Angle(carLook , toTarget);
 		
-		return angle;
 
 	} //GetCollisionAngle()
 
 	void OnCollisionStay(Collision collision){
-		CS_CarNPC otherNpc = collision.gameObject.GetComponent<CS_CarNPC>() as CS_CarNPC;
+		CS_CarNPC otherNpc = collision.gameObject.GetComponent<CS_CarNPC>();
 		if(otherNpc){
 			if(collision.contacts.Length == 0) return;
 			float otherAngle = otherNpc.GetCollisionAngle(collision.contacts[0].point);
@@ -484,7 +482,7 @@ public class CS_CarNPC : CS_CarSystem {
 
 	public void ConvertToDeparture(){ 
 
-		CS_TransformPath departurePath = CS_GameMain.g_GameMain.m_AirplaneDeparture.GetComponent<CS_TransformPath>() as CS_TransformPath;
+		CS_TransformPath departurePath = CS_GameMain.g_GameMain.m_AirplaneDeparture.GetComponent<CS_TransformPath>();
 
 
 		gameObject.AddComponent<CS_AirplaneDeparture>();

@@ -12,7 +12,7 @@ public class CS_Ice : MonoBehaviour {
 			Physics.IgnoreLayerCollision(i, 11);
 		}
 		Physics.IgnoreLayerCollision(10, 11, false);
-		Physics.IgnoreLayerCollision(15, 10);
+		Physics.IgnoreLayerCollision((int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_CHECKGROUND, 10);
 		if( m_Lift == 0 )
 			undie = true;
 	}

@@ -56,7 +56,7 @@ public class CS_TransformPath : MonoBehaviour {
 		}
 		for(int i=0;i<m_Points.Length;i++)
 		{
-			CS_NPCPoint cp = m_Points[i].GetComponent<CS_NPCPoint>() as CS_NPCPoint;
+			CS_NPCPoint cp = m_Points[i].GetComponent<CS_NPCPoint>();
 			if(cp && cp.id == id)
 			{
 			return cp;

@@ -29,7 +29,7 @@ public class CS_TriggerArea : MonoBehaviour {
 			m_EnteredCollider.Add(other);
 			if(m_MatchedTarget == null)
 			{
-				CS_CarSystem car = other.transform.root.GetComponent<CS_CarSystem>() as CS_CarSystem;
+				CS_CarSystem car = other.transform.root.GetComponent<CS_CarSystem>();
 				if(car)
 				{
 					if(car.m_Type == m_TargetType)
@@ -38,7 +38,7 @@ public class CS_TriggerArea : MonoBehaviour {
 						m_MatchedTargetIndex = m_EnteredCollider.Count-1;
 						m_MatchedCollider = other;
 						m_MathedGameObject= car.gameObject;
-						CS_Airplane plane = transform.parent.GetComponent<CS_Airplane>() as CS_Airplane;
+						CS_Airplane plane = transform.parent.GetComponent<CS_Airplane>();
 						if(plane)
 						{
 							plane.ConnectObject(m_MathedGameObject);
@@ -71,7 +71,7 @@ public class CS_TriggerArea : MonoBehaviour {
 				m_MatchedTarget = null;
 				m_MatchedCollider = null;
 				//Disconnect
-				CS_Airplane plane = transform.parent.GetComponent<CS_Airplane>() as CS_Airplane;
+				CS_Airplane plane = transform.parent.GetComponent<CS_Airplane>();
 				if(plane)
 				{
 					plane.DisconnectObject(m_MathedGameObject);

@@ -51,9 +51,9 @@ public class CS_TriggerArea_Cargo : MonoBehaviour {
 					
 				if(m_MatchedTarget[i] == null)
 				{
-					CS_Cargo cargo = other.transform.GetComponent<CS_Cargo>() as CS_Cargo;
+					CS_Cargo cargo = other.transform.GetComponent<CS_Cargo>();
 					if(cargo == null && other.transform.parent){
-						cargo = other.transform.parent.transform.GetComponent<CS_Cargo>() as CS_Cargo;
+						cargo = other.transform.parent.transform.GetComponent<CS_Cargo>();
 					}
 					if(cargo)
 					{

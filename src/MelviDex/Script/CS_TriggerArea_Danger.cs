@@ -12,8 +12,8 @@ public class CS_TriggerArea_Danger : MonoBehaviour {
 		m_EnterObject = new List<GameObject>();
 		Physics.IgnoreLayerCollision(0,9);
 		Physics.IgnoreLayerCollision(10,9);
-		Physics.IgnoreLayerCollision(15,9);
-		Physics.IgnoreLayerCollision(18,9);
+		Physics.IgnoreLayerCollision((int)GAMEOBJECT_LAYER.GO_CAR_COLLIDER_CHECKGROUND,9);
+		Physics.IgnoreLayerCollision((int)LAYER.PLAYERCAR_PATHFIND_MINIGAME,9);
 		Physics.IgnoreLayerCollision(9,8,false);
 		ShowGrowArea(false);
 	}
@@ -53,17 +53,17 @@ public class CS_TriggerArea_Danger : MonoBehaviour {
 			m_EnteredCollider.Add(collider);
 		}
 		
-		foreach(GameObject go1 in m_EnterObject){
-			if(collider.transform.root.gameObject == go1){
+		foreach(GameObject go in m_EnterObject){
+			if(collider.transform.root.gameObject == go){
 				return;
 			}
 		}
-		foreach(GameObject go2 in m_NPCObject){
-			if(collider.transform.root.gameObject == go2){
+		foreach(GameObject go in m_NPCObject){
+			if(collider.transform.root.gameObject == go){
 				return;
 			}
 		}
-		CS_CarSystem car = collider.transform.root.GetComponent<CS_CarSystem>() as CS_CarSystem;
+		CS_CarSystem car = collider.transform.root.GetComponent<CS_CarSystem>();
 		if(car){
 			if(car.m_IsNPC){
 				m_NPCObject.Add(collider.transform.root.gameObject);

@@ -126,9 +126,9 @@ public class CS_Minigame : MonoBehaviour {
 	
 	public bool IsParkCorrently(CS_CarSystem Car)
 	{
-		Vector3 a = CS_STATIC.GetLook(transform.eulerAngles.y);
-		Vector3 b = CS_STATIC.GetLook(Car.transform.eulerAngles.y);
-		float angle = Vector3.Angle(a, b);
+		Vector3 areaLook = CS_STATIC.GetLook(transform.eulerAngles.y);
+		Vector3 carLook = CS_STATIC.GetLook(Car.transform.eulerAngles.y);
+		float angle = Vector3.Angle(areaLook, carLook);
 		
 		float minAng = m_MeetAngle - m_AllowOffsetAngle;
 		float maxAng = m_MeetAngle + m_AllowOffsetAngle;

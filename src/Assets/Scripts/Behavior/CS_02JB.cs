@@ -144,7 +144,7 @@ public class CS_02JB : CS_CarBase
 
 		switch( CS_Tutorial.g_Tutorial.m_Step )
 		{
-		case 1:
+		case CS_Tutorial.T2_DRIVE_BRIDGE:
 			bool lockFront = !EnableForward();
 			bool lockBack = CS_STATIC.ConvertDegTo180( transform.eulerAngles ).y >= m_MaxAngle ? true : false;
 
@@ -169,10 +169,10 @@ public class CS_02JB : CS_CarBase
 
 			if( lockFront && lockBack )
 			{
-				CS_Tutorial.g_Tutorial.TutorialNextStep( 1 );
+				CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T2_DRIVE_BRIDGE );
 			}
 			break;
-		case 2:
+		case CS_Tutorial.T2_ROTATE_FRONT:
 			if( Input.GetKey( "left" ) ) key = 5;
 			else
 			if( Input.GetKey( "right" ) ) key = 6;
@@ -273,7 +273,7 @@ public class CS_02JB : CS_CarBase
 	void InputHandle()
 	{
 		if( CS_GameData.g_GamePause ) return;
-		if( m_CarState == 1 ) return;
+		if( m_CarState == State.MOVING ) return;
 		JoystickRotate();
 
 		if( CS_CameraControl.g_CameraControl.m_CameraMode == 1 )
@@ -390,8 +390,8 @@ public class CS_02JB : CS_CarBase
 			Vector3 look = CS_STATIC.GetLook( m_Front.eulerAngles.y );
 			Vector3 point = coli.contacts[0].point + coli.contacts[0].normal * 0.1f;
 
-			Vector3 dis = Vector3.Normalize( point - m_RayPoint.position );
-			Vector3 cros = Vector3.Cross( look, dis );
+			Vector3 toPoint = Vector3.Normalize( point - m_RayPoint.position );
+			Vector3 cros = Vector3.Cross( look, toPoint );
 		
 			if( cros.y > 0 && dir > 0 )
 			{
@@ -442,8 +442,8 @@ public class CS_02JB : CS_CarBase
 
 			Vector3 look = CS_STATIC.GetLook( transform.eulerAngles.y );
 
-			Vector3 dis = Vector3.Normalize( point - m_RayPoint.position );
-			Vector3 cros = Vector3.Cross( look, dis );
+			Vector3 toPoint = Vector3.Normalize( point - m_RayPoint.position );
+			Vector3 cros = Vector3.Cross( look, toPoint );
 			
 			if( cros.y > 0 && dir > 0 )
 			{
@@ -492,7 +492,7 @@ public class CS_02JB : CS_CarBase
 
 	public void StartLoadingPassessger()
 	{
-		m_CarState = 1;
+		m_CarState = State.MOVING;
 
 		m_LoadingBar = (GameObject)Instantiate( m_LoadingBarPrefab );
 		m_LoadingBar.transform.position = m_LoadingBarPos.position;
@@ -503,24 +503,24 @@ public class CS_02JB : CS_CarBase
 		}
 		else
 		{
-			loading.Init( CS_GameData.g_MinigameTime[2] );
+			loading.Init( CS_GameData.g_MinigameTime[TYPE_BRIDGE] );
 		}
 
 		if( CS_GameData.g_TutorialLv == 2 )
 		{
-			CS_Tutorial.g_Tutorial.TutorialNextStep( 3 );
+			CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T2_SETUP_BRIDGE );
 		}
 	}
 
 	public void FinishLoadingPassessger()
 	{
-		m_CarState = 0;
+		m_CarState = State.IDLE;
 		Destroy( m_LoadingBar );
 		m_LoadingBar = null;
 
 		if( CS_GameData.g_TutorialLv == 2 )
 		{
-			CS_Tutorial.g_Tutorial.TutorialNextStep( 4 );
+			CS_Tutorial.g_Tutorial.TutorialNextStep( CS_Tutorial.T2_LOADING );
 		}
 	}
 	

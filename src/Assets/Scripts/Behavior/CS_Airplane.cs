@@ -50,7 +50,7 @@ public class CS_Airplane : MonoBehaviour
 		m_TypeName = CS_STATIC.GetTypeName( m_Type );
 		m_AirplaneState = 0;
 		m_MissionState = UnityEngine.Random.Range( 0, 2 );
-		m_SetupedCar = new bool[ 7 ];
+		m_SetupedCar = new bool[ CS_GameData.MAX_CARTYPE ];
 		Transform trans = transform.FindChild( "Colliders" );
 		m_Colliders = trans.GetComponentsInChildren<Collider>();
 		InitMinigameIndex();
@@ -94,25 +94,25 @@ public class CS_Airplane : MonoBehaviour
 
 	void StoredCargo( GameObject cargo )
 	{
-		CS_Cargo money = cargo.GetComponent<CS_Cargo>();
+		CS_Cargo cargoInfo = cargo.GetComponent<CS_Cargo>();
 
-		if( money.m_IsRepairItem )
+		if( cargoInfo.m_IsRepairItem )
 		{
-			m_TasksList.m_Currs[5] ++;
-			m_TasksList.m_Taken[5] --;
-			m_TasksList.TookRepairItem( money.m_RepairIndex );
+			m_TasksList.m_Currs[CS_Task.RECOVER] ++;
+			m_TasksList.m_Taken[CS_Task.RECOVER] --;
+			m_TasksList.TookRepairItem( cargoInfo.m_RepairIndex );
 		}
 		else
-		if(money.m_CargoSize == 1 )
+		if(cargoInfo.m_CargoSize == 1 )
 		{
-			m_TasksList.m_Currs[1] ++;
-			m_TasksList.m_Taken[1] --;
+			m_TasksList.m_Currs[CS_Task.CARGO_S] ++;
+			m_TasksList.m_Taken[CS_Task.CARGO_S] --;
 		}
 		else
-		if(money.m_CargoSize == 2 )
+		if(cargoInfo.m_CargoSize == 2 )
 		{
-			m_TasksList.m_Currs[2] ++;
-			m_TasksList.m_Taken[2] --;
+			m_TasksList.m_Currs[CS_Task.CARGO_L] ++;
+			m_TasksList.m_Taken[CS_Task.CARGO_L] --;
 		}
 
 		Destroy( cargo );
@@ -195,16 +195,16 @@ public class CS_Airplane : MonoBehaviour
 	{
 		CreateCones();
 
-		if( m_TasksList.m_Tasks[2] > 0 ||
-			m_TasksList.m_Tasks[1] > 0 ||
-			m_TasksList.m_Tasks[8] > 0 ||
-			m_TasksList.m_Tasks[9] > 0 ||
-			m_TasksList.m_Tasks[5] > 0 )
+		if( m_TasksList.m_Tasks[CS_Task.CARGO_L] > 0 ||
+			m_TasksList.m_Tasks[CS_Task.CARGO_S] > 0 ||
+			m_TasksList.m_Tasks[CS_Task.UNLOAD_S] > 0 ||
+			m_TasksList.m_Tasks[CS_Task.UNLOAD_L] > 0 ||
+			m_TasksList.m_Tasks[CS_Task.RECOVER] > 0 )
 		{
 			OpenCargoDoor(); 
 		}
 
-		if( m_TasksList.m_Tasks[6] > 0 )
+		if( m_TasksList.m_Tasks[CS_Task.DEICE] > 0 )
 		{
 			m_Ices = new GameObject[ 2 ];
 			
@@ -220,7 +220,7 @@ public class CS_Airplane : MonoBehaviour
 			m_Ices[1].transform.localScale = new Vector3( -1,1,1 );
 
 			m_TotalIce = CountIceQty();
-			m_TasksList.m_Tasks[6] = m_TotalIce;
+			m_TasksList.m_Tasks[CS_Task.DEICE] = m_TotalIce;
 		}
 		
 		transform.GetComponent<CS_CarNPC>().enabled = false;
@@ -241,12 +241,12 @@ public class CS_Airplane : MonoBehaviour
 		
 		if( m_TotalIce > 0 )
 		{
-			m_TasksList.m_Currs[6] = m_TotalIce  - CountIceQty();
+			m_TasksList.m_Currs[CS_Task.DEICE] = m_TotalIce  - CountIceQty();
 			
-			if( m_TasksList.m_Currs[6] >= m_TasksList.m_Tasks[6] )
+			if( m_TasksList.m_Currs[CS_Task.DEICE] >= m_TasksList.m_Tasks[CS_Task.DEICE] )
 			{
 				m_TotalIce = 0;
-				CS_GameData.FinishMinigame( 7 );
+				CS_GameData.FinishMinigame( CS_CarBase.TYPE_DEICER );
 				DestroyIces();
 			}
 		}

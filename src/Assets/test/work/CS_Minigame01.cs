@@ -24,7 +24,7 @@ public class CS_Minigame01 : CS_Minigame
 
 	void Start()
 	{
-        m_Type = 1;
+        m_Type = CS_CarBase.TYPE_PUSHBACK;
 
 		// Find pushback failed messages
 		System.Xml.XmlNodeList nodes = CS_GameData.FindLanuageNodeList("/gamemain/pushbackFailed");
@@ -80,7 +80,7 @@ public class CS_Minigame01 : CS_Minigame
 			{
 				if (CS_GameData.g_TutorialLv == 1)
 				{
-					CS_Tutorial.g_Tutorial.TutorialNextStep(6);
+					CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_PUSHBACK);
 				}
 			}
 
@@ -95,7 +95,7 @@ public class CS_Minigame01 : CS_Minigame
 				{
 					m_Airplane.SendMessage("RigibodyFreezeAll");
 					m_ConnectedCar.SendMessage("RigibodyFreezeAll");
-					CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PushbackFailed[3], this, "PopupPushbackCallback", "");
+					CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PushbackFailed[3], this, "PopupPushbackCallback", "");
 				}
 			}
 		}
@@ -130,18 +130,18 @@ public class CS_Minigame01 : CS_Minigame
 			// Area can't be pushed
 			if (!AreaClear())
 			{
-				CS_Tutorial.g_Tutorial.TutorialNextStep(3);
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(5, false);
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(2, true);
+				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_RETUEN_BRIDGE);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_OILPUMPER, false);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_BRIDGE, true);
 				
 				SetGrowAreaVisible(true);
 			}
 			// Area can be pushed
 			else
 			{
-				CS_Tutorial.g_Tutorial.TutorialNextStep(4);
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(1, false);
-				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(5, true);
+				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_RETURN_CARS);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_PUSHBACK, false);
+				CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_OILPUMPER, true);
 			}
 		}
 	}
@@ -234,12 +234,12 @@ public class CS_Minigame01 : CS_Minigame
 		// Send your minigame score to game data class
 		// Calculate your bonus
 		// Mark your minigame is completed
-		CS_GameData.FinishMinigame(1);
+		CS_GameData.FinishMinigame(CS_CarBase.TYPE_PUSHBACK);
 
 		// Minigame finished, next step
 		if (CS_GameData.g_TutorialLv == 1)
 		{
-			CS_Tutorial.g_Tutorial.TutorialNextStep(7);
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_RELEASE_PLAINE);
 		}
 
 		// Start the flow of next gate normal state
@@ -413,17 +413,17 @@ public class CS_Minigame01 : CS_Minigame
 		// Tutorial
 		if (CS_GameData.g_TutorialLv == 1)
 		{
-			CS_Tutorial.g_Tutorial.TutorialNextStep(2);
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_SETUP_PUSHBACK);
 
 			// Lock switch, force player using pushback plane
-			CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(2, false);
-			CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(1, true);
+			CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_BRIDGE, false);
+			CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_PUSHBACK, true);
 		}
 
 		// Task is not front task - deny.
 		if (!AllowPlayGame())
 		{
-			CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PushbackFailed[0], this, "");
+			CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PushbackFailed[0], this, "");
 			return;
 		}
 
@@ -441,7 +441,7 @@ public class CS_Minigame01 : CS_Minigame
 					return;
 				}
 
-				CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PushbackFailed[1], this, "");
+				CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PushbackFailed[1], this, "");
 			}
 			// If jb closed, check target is able to push.
 			else
@@ -449,7 +449,7 @@ public class CS_Minigame01 : CS_Minigame
 				// Area not clear - show popup message
 				if (!AreaClear())
 				{
-					CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PushbackFailed[2], this, "");
+					CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PushbackFailed[2], this, "");
 					SetGrowAreaVisible(true);
 				}
 				// Area is clear.
@@ -458,7 +458,7 @@ public class CS_Minigame01 : CS_Minigame
 					// Make sure there is no brace area movement
 					if (!NoneOfNPC())
 					{
-						CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PushbackFailed[4], this, "");
+						CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PushbackFailed[4], this, "");
 						SetGrowAreaVisible(true);
 						return;
 					}
@@ -504,10 +504,10 @@ public class CS_Minigame01 : CS_Minigame
 					// Tutorial
 					if (CS_GameData.g_TutorialLv == 1)
 					{
-						CS_Tutorial.g_Tutorial.TutorialNextStep(5);
+						CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T1_SETUP_AGAIN);
 
 						// Lock switch, force player finish the pushback
-						CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(2, true);
+						CS_GuiManager.g_GuiManager.m_GuiChangeCar.LockCar(CS_CarBase.TYPE_BRIDGE, true);
 					}
 
 					CS_CameraControl.g_CameraControl.m_HorizontalAngle = 180.0f;

@@ -48,7 +48,7 @@ public class CS_Minigame02 : MonoBehaviour {
 			Transform temp = m_Airplane.transform.FindChild("02JB_Front_pos");
 			float dis = Vector3.Distance(m_JetBridge.m_Front.position, temp.position);
 			float ang = Mathf.DeltaAngle(m_JetBridge.m_Front.eulerAngles.y, temp.eulerAngles.y);
-			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo(2, dis, ang);
+			CS_GuiInfoBoard.g_GuiInfoBoard.SetInfo(CS_CarBase.TYPE_BRIDGE, dis, ang);
 
 			// Status board value
 			if (m_JetBridge.m_CarState == CS_02JB.State.MOVING)
@@ -98,7 +98,7 @@ public class CS_Minigame02 : MonoBehaviour {
 		}
 
 		// Only activate when player switch to minigame
-		if ((CS_GameData.g_TutorialLv == 2) && (CS_Tutorial.g_Tutorial.m_Step != 3))
+		if ((CS_GameData.g_TutorialLv == 2) && (CS_Tutorial.g_Tutorial.m_Step != CS_Tutorial.T2_SETUP_BRIDGE))
 		{
 			return;
 		}
@@ -150,7 +150,7 @@ public class CS_Minigame02 : MonoBehaviour {
 			m_ParkingCorrect = true;
 			if (CS_GameData.g_TutorialLv == 2)
 			{
-				CS_Tutorial.g_Tutorial.TutorialNextStep(2);
+				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T2_ROTATE_FRONT);
 			}
 		}
 	}
@@ -189,7 +189,7 @@ public class CS_Minigame02 : MonoBehaviour {
 			// Send your minigame score to game data class
 			// Calculate your bonus
 			// Mark your minigame is completed
-			CS_GameData.FinishMinigame(2);
+			CS_GameData.FinishMinigame(CS_CarBase.TYPE_BRIDGE);
 
 			if (CS_CarControl.IsPlayerControlling(m_JetBridge.gameObject))
 			{

@@ -47,17 +47,17 @@ public class CS_DollyJoint : MonoBehaviour {
 
 
 		if(m_PrevTransform){
-			Collider[] m_PrevIgnoreColliders = transform.GetComponentsInChildren<Collider>() ; 
-			Collider[] m_IgnoreColliders = m_PrevTransform.GetComponentsInChildren<Collider>() ; 
-			for(int i = 0; i < m_PrevIgnoreColliders.Length;i++)
-			{	if(!m_PrevIgnoreColliders[i].enabled){
+			Collider[] ownColliders = transform.GetComponentsInChildren<Collider>() ; 
+			Collider[] prevColliders = m_PrevTransform.GetComponentsInChildren<Collider>() ; 
+			for(int i = 0; i < ownColliders.Length;i++)
+			{	if(!ownColliders[i].enabled){
 					continue;
 				}
-				for(int j = 0; j < m_IgnoreColliders.Length;j++){
-					if(!m_IgnoreColliders[j].enabled){
+				for(int j = 0; j < prevColliders.Length;j++){
+					if(!prevColliders[j].enabled){
 						continue;
 					}
-					Physics.IgnoreCollision(m_PrevIgnoreColliders[i],m_IgnoreColliders[j]);
+					Physics.IgnoreCollision(ownColliders[i],prevColliders[j]);
 				}
 			}
 		}
@@ -76,18 +76,18 @@ public class CS_DollyJoint : MonoBehaviour {
 		if(next){
 			CS_DollyJoint csNext = next.GetComponent<CS_DollyJoint>();
 			IgnoreNextCollision(next,csNext.m_NextTransform,flag);
-			Collider[] m_PrevIgnoreColliders = curr.GetComponentsInChildren<Collider>() ; 
-			Collider[] m_IgnoreColliders = next.GetComponentsInChildren<Collider>() ; 
-			for(int i = 0; i < m_PrevIgnoreColliders.Length;i++)
+			Collider[] currColliders = curr.GetComponentsInChildren<Collider>() ; 
+			Collider[] nextColliders = next.GetComponentsInChildren<Collider>() ; 
+			for(int i = 0; i < currColliders.Length;i++)
 			{	
-				if(!m_PrevIgnoreColliders[i].enabled){
+				if(!currColliders[i].enabled){
 					continue;
 				}
-				for(int j = 0; j < m_IgnoreColliders.Length;j++){
-					if(!m_IgnoreColliders[j].enabled){
+				for(int j = 0; j < nextColliders.Length;j++){
+					if(!nextColliders[j].enabled){
 						continue;
 					}
-					Physics.IgnoreCollision(m_PrevIgnoreColliders[i],m_IgnoreColliders[j],flag);
+					Physics.IgnoreCollision(currColliders[i],nextColliders[j],flag);
 				}
 			}
 		}
@@ -152,7 +152,7 @@ public class CS_DollyJoint : MonoBehaviour {
 			
 			
 			CS_CarSystem car = m_Driver.GetComponent<CS_CarSystem>();
-			if(car.GetCarState() == 1){
+			if(car.GetCarState() == CS_CarSystem.CAR_STATE.LOCKING){
 				return;
 				
 			}
@@ -161,10 +161,10 @@ public class CS_DollyJoint : MonoBehaviour {
 					if(Mathf.Abs(car.GetCurrSpeed()) < 0.2f){
 						return;
 					}
-					CS_DollyJoint cs_Next = m_ConnectedDollys[m_ConnectedDollys.Count - 1];
-					Vector3 velocity = CS_STATIC.GetLook(cs_Next.transform.eulerAngles.y) * car.GetCurrSpeed();
-					cs_Next.transform.rigidbody.velocity = velocity;
-					cs_Next.UpdateWheels(Vector3.Magnitude(velocity) * Time.deltaTime,-1);
+					CS_DollyJoint lastDolly = m_ConnectedDollys[m_ConnectedDollys.Count - 1];
+					Vector3 velocity = CS_STATIC.GetLook(lastDolly.transform.eulerAngles.y) * car.GetCurrSpeed();
+					lastDolly.transform.rigidbody.velocity = velocity;
+					lastDolly.UpdateWheels(Vector3.Magnitude(velocity) * Time.deltaTime,-1);
 					for(int i=m_ConnectedDollys.Count - 1;i>=0;i--)
 					{
 					
@@ -253,7 +253,7 @@ public class CS_DollyJoint : MonoBehaviour {
 		}
 	}
 	public bool AttachCargo(GameObject newCargo,bool jump=false,GameObject callbackObject=null){
-		if(m_Driver.GetComponent<CS_CarSystem>().GetCarState() == 0)return false;
+		if(m_Driver.GetComponent<CS_CarSystem>().GetCarState() == CS_CarSystem.CAR_STATE.NORMAL)return false;
 		CS_Cargo cs_cargo = newCargo.GetComponent<CS_Cargo>();
 		if(cs_cargo == null)return false;
 		if(m_SizeUsed > 0)return false;
@@ -280,8 +280,8 @@ public class CS_DollyJoint : MonoBehaviour {
 	}
 	public void OnCargoMoveToDollyComplete()
 	{
-		CS_CarSystem cs_csr=	m_Driver.GetComponent<CS_CarSystem>();
-		cs_csr.ChangeState(0);
+		CS_CarSystem driverCar=	m_Driver.GetComponent<CS_CarSystem>();
+		driverCar.ChangeState(CS_CarSystem.CAR_STATE.NORMAL);
 		CS_CarControl.ChangeControl(m_Driver.gameObject);
 	}
 	public void AttachDolly(GameObject dolly)

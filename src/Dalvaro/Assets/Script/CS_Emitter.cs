@@ -22,8 +22,8 @@ public class CS_Emitter : MonoBehaviour {
 		Physics.IgnoreLayerCollision(9,10);
 		Physics.IgnoreLayerCollision(0,10);
 		Physics.IgnoreLayerCollision(10,10);
-		Physics.IgnoreLayerCollision(17,10);
-		Physics.IgnoreLayerCollision(18,10);
+		Physics.IgnoreLayerCollision((int)LAYER.PLAYERCAR_MOVABLE,10);
+		Physics.IgnoreLayerCollision((int)LAYER.PLAYERCAR_PATHFIND_MINIGAME,10);
 		LocalVelocity = m_Emitter.localVelocity;
 	}
 	void EmitParticle(){

@@ -133,14 +133,14 @@ public class CS_Task : MonoBehaviour {
 	
 	private void RandomCargos(CS_Mission mission,bool repair)
 	{
-		int hasExtra = UnityEngine.Random.Range(-1,1+1);
-		int midium = UnityEngine.Random.Range(0,100);
-		int totalCargo = mission.m_CargoAmountForEachAirplane + hasExtra;
+		int extraCargo = UnityEngine.Random.Range(-1,1+1);
+		int logisticRatio = UnityEngine.Random.Range(0,100);
+		int totalCargo = mission.m_CargoAmountForEachAirplane + extraCargo;
 		int small = UnityEngine.Random.Range(0,totalCargo);
 		int large = totalCargo - small;
 		
 		int idx_S,idx_L;
-		if(midium < 50 || repair)
+		if(logisticRatio < 50 || repair)
 		{
 			idx_S = CARGO_S;
 			idx_L = CARGO_L;
@@ -258,16 +258,15 @@ public class CS_Task : MonoBehaviour {
 		
 	
 		if(m_Currs[i] == 0)return 0;
-		float val2 = m_Currs[i] / m_Tasks[i] * 100;
+		float percent = m_Currs[i] / m_Tasks[i] * 100;
 		
-		return Mathf.FloorToInt(val2);
+		return Mathf.FloorToInt(percent);
 	}
 	
 	public string GetTaskPersentString(int i)
 	{
 		int persent = GetTaskPersent(i);
-		string val = string.Format("{0:000}",persent) + "%";
-		return val;
+		return string.Format("{0:000}",persent) + "%";
 	}
 	
 	public bool IsMinigameCompleted(int cartype)

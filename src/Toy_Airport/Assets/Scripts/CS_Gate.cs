@@ -141,8 +141,8 @@ public class CS_Gate : MonoBehaviour
 	public int GetNumOfCargosTotal()
 	{
 		// Cargo ( Mail + Parcel )
-		int mail = GetNumOfCargoRemind( 2 );
-		int parcel = GetNumOfCargoRemind( 1 );
+		int mail = GetNumOfCargoRemind( CS_Cargo.CargoType.TYPE2 );
+		int parcel = GetNumOfCargoRemind( CS_Cargo.CargoType.TYPE1 );
 		
 		int result = mail + parcel;
 		
@@ -157,9 +157,8 @@ public class CS_Gate : MonoBehaviour
 			int r = (int)m_ConnectedAirplane.m_TasksList.m_Tasks[type];
 			int c = (int)m_ConnectedAirplane.m_TasksList.m_Currs[type];
 			
-			int rem = r-c;
+			return r-c;
 
-			return rem;
 		}
 		else
 		{
@@ -234,17 +233,17 @@ public class CS_Gate : MonoBehaviour
 
 	public void UnloadCargo( int cargoType )
 	{
-		int i = 0;
+		int taskIndex = 0;
 		
 		if( cargoType == 21 )
 		{
-			i = 8;
+			taskIndex = CS_Task.UNLOAD_S;
 		}
 		else if( cargoType == 22 )
 		{
-			i = 9;
+			taskIndex = CS_Task.UNLOAD_L;
 		}
 
-		m_ConnectedAirplane.m_TasksList.m_Currs[i] += 1;
+		m_ConnectedAirplane.m_TasksList.m_Currs[taskIndex] += 1;
 	}
 }

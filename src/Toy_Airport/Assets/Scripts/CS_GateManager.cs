@@ -29,10 +29,10 @@ public class CS_GateManager : MonoBehaviour
 	}
 	
 	public void NewBusiness( GameObject go,
-							 int i=0, int type =0, int status =-1,
+							 int gateID=0, int type =0, int status =-1,
 							 bool npc = false )
 	{
-		int gate = i == 0? GetRandomGate() : i;
+		int gate = gateID == 0? GetRandomGate() : gateID;
 		int planeType = type == 0? GetRandomPlaneType() + 11 : type;
 		int planeStatus = status ==-1? GetRandomPlaneStatus() : status;
 		
@@ -110,9 +110,8 @@ public class CS_GateManager : MonoBehaviour
 		}
 
 		int q = Random.Range( 0, _list.Length );
-		int g = _list[q];
+		return _list[q];
 		
-		return g;
 	}
 	
 	public int GetRandomPlaneType()
@@ -123,17 +122,17 @@ public class CS_GateManager : MonoBehaviour
 		
 		CS_Mission ms = CS_GameData.g_MissionConsts.GetMissionConst( CS_GameData.g_CurrMissionIndex );
 
-		int rounter = Random.Range( 0,100 );
+		int roll = Random.Range( 0,100 );
 		
-		if( rounter < ms.m_BornRatio[0] )
+		if( roll < ms.m_BornRatio[0] )
 		{
 			return 0;
 		}
-		else if( rounter < ( ms.m_BornRatio[0] + ms.m_BornRatio[1] ) )
+		else if( roll < ( ms.m_BornRatio[0] + ms.m_BornRatio[1] ) )
 		{
 			return 1;
 		}
-		else if( rounter < ( ms.m_BornRatio[0] + ms.m_BornRatio[1] + ms.m_BornRatio[2]) )
+		else if( roll < ( ms.m_BornRatio[0] + ms.m_BornRatio[1] + ms.m_BornRatio[2]) )
 		{
 			return 2;
 		}
@@ -145,9 +144,8 @@ public class CS_GateManager : MonoBehaviour
 
 	public int GetRandomPlaneStatus()
 	{
-		int rounter = Random.Range( 0, 2);
+		return Random.Range( 0, 2);
 		
-		return rounter;
 	}
 	
 	

@@ -46,9 +46,9 @@ public class CS_Minigame03 : CS_Minigame {
 			}
 		}
 		
-		if( m_Airplane.m_TasksList.m_Completed[5] &&
-			m_Airplane.m_TasksList.m_Completed[1] && 
-			m_Airplane.m_TasksList.m_Completed[2] &&
+		if( m_Airplane.m_TasksList.m_Completed[CS_Task.RECOVER] &&
+			m_Airplane.m_TasksList.m_Completed[CS_Task.CARGO_S] && 
+			m_Airplane.m_TasksList.m_Completed[CS_Task.CARGO_L] &&
 			m_Airplane.m_ReceivingCargos.Count == 0){
 			m_IsMinigameFinish = true;
 			m_OnProgress = true;
@@ -82,15 +82,15 @@ public class CS_Minigame03 : CS_Minigame {
 	}
 
 	private void UnloadCargoMinigameUpdate(){
-		if(	m_Airplane.m_TasksList.m_Tasks[8] <= m_CargoCount[0] &&
-			m_Airplane.m_TasksList.m_Tasks[9] <= m_CargoCount[1]){
+		if(	m_Airplane.m_TasksList.m_Tasks[CS_Task.UNLOAD_S] <= m_CargoCount[0] &&
+			m_Airplane.m_TasksList.m_Tasks[CS_Task.UNLOAD_L] <= m_CargoCount[1]){
 			m_IsMinigameFinish = true;
 			m_OnProgress = true;
 		}else if(m_UnloadCargo == null){
 			CreateUnloadCargo();
 		}else if(m_PassToMachine){
 			if(m_Machine.PassCargoFromAirplane(m_UnloadCargo.transform)){
-				CS_Cargo cs = m_UnloadCargo.GetComponent<CS_Cargo>() as CS_Cargo;
+				CS_Cargo cs = m_UnloadCargo.GetComponent<CS_Cargo>();
 				m_CargoCount[cs.m_CargoType-21]++;
 				m_UnloadCargo = null;
 				m_PassToMachine = false;
@@ -110,8 +110,8 @@ public class CS_Minigame03 : CS_Minigame {
 		if(m_Machine.IsFull())
 			return;
 
-		int suitcase = (int)m_Airplane.m_TasksList.m_Tasks[8] - m_BornCount[0];
-		int box 	 = (int)m_Airplane.m_TasksList.m_Tasks[9] - m_BornCount[1];
+		int suitcase = (int)m_Airplane.m_TasksList.m_Tasks[CS_Task.UNLOAD_S] - m_BornCount[0];
+		int box 	 = (int)m_Airplane.m_TasksList.m_Tasks[CS_Task.UNLOAD_L] - m_BornCount[1];
 		int typeIndex = 0;
 
 		if(suitcase > 0){
@@ -125,7 +125,7 @@ public class CS_Minigame03 : CS_Minigame {
 		m_UnloadCargo.transform.parent = m_Airplane.transform;
 		m_UnloadCargo.transform.position = m_UnloadPoint.position;
 		m_UnloadCargo.transform.rotation = m_UnloadPoint.rotation;
-		CS_Cargo cs = m_UnloadCargo.GetComponent<CS_Cargo>() as CS_Cargo;
+		CS_Cargo cs = m_UnloadCargo.GetComponent<CS_Cargo>();
 		cs.m_From = m_Airplane.m_ConnectedGate.m_GateID;
 		cs.m_To	= GetCargoCenterIDByGate(cs.m_From);
 		cs.m_LogistcType = CS_Cargo.LogistcType.TO_CENTER;
@@ -188,8 +188,8 @@ public class CS_Minigame03 : CS_Minigame {
 				SetFixedCamera();
 			}
 
-			CS_CarBase cb = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>() as CS_CarBase;
-			if(Input.GetKeyUp("space") && cb && cb.m_Type == 3){
+			CS_CarBase cb = CS_CarControl.g_CarControl.m_Car.GetComponent<CS_CarBase>();
+			if(Input.GetKeyUp("space") && cb && cb.m_Type == CS_CarBase.TYPE_LOADER){
 				if( m_Machine.m_CargoSizeUsed == 0 &&
 					m_Machine.m_Minigame04.m_Area.m_MatchedTarget == null &&
 					m_Machine.m_DollyTrigger.m_MatchedTarget == null &&
@@ -284,7 +284,7 @@ public class CS_Minigame03 : CS_Minigame {
 			m_Machine.m_Minigame04.m_LimitedFixCamRot	 = m_LimitedFixCamRot;
 
 			if(CS_GameData.g_TutorialLv > 0)
-				CS_Tutorial.g_Tutorial.TutorialNextStep(2);
+				CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_SETUP_LOADER);
 
 			SkinToPos();
 			IgnoreCollisionWithAirplane(true);

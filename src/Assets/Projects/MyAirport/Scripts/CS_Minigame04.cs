@@ -23,7 +23,7 @@ public class CS_Minigame04 : MonoBehaviour {
 		if(CS_GameData.g_GamePause)
 			return;
 
-		if(transform.root.GetComponent<CS_CarBase>().m_CarState == 0){
+		if(transform.root.GetComponent<CS_CarBase>().m_CarState == CS_CarSystem.CAR_STATE.NORMAL){
 			if(m_CarSystem != null){
 				m_CarSystem.SetConnection(null);
 				m_CarSystem = null;
@@ -38,10 +38,10 @@ public class CS_Minigame04 : MonoBehaviour {
 				}
 
 				if(CS_CarControl.IsPlayerControlling(m_Area.m_ControllingCar.gameObject)){
-					if(m_Area.m_ControllingCar.GetCarState() == 0){
+					if(m_Area.m_ControllingCar.GetCarState() == CS_CarSystem.CAR_STATE.NORMAL){
 						if(IsParkCorrectly()){
 							if(CS_GameData.g_TutorialLv == 3){
-								CS_Tutorial.g_Tutorial.TutorialNextStep(8);
+								CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_DRIVE_DOLLY);
 							}
 							m_CarSystem.SetConnection(this.gameObject);
 						}else{
@@ -51,7 +51,7 @@ public class CS_Minigame04 : MonoBehaviour {
 						if(Input.GetKeyUp("space")){
 							StartMinigame();
 						}
-					}else if(m_Area.m_ControllingCar.GetCarState() == 1){
+					}else if(m_Area.m_ControllingCar.GetCarState() == CS_CarSystem.CAR_STATE.LOCKING){
 						OnMinigameUpdate();
 						m_Area.m_ControllingCar.m_StatusType = CS_GuiSpeedBoard.StatusType.STABILIZE;
 					}
@@ -129,7 +129,7 @@ public class CS_Minigame04 : MonoBehaviour {
 			m_Machine.m_LockedDolly = m_Area.m_MatchedTarget.transform;
 			m_Machine.m_TargetLoader = this.transform.root;
 			SkinToPos();
-			CS_Tutorial.g_Tutorial.TutorialNextStep(9);
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_SETUP_DOLLY);
 		}
 	}
 
@@ -161,14 +161,14 @@ public class CS_Minigame04 : MonoBehaviour {
 	private void AdjustPrevDollys(CS_DollyJoint curr){
 		if(curr.m_PrevTransform == null)
 			return;
-		CS_DollyJoint next = curr.m_PrevTransform.GetComponent<CS_DollyJoint>();
-		float dis = Vector3.Distance(curr.m_FrontAnchor.position, next.m_Anchor.position);
-		Vector3 vecDir = Vector3.Normalize(curr.m_FrontAnchor.position - next.m_Anchor.position);
+		CS_DollyJoint prev = curr.m_PrevTransform.GetComponent<CS_DollyJoint>();
+		float dis = Vector3.Distance(curr.m_FrontAnchor.position, prev.m_Anchor.position);
+		Vector3 vecDir = Vector3.Normalize(curr.m_FrontAnchor.position - prev.m_Anchor.position);
 		Vector3 pos = curr.m_PrevTransform.position + vecDir*dis;
 		curr.m_PrevTransform.position = new Vector3(pos.x,
 													curr.m_PrevTransform.position.y,
 													pos.z);
-		AdjustPrevDollys(next);
+		AdjustPrevDollys(prev);
 	}
 
 	private void AdjustNextDollys(CS_DollyJoint curr){

@@ -170,17 +170,17 @@ public class CS_CargoCenter : MonoBehaviour {
 
 	void ShowCargoCenter()
 	{	
-		CS_DollyJoint m_ConnectedDolly = m_Area.m_MatchedTarget.transform.GetComponent<CS_DollyJoint>();
+		CS_DollyJoint connectedDolly = m_Area.m_MatchedTarget.transform.GetComponent<CS_DollyJoint>();
 		if(m_CarDollys.Count > 0)
 			m_CarDollys.Clear();
 
-		for(int i = 0; i < m_ConnectedDolly.m_ConnectedDollys.Count; i++)
+		for(int i = 0; i < connectedDolly.m_ConnectedDollys.Count; i++)
 		{
-			if(m_ConnectedDolly.m_ConnectedDollys[i].m_IsDriver)
+			if(connectedDolly.m_ConnectedDollys[i].m_IsDriver)
 				continue;
 			
-			m_CarDollys.Add(m_ConnectedDolly.m_ConnectedDollys[i]);//other dollys
-			m_CarDollysOriginCargo.Add(m_ConnectedDolly.m_ConnectedDollys[i].m_Cargo);
+			m_CarDollys.Add(connectedDolly.m_ConnectedDollys[i]);//other dollys
+			m_CarDollysOriginCargo.Add(connectedDolly.m_ConnectedDollys[i].m_Cargo);
 		}
 		
 		LockGUIs(true);
@@ -193,13 +193,13 @@ public class CS_CargoCenter : MonoBehaviour {
 	{
 			foreach (CS_CargoCenterPage p in m_Pages) 
 			{
-				int numAvailableType1 = p.m_Gate.GetNumOfCargoRemind(1);
-				int numAvailableType2 = p.m_Gate.GetNumOfCargoRemind(2);
-				int numAvailableType3 = p.m_Gate.GetNumOfCargoRemind(5);
+				int numAvailableType1 = p.m_Gate.GetNumOfCargoRemind(CS_Cargo.CargoType.TYPE1);
+				int numAvailableType2 = p.m_Gate.GetNumOfCargoRemind(CS_Cargo.CargoType.TYPE2);
+				int numAvailableType3 = p.m_Gate.GetNumOfCargoRemind(CS_Cargo.CargoType.TYPE5);
 				
-				int numTakenType1 = p.m_Gate.GetNumOfCargoTaken(1);
-				int numTakenType2 = p.m_Gate.GetNumOfCargoTaken(2);	
-				int numTakenType3 = p.m_Gate.GetNumOfCargoTaken(5);
+				int numTakenType1 = p.m_Gate.GetNumOfCargoTaken(CS_Cargo.CargoType.TYPE1);
+				int numTakenType2 = p.m_Gate.GetNumOfCargoTaken(CS_Cargo.CargoType.TYPE2);	
+				int numTakenType3 = p.m_Gate.GetNumOfCargoTaken(CS_Cargo.CargoType.TYPE5);
 				
 				int numShouldTake = (numAvailableType1 - numTakenType1)
 					+ (numAvailableType2 - numTakenType2)
@@ -217,7 +217,7 @@ public class CS_CargoCenter : MonoBehaviour {
 			m_CarSystem = m_Area.m_MatchedTarget;	
 
 		if(CS_GameData.g_TutorialLv == 3)
-			CS_Tutorial.g_Tutorial.TutorialNextStep(4);
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_DRIVE_CARGO);
 
 		if(!SomethingCanTake())
 			return;
@@ -231,7 +231,7 @@ public class CS_CargoCenter : MonoBehaviour {
 				CS_CameraControl.g_CameraControl.SetFixedCam(m_FixCam, null);
 
 				if(CS_GameData.g_TutorialLv == 3)
-					CS_Tutorial.g_Tutorial.TutorialNextStep(5);
+					CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_ENTER_CARGO_CENTER);
 			}
 
 			if(m_CarSystem.GetCarState() != CS_CarSystem.CarState.Timer)
@@ -288,17 +288,17 @@ public class CS_CargoCenter : MonoBehaviour {
 		m_ConnectedCar = m_UnloadArea.m_MatchedTarget; //set reference for releasing
 
 		m_UnloadArea.m_MatchedTarget.ChangeState(CS_CarSystem.CarState.Timer);
-		CS_DollyJoint m_ConnectedDolly = m_UnloadArea.m_MatchedTarget.transform.GetComponent<CS_DollyJoint>();
+		CS_DollyJoint connectedDolly = m_UnloadArea.m_MatchedTarget.transform.GetComponent<CS_DollyJoint>();
 		if(m_CarDollys.Count > 0)
 			m_CarDollys.Clear();
 		
-		for(int i = 0; i < m_ConnectedDolly.m_ConnectedDollys.Count; i++)
+		for(int i = 0; i < connectedDolly.m_ConnectedDollys.Count; i++)
 		{
-			if(m_ConnectedDolly.m_ConnectedDollys[i].m_IsDriver)
+			if(connectedDolly.m_ConnectedDollys[i].m_IsDriver)
 				continue;
 			
-			m_CarDollys.Add(m_ConnectedDolly.m_ConnectedDollys[i]);//other dollys
-			m_CarDollysOriginCargo.Add(m_ConnectedDolly.m_ConnectedDollys[i].m_Cargo);
+			m_CarDollys.Add(connectedDolly.m_ConnectedDollys[i]);//other dollys
+			m_CarDollysOriginCargo.Add(connectedDolly.m_ConnectedDollys[i].m_Cargo);
 		}
 
 		LockGUIs(true);
@@ -439,7 +439,7 @@ public class CS_CargoCenter : MonoBehaviour {
 					m_Pages[m_Page].m_AddedIndex[i] = j; //Record
 					
 					if(CS_GameData.g_TutorialLv == 3)
-						CS_Tutorial.g_Tutorial.TutorialNextStep(6);
+						CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_SELECT_CARGO);
 					
 					createSucceed = true;
 					break;
@@ -447,7 +447,7 @@ public class CS_CargoCenter : MonoBehaviour {
 			}
 			if(!createSucceed)
 			{
-				CS_PopupSystem.g_PopupSystem.ShowPopup(1, m_PopupFull, this, "PopupFullCallback", string.Empty);	
+				CS_PopupSystem.g_PopupSystem.ShowPopup(CS_PopupSystem.POPUP_OK, m_PopupFull, this, "PopupFullCallback", string.Empty);	
 			}
 			if(m_Pages[m_Page].m_AddedIndex[i] < 0)
 				m_Pages[m_Page].m_Selected[i] = false;
@@ -489,7 +489,7 @@ public class CS_CargoCenter : MonoBehaviour {
 		if(taken)
 			GUI.enabled = false;
 		
-		if(CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != 6)
+		if(CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != CS_Tutorial.T3_SELECT_CARGO)
 			GUI.enabled = false;
 		
 		if(GUI.Button(new Rect(0 + (i % 4 * 68) + 48, i / 4 * 66 + 101 , 53, 53), tex, m_Items))
@@ -636,7 +636,7 @@ public class CS_CargoCenter : MonoBehaviour {
 		ReleaseCar();
 		
 		if(CS_GameData.g_TutorialLv == 3)
-			CS_Tutorial.g_Tutorial.TutorialNextStep(7);
+			CS_Tutorial.g_Tutorial.TutorialNextStep(CS_Tutorial.T3_CLICK_READY);
 	}
 	
 	void LoadCargoGUI()
@@ -679,7 +679,7 @@ public class CS_CargoCenter : MonoBehaviour {
 		//Page
 		PageControl();
 		
-		if(CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != 7)
+		if(CS_GameData.g_TutorialLv == 3 && CS_Tutorial.g_Tutorial.m_Step != CS_Tutorial.T3_CLICK_READY)
 			GUI.enabled = false;
 		
 		if(GUI.Button(new Rect(0, m_BG.height - m_BarButton[0].height * 2 - 10, m_BG.width, m_BarButton[0].height), m_ReadyName, m_ConfirmStyle))
