@@ -44,12 +44,12 @@ public static partial class Scenes
 
 		// the terminal's wall (a crash) and the field's edge (outside), open where the airplanes come and go
 		Wall("Terminal", 8, new Vector3(0, 1, 40), new Vector3(220, 2, 2));
-		Wall("EdgeSouth", 12, new Vector3(10, 1, -50), new Vector3(240, 2, 1));
-		Wall("EdgeNorth", 12, new Vector3(10, 1, 48), new Vector3(240, 2, 1));
-		Wall("EdgeWest", 12, new Vector3(-110, 1, 17), new Vector3(1, 2, 62));
-		Wall("EdgeWest2", 12, new Vector3(-110, 1, -43), new Vector3(1, 2, 14));
-		Wall("EdgeEast", 12, new Vector3(130, 1, 17), new Vector3(1, 2, 62));
-		Wall("EdgeEast2", 12, new Vector3(130, 1, -43), new Vector3(1, 2, 14));
+		Wall("EdgeSouth", (int)LAYER.BARRIER, new Vector3(10, 1, -50), new Vector3(240, 2, 1));
+		Wall("EdgeNorth", (int)LAYER.BARRIER, new Vector3(10, 1, 48), new Vector3(240, 2, 1));
+		Wall("EdgeWest", (int)LAYER.BARRIER, new Vector3(-110, 1, 17), new Vector3(1, 2, 62));
+		Wall("EdgeWest2", (int)LAYER.BARRIER, new Vector3(-110, 1, -43), new Vector3(1, 2, 14));
+		Wall("EdgeEast", (int)LAYER.BARRIER, new Vector3(130, 1, 17), new Vector3(1, 2, 62));
+		Wall("EdgeEast2", (int)LAYER.BARRIER, new Vector3(130, 1, -43), new Vector3(1, 2, 14));
 
 		CuePrefab();
 		CargoPrefabs();
@@ -67,16 +67,16 @@ public static partial class Scenes
 		gameMain.m_MissionTutTexture = new Texture[3];	// as many as lang.xml's /mission/popup
 		gameMain.m_Carpark = new GameObject("Carpark").transform;
 		gameMain.m_Carpark.position = CARPARK;
-		GameObject radio = new GameObject("Radar", new System.Type[] { typeof(Animation) });
-		radio.transform.position = new Vector3(0, 0, 60);
-		radio.animation["Rader"].wrapMode = WrapMode.Loop;	// it turns round and round from the start (Play Automatically)
-		radio.animation.Play("Rader");
-		gameMain.m_Radio = new GameObject[] { radio };
+		GameObject radar = new GameObject("Radar", new System.Type[] { typeof(Animation) });
+		radar.transform.position = new Vector3(0, 0, 60);
+		radar.animation["Rader"].wrapMode = WrapMode.Loop;	// it turns round and round from the start (Play Automatically)
+		radar.animation.Play("Rader");
+		gameMain.m_Radio = new GameObject[] { radar };
 		gameMain.m_DollyPrefabs = DollyPrefab();
 		GameObject bridge = JetBridgePrefab();
 		gameMain.m_CarPrefabs = new GameObject[7];
 		for(int type = 1; type <= 7; type++)
-			gameMain.m_CarPrefabs[type - 1] = type == 2 ? bridge : CarPrefab(type);
+			gameMain.m_CarPrefabs[type - 1] = type == CS_CarBase.TYPE_BRIDGE ? bridge : CarPrefab(type);
 		gameMain.m_AirplanePath = TaxiGraph();
 		gameMain.m_AirplaneDeparture = Path("DeparturePath", new Vector3(120, 0, TAXI_Z), new Vector3(250, 0, TAXI_Z), new Vector3(450, 60, TAXI_Z));
 		control.m_LandingPath = Path("LandingPath", new Vector3(-360, 40, TAXI_Z), new Vector3(-220, 0, TAXI_Z), new Vector3(-90, 0, TAXI_Z)).GetComponent<CS_TransformPath>();
@@ -105,8 +105,8 @@ public static partial class Scenes
 		tips.m_TipsPos = new Transform[tipPos.Length];
 		for(int i = 0; i < tipPos.Length; i++)
 			tips.m_TipsPos[i] = Child(gateManager.m_Gates[1].transform, "Tip" + i, tipPos[i]).transform;
-		Child(tips.m_TipsPos[7], "Left", new Vector3(-6, 0, 0));
-		Child(tips.m_TipsPos[7], "Right", new Vector3(6, 0, 0));
+		Child(tips.m_TipsPos[CS_Tips.TIPS_GATE2_07DI], "Left", new Vector3(-6, 0, 0));
+		Child(tips.m_TipsPos[CS_Tips.TIPS_GATE2_07DI], "Right", new Vector3(6, 0, 0));
 	}
 
 	// The GUI of the level: CS_GuiManager and what it and the other scripts reach.
@@ -355,7 +355,7 @@ public static partial class Scenes
 		plane.m_IcesPos = new Transform[] { Child(go.transform, "IcePos", new Vector3(0, 3, 0)).transform };
 		Livery(go, type);
 
-		CS_Minigame01 m1 = Minigame<CS_Minigame01>(go, "Minigame01", 1, new Vector3(0, 0, 9));
+		CS_Minigame01 m1 = Minigame<CS_Minigame01>(go, "Minigame01", CS_CarBase.TYPE_PUSHBACK, new Vector3(0, 0, 9));
 		m1.m_Airplane = plane;
 		m1.m_MeetAngle = 180;	// the tug faces the nose
 		m1.m_AllowOffsetAngle = 30;
@@ -364,18 +364,18 @@ public static partial class Scenes
 		Box(jb, new Vector3(2, 4, 2), true);
 		jb.AddComponent<AudioSource>();	// the boarding sound
 		jb.AddComponent<CS_Minigame02>().m_Airplane = plane;
-		CS_Minigame03 m3 = Minigame<CS_Minigame03>(go, "Minigame03", 3, new Vector3(0, 0, -10));	// the loader at the tail's cargo door
+		CS_Minigame03 m3 = Minigame<CS_Minigame03>(go, "Minigame03", CS_CarBase.TYPE_LOADER, new Vector3(0, 0, -10));	// the loader at the tail's cargo door
 		m3.m_Airplane = plane;
 		m3.m_FixPos.localPosition = new Vector3(0, 0, -0.5f);
 		m3.m_CargoPrefabs = new GameObject[] { m_CargoS, m_CargoL };
 		m3.m_UnloadPoint = Child(go.transform, "CargoHold", new Vector3(0, 2, -4)).transform;
 		m3.m_UnloadTurnPoint = Child(go.transform, "CargoDoor", new Vector3(0, 2, -7)).transform;
 		m3.m_UnloadMoveTo = Child(go.transform, "LoaderTop", new Vector3(0, 2, -9.5f)).transform;
-		CS_Minigame05 m5 = Minigame<CS_Minigame05>(go, "Minigame05", 5, new Vector3(-5, 0, 0));
-		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", 6, new Vector3(4, 0, -5));
+		CS_Minigame05 m5 = Minigame<CS_Minigame05>(go, "Minigame05", CS_CarBase.TYPE_OILPUMPER, new Vector3(-5, 0, 0));
+		CS_Minigame06 m6 = Minigame<CS_Minigame06>(go, "Minigame06", CS_CarBase.TYPE_CATER, new Vector3(4, 0, -5));
 		GameObject deice = Child(go.transform, "Minigame07", Vector3.zero);	// an area by each wing's tip
 		foreach(float side in new float[] { -8, 8 })
-			Minigame<CS_Minigame07>(deice, side < 0 ? "Left" : "Right", 7, new Vector3(side, 0, 0));	// facing the nose, the arm turns to the wing
+			Minigame<CS_Minigame07>(deice, side < 0 ? "Left" : "Right", CS_CarBase.TYPE_DEICER, new Vector3(side, 0, 0));	// facing the nose, the arm turns to the wing
 		plane.m_MinigameTiggers = new GameObject[] { m1.gameObject, jb, m3.gameObject, m5.gameObject, m6.gameObject, deice };
 		return go;
 	}
@@ -462,17 +462,17 @@ public static partial class Scenes
 		road.AddComponent<CS_TransformPath>();
 		Vector3[] loop = { new Vector3(-20, 0, -32), new Vector3(0, 0, -32), new Vector3(20, 0, -32), new Vector3(40, 0, -32),
 			new Vector3(40, 0, -46), new Vector3(20, 0, -46), new Vector3(0, 0, -46), new Vector3(-20, 0, -46) };
-		CS_NPCPoint first = null;
+		CS_NPCPoint last = null;
 		CS_NPCPoint next = null;
 		for(int i = loop.Length - 1; i >= 0; i--)
 		{
 			next = next == null ? NPCPoint(road.transform, 100 + i, loop[i]) : NPCPoint(road.transform, 100 + i, loop[i], next);
-			if(first == null)
-				first = next;
+			if(last == null)
+				last = next;
 		}
-		first.connectedPoint = new Transform[] { next.transform };	// round again
+		last.connectedPoint = new Transform[] { next.transform };	// round again
 
-		int[] types = { 5, 6, 4 };
+		int[] types = { CS_CarBase.TYPE_OILPUMPER, CS_CarBase.TYPE_CATER, CS_CarBase.TYPE_TRANSPORTER };
 		int[] starts = { 100, 102, 105 };
 		CS_CarNPC[] cars = new CS_CarNPC[types.Length];
 		for(int i = 0; i < cars.Length; i++)
@@ -491,7 +491,7 @@ public static partial class Scenes
 			path.m_PathType = PathType.CAR;
 			path.m_PointIDs = new int[] { starts[i] };
 			car.m_Path = path;
-			if(types[i] == 4)
+			if(types[i] == CS_CarBase.TYPE_TRANSPORTER)
 			{
 				car.m_DollyJoint = DollyJoint(go, -0.85f, 0);
 				GameObject dolly = new GameObject("GroundDolly");
@@ -547,7 +547,7 @@ public static partial class Scenes
 		car.m_FirstPersionView = Child(go.transform, "FirstPersonView", new Vector3(0, 1.6f, 0.3f)).transform;
 		switch(type)
 		{
-			case 1:
+			case CS_CarBase.TYPE_PUSHBACK:
 				CS_MachineControl01 m1 = go.AddComponent<CS_MachineControl01>();
 				m1.m_Anchor = Child(go.transform, "Anchor", new Vector3(0, 0, -1.3f)).transform;	// the tow bar's hitch
 				m1.m_StickPos = m1.m_Anchor;
@@ -555,7 +555,7 @@ public static partial class Scenes
 				m1.m_Collider = go.GetComponent<BoxCollider>();
 				m1.m_ConnnectAudio = go.AddComponent<AudioSource>();
 				break;
-			case 3:
+			case CS_CarBase.TYPE_LOADER:
 				CS_MachineControl03 m3 = go.AddComponent<CS_MachineControl03>();
 				m3.m_Animation = go.AddComponent<Animation>();
 				m3.m_AniName = new string[] { "front", "rear" };
@@ -569,7 +569,7 @@ public static partial class Scenes
 				Box(loader, new Vector3(2, 3, 1.6f), true);
 				CS_Minigame04 m4 = loader.AddComponent<CS_Minigame04>();
 				m4.m_Area = loader.AddComponent<CS_TriggerArea_Dolly>();
-				m4.m_Area.m_TargetType = 4;
+				m4.m_Area.m_TargetType = CS_CarBase.TYPE_TRANSPORTER;
 				m4.m_Area.m_LoaderCarSystem = car;
 				m4.m_AllowOffsetAngle = 30;
 				m4.m_DollyPosition = loader.transform;
@@ -579,25 +579,25 @@ public static partial class Scenes
 				m3.m_Minigame04 = m4;
 				m3.m_DollyTrigger = m4.m_Area;
 				break;
-			case 4:
+			case CS_CarBase.TYPE_TRANSPORTER:
 				go.AddComponent<CS_MachineControl04>().m_MachineSound = go.AddComponent<AudioSource>();
 				car.m_DollyJoint = DollyJoint(go, -0.85f, 0);
 				break;
-			case 5:
+			case CS_CarBase.TYPE_OILPUMPER:
 				CS_MachineControl05 m5 = go.AddComponent<CS_MachineControl05>();
 				m5.m_Animation = go.AddComponent<Animation>();
 				m5.m_AniName = new string[] { "boom" };
 				m5.m_MachineSound = go.AddComponent<AudioSource>();
 				m5.m_FinishSound = go.AddComponent<AudioSource>();
 				break;
-			case 6:
+			case CS_CarBase.TYPE_CATER:
 				go.AddComponent<Animation>();
 				CS_MachineControl06 m6 = go.AddComponent<CS_MachineControl06>();
 				m6.m_FoodPrefab = Engine.Prefab(new GameObject("Food"));
 				m6.m_MachineSound = go.AddComponent<AudioSource>();
 				m6.m_MachineLightSound = go.AddComponent<AudioSource>();
 				break;
-			case 7:
+			case CS_CarBase.TYPE_DEICER:
 				// the arm: turns (a/d) on the truck, pitches (w/s) at its second part, extends (up/down) its third;
 				// the nozzle on the front part sprays ahead at the wings' height
 				CS_MachineControl07 m7 = go.AddComponent<CS_MachineControl07>();
@@ -769,7 +769,7 @@ public static partial class Scenes
 		GameObject go = Child(center.transform, name, local);
 		Box(go, new Vector3(4, 4, 5), true);
 		CS_TriggerArea area = go.AddComponent<CS_TriggerArea>();
-		area.m_TargetType = 4;
+		area.m_TargetType = CS_CarBase.TYPE_TRANSPORTER;
 		return area;
 	}
 
@@ -803,7 +803,7 @@ public static partial class Scenes
 	{
 		GameObject go = Engine.Prefab(new GameObject("02JB"));
 		CS_02JB jb = go.AddComponent<CS_02JB>();
-		jb.m_Type = 2;
+		jb.m_Type = CS_CarBase.TYPE_BRIDGE;
 		jb.m_RotAnchor = Child(go.transform, "RotAnchor", Vector3.zero).transform;
 		jb.m_Joystick = Child(go.transform, "Joystick", new Vector3(0, 3, 1)).transform;
 		jb.m_SecondBridge = Child(go.transform, "SecondBridge", new Vector3(0, 0, 2)).transform;
