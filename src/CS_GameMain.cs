@@ -94,7 +94,7 @@ public class CS_GameMain : MonoBehaviour {
 
             m_CarparkStalls[i] = new GameObject("Stall " + (i + 1));
 			m_CarparkStalls[i].transform.parent = m_Carpark;
-            if (i < NUM_STALL_RANK+NUM_STALL_RANK)
+            if (i < NUM_STALL_RANK * MAX_PARKING_RANK)
             {
                 float x = (i%NUM_STALL_RANK) * STALL_SPACE_FILE;
                 float z = Mathf.Floor(i / NUM_STALL_RANK) * STALL_SPACE_RANK;
