@@ -73,6 +73,11 @@ public class GateServiceTests : GameTest
 		CS_Gate gate = Gate(1);
 		CS_Airplane plane = gate.m_ConnectedAirplane;
 		OtherTasksDone(plane);
+		GameObject tractor = new GameObject("Tractor"), dolly = new GameObject("Dolly");	// touch its body at once, as the service cars do
+		tractor.AddComponent<BoxCollider>().transform.position = dolly.AddComponent<BoxCollider>().transform.position = plane.transform.position + Vector3.up * 2;
+		Run("wait 0.1");
+		dolly.GetComponent<BoxCollider>().enabled = false;	// gone while touching: no exit
+		tractor.transform.position = Vector3.up * -50;
 		Assert.True(TugToTheNose(gate));
 		Assert.Equal(CS_GuiSpeedBoard.StatusType.CONNECT, Car.GetComponent<CS_CarBase>().m_StatusType);
 		Run("key space", "wait 1.5");

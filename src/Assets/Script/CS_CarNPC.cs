@@ -45,6 +45,7 @@ public class CS_CarNPC : CS_CarSystem {
 
 		m_CollisiionObject = new List< GameObject >();
 		m_CollisionCollider = new List< Collider >();
+		m_IsCrashing = false;
 		InitPath();
 		m_CurrPoint = 0;
 
